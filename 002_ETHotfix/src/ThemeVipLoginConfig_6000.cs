@@ -1,0 +1,187 @@
+using System;
+
+namespace ETHotfix
+{
+    /// <summary>
+    /// Registers this category with the loader, using the attribute value shared by every theme
+    /// category here.
+    /// </summary>
+    [ETModel.Config(-1073741568)]
+    public class ThemeVipLoginConfig_6000Category : ThemeConfigCategory
+    {
+        public static ThemeVipLoginConfig_6000Category Instance;
+
+        public override Type ConfigType
+        {
+            get { return typeof (ThemeVipLoginConfig_6000); }
+        }
+        
+        public override string ConfigFile
+        {
+            // The path sits under Theme/ with no extension and names the _6000 variant.
+            get { return "Theme/ThemeVipLoginConfig_6000"; }
+        }
+
+        /// <summary>
+        /// Publishes Instance only after base.EndInit(); a second category instance would overwrite
+        /// it.
+        /// </summary>
+        public override void EndInit()
+        {
+            base.EndInit();
+            Instance = this;
+        }
+    }
+
+	/// <summary>
+	/// One row of the _6000 VIP login table: loop, number, condition, worth and three bonus slots.
+	/// </summary>
+	public class ThemeVipLoginConfig_6000 : ThemeConfig
+	{
+	    protected Int32 m_Loops;
+	    protected Int32 m_No;
+	    protected Int32 m_Cond;
+	    protected Int32 m_Worth;
+	    protected Int32 m_BonusId1;
+	    protected Int32 m_BonusNum1;
+	    protected Int32 m_BonusId2;
+	    protected Int32 m_BonusNum2;
+	    protected Int32 m_BonusId3;
+	    protected Int32 m_BonusNum3;
+
+        /// <summary>
+        /// All getters go through Initialize(), so the first read of any one of them fills every
+        /// field.
+        /// </summary>
+        public override Int32 Loops
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_Loops;
+	        }
+	        // A direct field write; routing it through Initialize() would recurse during loading.
+	        protected set { m_Loops = value; }
+	    }
+	
+        public override Int32 No
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_No;
+	        }
+	        protected set { m_No = value; }
+	    }
+	
+        public override Int32 Cond
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_Cond;
+	        }
+	        protected set { m_Cond = value; }
+	    }
+	
+        public override Int32 Worth
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_Worth;
+	        }
+	        protected set { m_Worth = value; }
+	    }
+	
+        /// <summary>
+        /// Not an override, so reading it needs a ThemeVipLoginConfig_6000 reference.
+        /// </summary>
+        public Int32 BonusId1
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_BonusId1;
+	        }
+	        protected set { m_BonusId1 = value; }
+	    }
+	
+        public Int32 BonusNum1
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_BonusNum1;
+	        }
+	        protected set { m_BonusNum1 = value; }
+	    }
+	
+        public Int32 BonusId2
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_BonusId2;
+	        }
+	        protected set { m_BonusId2 = value; }
+	    }
+	
+        public Int32 BonusNum2
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_BonusNum2;
+	        }
+	        protected set { m_BonusNum2 = value; }
+	    }
+	
+        public Int32 BonusId3
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_BonusId3;
+	        }
+	        protected set { m_BonusId3 = value; }
+	    }
+	
+        public Int32 BonusNum3
+	    {
+	        get
+	        {
+		        Initialize();
+                return m_BonusNum3;
+	        }
+	        protected set { m_BonusNum3 = value; }
+	    }
+	
+
+	    public ThemeVipLoginConfig_6000()
+	    {
+	        m_HasBonus = true;
+	    }
+
+	    public override bool Initialize()
+	    {
+		    if (m_Initialized)
+		    {
+		        return false;
+		    }
+		
+	        // Each key must match its column name exactly.
+	        Loops = QueryInt("Loops");
+	        No = QueryInt("No");
+	        Cond = QueryInt("Cond");
+	        Worth = QueryInt("Worth");
+	        BonusId1 = QueryInt("BonusId1");
+	        BonusNum1 = QueryInt("BonusNum1");
+	        BonusId2 = QueryInt("BonusId2");
+	        BonusNum2 = QueryInt("BonusNum2");
+	        BonusId3 = QueryInt("BonusId3");
+	        BonusNum3 = QueryInt("BonusNum3");
+            return base.Initialize();
+        }
+	}
+}
