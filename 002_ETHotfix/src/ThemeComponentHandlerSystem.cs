@@ -1,4 +1,3 @@
-using ETHotfix.Log;
 using ETModel;
 using Random = ETModel.Random;
 

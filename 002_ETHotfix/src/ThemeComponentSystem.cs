@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ETHotfix.Log;
 using ETModel;
 using Random = ETModel.Random;
 

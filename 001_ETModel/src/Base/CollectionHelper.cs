@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ETModel
+{
+	public static class CollectionHelper
+	{
+		/// <summary>
+		/// Calls the action for each key; the keys are copied first, so the action may change the
+		/// dictionary.
+		/// </summary>
+		public static void Foreach<K, V>(this Dictionary<K, V> self, Action<K> action)
+		{
+			foreach (K key in self.Keys.ToArray())
+			{
+				action(key);
+			}
+		}
+
+		public static void Foreach<K, V>(this Dictionary<K, V> self, Action<K, V> action)
+		{
+			foreach (KeyValuePair<K, V> kv in self.ToArray())
+			{
+				action(kv.Key, kv.Value);
+			}
+		}
+
+		/// <summary>
+		/// The value under the key, or the default when it is absent.
+		/// </summary>
+		public static V GetValue<K, V>(this Dictionary<K, V> self, K key)
+		{
+			self.TryGetValue(key, out V value);
+			return value;
+		}
+
+		/// <summary>
+		/// The value under two keys of a nested dictionary, or the default when either is absent.
+		/// </summary>
+		public static V Get<K1, K2, V>(Dictionary<K1, Dictionary<K2, V>> self, K1 key1, K2 key2)
+		{
+			return self.TryGetValue(key1, out Dictionary<K2, V> inner) ? inner.GetValue(key2) : default;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ETModel
+{
+	public interface ILoadSystem : IObjectSystem
+	{
+		void Run(object self);
+	}
+}

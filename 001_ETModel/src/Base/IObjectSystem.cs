@@ -1,0 +1,9 @@
+using System;
+
+namespace ETModel
+{
+	public interface IObjectSystem
+	{
+		Type Type();
+	}
+}

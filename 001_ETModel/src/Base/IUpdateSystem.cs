@@ -1,0 +1,9 @@
+using System;
+
+namespace ETModel
+{
+	public interface IUpdateSystem : IObjectSystem
+	{
+		void Run(object self);
+	}
+}

@@ -1,0 +1,6 @@
+namespace ETModel
+{
+	public abstract class ActivityConfigCategory : ACategory<ActivityConfig>
+	{
+	}
+}

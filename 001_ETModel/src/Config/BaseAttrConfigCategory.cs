@@ -1,0 +1,6 @@
+namespace ETModel
+{
+	public abstract class BaseAttrConfigCategory : ACategory<BaseAttrConfig>
+	{
+	}
+}

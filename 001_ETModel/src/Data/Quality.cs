@@ -1,0 +1,12 @@
+namespace ETModel
+{
+	public enum Quality
+	{
+		Invalid = -1,
+		Green = 0,
+		Blue = 1,
+		Purple = 2,
+		Orange = 3,
+		Red = 4,
+	}
+}
