@@ -1,6 +1,8 @@
 using System;
+using System.Net;
 using System.Reflection;
 using System.Threading;
+using ETHotfix;
 using ETModel;
 
 namespace ETServer
@@ -28,11 +30,7 @@ namespace ETServer
 				Log.Error(e);
 				return 1;
 			}
-			while (!s_Stopping)
-			{
-				Game.EventSystem.Update();
-				Thread.Sleep(1);
-			}
+			Loop();
 			Game.Scene.Dispose();
 			Log.Info($"server {App.AppId} stopped");
 			return 0;
@@ -44,12 +42,48 @@ namespace ETServer
 		/// </summary>
 		public static void Start(Options options)
 		{
+			SynchronizationContext.SetSynchronizationContext(ThreadSynchronizationContext.Instance);
 			App.Init(options);
 			Game.EventSystem.Add(typeof(Game).Assembly);
 			Game.EventSystem.Add(Assembly.Load("ETHotfix"));
-			Game.Scene.AddComponent<TimerComponent>();
-			Game.Scene.AddComponent<ConfigComponent>();
+			Entity scene = Game.Scene;
+			scene.AddComponent<TimerComponent>();
+			scene.AddComponent<ConfigComponent>();
+			scene.AddComponent<MessageDispatcherComponent>();
+			scene.AddComponent<NetInnerComponent>().Listen(IPEndPoint.Parse(App.Config.InnerAddress));
+			if (AppTypeHelper.Is(App.AppType, AppType.Login | AppType.GameServer))
+			{
+				scene.AddComponent<NetOuterComponent>().Listen(IPEndPoint.Parse(App.Config.OuterAddress));
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Login))
+			{
+				scene.AddComponent<WhiteListComponent>();
+				scene.AddComponent<ServerStateComponent>();
+				scene.AddComponent<VersionComponent>();
+				scene.AddComponent<LoginServerComponent>();
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.GameServer))
+			{
+				scene.AddComponent<LoginKeyComponent>();
+				scene.AddComponent<PlayerComponent>();
+				scene.AddComponent<RoleCommandComponent>();
+				scene.AddComponent<MailComponent>();
+			}
 			Log.Info($"server {App.AppId} ({App.AppType}) runs");
+		}
+
+		/// <summary>
+		/// The main loop: what the network posted, then timers and Update systems, until Stop.
+		/// </summary>
+		public static void Loop()
+		{
+			SynchronizationContext.SetSynchronizationContext(ThreadSynchronizationContext.Instance);
+			while (!s_Stopping)
+			{
+				ThreadSynchronizationContext.Instance.Update();
+				Game.EventSystem.Update();
+				Thread.Sleep(1);
+			}
 		}
 
 		/// <summary>

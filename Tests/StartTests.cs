@@ -14,11 +14,21 @@ namespace Tests
 		[Fact]
 		public void ServerProcess_LoadsTables_Runs_AndStopsOnCtrlC()
 		{
+			// A copy of Config/ on other ports, so this process and the test server both listen.
+			string root = Directory.CreateTempSubdirectory().FullName;
+			foreach (string file in Directory.GetFiles(App.ConfigDir, "*.json", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(root, "Config", Path.GetRelativePath(App.ConfigDir, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string start = Path.Combine(root, "Config", "StartConfig.json");
+			File.WriteAllText(start, File.ReadAllText(start).Replace(":20001", ":20901").Replace(":10001", ":10901").Replace(":8080", ":8980"));
 			string dll = typeof(ETServer.Program).Assembly.Location;
 			ProcessStartInfo info = new ProcessStartInfo("dotnet", $"\"{dll}\" --AppId 1")
 			{
 				RedirectStandardOutput = true,
-				WorkingDirectory = Directory.GetParent(App.ConfigDir).FullName,
+				WorkingDirectory = root,
 			};
 			using (Process process = Process.Start(info))
 			{
@@ -51,19 +61,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public async Task Timers_CompleteAwaitersFromTheUpdateLoop()
+		public void Timers_CompleteAwaitersFromTheMainLoop()
 		{
-			TestServer.Start();
 			List<string> steps = new List<string>();
-			ETTask<int> task = WaitTwice(steps);
-			Assert.Empty(steps);
-			for (int i = 0; i < 200 && !task.IsCompleted; i++)
-			{
-				Game.EventSystem.Update();
-				await Task.Delay(1);
-			}
+			Assert.Equal(2, TestServer.Run(() => WaitTwice(steps)));
 			Assert.Equal(new[] { "first", "second" }, steps);
-			Assert.Equal(2, await task);
 		}
 
 		[Fact]

@@ -16,6 +16,7 @@ namespace ETModel
 		private readonly Dictionary<Type, List<IObjectSystem>> m_Systems = new Dictionary<Type, List<IObjectSystem>>();
 		private readonly Dictionary<long, Component> m_Components = new Dictionary<long, Component>();
 		private readonly Dictionary<int, List<Delegate>> m_Events = new Dictionary<int, List<Delegate>>();
+		private readonly Dictionary<Type, List<IAsyncEvent>> m_AsyncEvents = new Dictionary<Type, List<IAsyncEvent>>();
 
 		public IReadOnlyList<Type> Types => m_Types;
 
@@ -29,6 +30,15 @@ namespace ETModel
 			foreach (Type type in assembly.GetTypes())
 			{
 				m_Types.Add(type);
+				if (!type.IsAbstract && type.GetCustomAttribute<AsyncEventAttribute>(false) != null)
+				{
+					IAsyncEvent handler = (IAsyncEvent)Activator.CreateInstance(type);
+					if (!m_AsyncEvents.TryGetValue(handler.GetEventType(), out List<IAsyncEvent> handlers))
+					{
+						m_AsyncEvents.Add(handler.GetEventType(), handlers = new List<IAsyncEvent>());
+					}
+					handlers.Add(handler);
+				}
 				if (type.IsAbstract || type.GetCustomAttribute<ObjectSystemAttribute>(false) == null)
 				{
 					continue;
@@ -159,6 +169,29 @@ namespace ETModel
 				try
 				{
 					action(a, b);
+				}
+				catch (Exception e)
+				{
+					Log.Error(e);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Runs the [AsyncEvent] handlers of the argument's type one after another; a handler's
+		/// exception is logged and the next one still runs.
+		/// </summary>
+		public async ETTask PublishAsync<T>(T arg)
+		{
+			if (!m_AsyncEvents.TryGetValue(typeof(T), out List<IAsyncEvent> handlers))
+			{
+				return;
+			}
+			foreach (IAsyncEvent handler in handlers)
+			{
+				try
+				{
+					await handler.Handle(arg);
 				}
 				catch (Exception e)
 				{

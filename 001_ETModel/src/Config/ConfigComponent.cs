@@ -38,6 +38,14 @@ namespace ETModel
 		}
 
 		/// <summary>
+		/// A settings file under Config/ (a JSON object).
+		/// </summary>
+		public static DData ReadSetting(string file)
+		{
+			return new DData(File.ReadAllText(Path.Combine(App.ConfigDir, file + ".json")));
+		}
+
+		/// <summary>
 		/// Loads (or loads again) the tables; the categories set their Instance in EndInit.
 		/// </summary>
 		public void Load()

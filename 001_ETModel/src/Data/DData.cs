@@ -13,7 +13,7 @@ namespace ETModel
 	/// The data bag passed everywhere: a string-keyed dictionary with typed reads that convert
 	/// whatever was stored or parsed, and a JSON text form.
 	/// </summary>
-	public class DData : Dictionary<string, object>
+	public partial class DData : Dictionary<string, object>
 	{
 		private static readonly JsonSerializerOptions s_JsonOptions = new JsonSerializerOptions { IncludeFields = true };
 
@@ -168,9 +168,12 @@ namespace ETModel
 			return value is IEnumerable items && !(value is string) && !(value is IDictionary) ? items.Cast<object>() : null;
 		}
 
-		public int[] QueryIntArray(string key)
+		/// <summary>
+		/// The values under the key; when it is absent, null, or an empty array with create.
+		/// </summary>
+		public int[] QueryIntArray(string key, bool create = false)
 		{
-			return Items(Query(key))?.Select(v => Convert.ToInt32(v, CultureInfo.InvariantCulture)).ToArray();
+			return Items(Query(key))?.Select(v => Convert.ToInt32(v, CultureInfo.InvariantCulture)).ToArray() ?? (create ? new int[0] : null);
 		}
 
 		public long[] QueryLongArray(string key)
@@ -316,6 +319,15 @@ namespace ETModel
 			}
 		}
 
+		/// <summary>
+		/// Arrays of objects come back as DData[], other arrays as object[].
+		/// </summary>
+		private static object ToArray(IEnumerable<object> values)
+		{
+			object[] items = values.ToArray();
+			return items.Length > 0 && items.All(i => i is DData) ? items.Cast<DData>().ToArray() : items;
+		}
+
 		private static void ReadObject(JsonElement element, DData data)
 		{
 			foreach (JsonProperty property in element.EnumerateObject())
@@ -337,8 +349,7 @@ namespace ETModel
 					ReadObject(element, data);
 					return data;
 				case JsonValueKind.Array:
-					object[] items = element.EnumerateArray().Select(Read).ToArray();
-					return items.Length > 0 && items.All(i => i is DData) ? items.Cast<DData>().ToArray() : items;
+					return ToArray(element.EnumerateArray().Select(Read));
 				case JsonValueKind.String:
 					return element.GetString();
 				case JsonValueKind.Number:

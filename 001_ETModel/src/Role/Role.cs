@@ -1,12 +1,58 @@
 namespace ETModel
 {
 	/// <summary>
-	/// A player's saved role: its document and the records built on it.
+	/// A player's saved role: its document and the records built on it, each under its DataKey.
 	/// </summary>
 	public class Role : DDomain
 	{
-		public Role(DData db) : base(db)
+		public long Guid { get; }
+
+		public string Account { get; }
+
+		/// <summary>The player while the role is online, else null.</summary>
+		public Player Player { get; set; }
+
+		public PlayerProfile Profile { get; }
+		public ItemBag Bag { get; }
+		public ResonanceInfo ResonanceInfo { get; }
+		public DailyData Daily { get; }
+		public DailyRecordData DailyRecord { get; }
+		public DiamondAdventure DiamondAdventure { get; }
+		public DiceMapInfo DiceMapInfo { get; }
+		public DrawInfo DrawInfo { get; }
+		public EngineTalentInfo EngineTalentInfo { get; }
+		public EngramForgeInfo EngramForgeInfo { get; }
+		public ExploreInfo ExploreInfo { get; }
+
+		public Role(long guid, string account, DData db) : base(db)
 		{
+			Guid = guid;
+			Account = account;
+			Profile = new PlayerProfile(this, Record("profile"));
+			Bag = new ItemBag(this, Record("bag"));
+			ResonanceInfo = new ResonanceInfo(this, Record("resonance"));
+			Daily = new DailyData(this, Record("daily"));
+			DailyRecord = new DailyRecordData(this, Record("recordd"));
+			DiamondAdventure = new DiamondAdventure(this, Record("diamonad"));
+			DiceMapInfo = new DiceMapInfo(this, Record("dice"));
+			DrawInfo = new DrawInfo(this, Record("draw"));
+			EngineTalentInfo = new EngineTalentInfo(this, Record("enginetalent"));
+			EngramForgeInfo = new EngramForgeInfo(this, Record("efinfo"));
+			ExploreInfo = new ExploreInfo(this, Record("explore"));
+			ClearDirty();
+		}
+
+		private DData Record(string dataKey)
+		{
+			return DB.QueryData(dataKey) ?? new DData();
+		}
+
+		/// <summary>
+		/// Pushes a message to the client while the role is online.
+		/// </summary>
+		public void SendMessage(int msgId, DData data)
+		{
+			Player?.Session?.Send(new G2C_Push { MsgId = msgId, Data = data.ToProtoBytes() });
 		}
 	}
 }

@@ -1,0 +1,11 @@
+using System;
+
+namespace ETModel
+{
+	public interface IAsyncEvent
+	{
+		Type GetEventType();
+
+		ETTask Handle(object arg);
+	}
+}

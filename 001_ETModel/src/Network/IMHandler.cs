@@ -1,0 +1,11 @@
+using System;
+
+namespace ETModel
+{
+	public interface IMHandler
+	{
+		Type GetMessageType();
+
+		void Handle(Session session, int rpcId, object message);
+	}
+}

@@ -1,0 +1,49 @@
+namespace ETModel
+{
+	/// <summary>
+	/// A role that is online: its role, and the session its client is on.
+	/// </summary>
+	public class Player : Component
+	{
+		/// <summary>The profile level from which resonance is open.</summary>
+		public const int ResonanceUnlockLevel = 30;
+
+		public Role Role { get; set; }
+
+		public Session Session { get; set; }
+
+		public string Account => Role.Account;
+
+		public PlayerProfile Profile => Role.Profile;
+
+		public int Level => Profile.Level;
+
+		public EngineTalentInfo EngineTalentInfo => Role.EngineTalentInfo;
+
+		public EngramForgeInfo EngramForgeInfo => Role.EngramForgeInfo;
+
+		public ResonanceInfo ResonanceInfo => Role.ResonanceInfo;
+
+		public bool IsUnlockResonance()
+		{
+			return Level >= ResonanceUnlockLevel;
+		}
+
+		/// <summary>
+		/// Gives so many of an item; the source is logged.
+		/// </summary>
+		public void GiveBonus(int classId, int amount, string from)
+		{
+			Role.Bag.Add(classId, amount);
+			Log.Info($"role {Role.Guid} gets {amount} x {classId} from {from}");
+		}
+
+		/// <summary>
+		/// Pushes a message of a type with one value to the client.
+		/// </summary>
+		public void AddExtraMessage(int type, long value)
+		{
+			Role.SendMessage(type, new DData("value", value));
+		}
+	}
+}

@@ -1,0 +1,49 @@
+namespace ETModel
+{
+	/// <summary>
+	/// Numbered counters of bitsPerSlot bits each, packed into 64-bit words (see SlotPacker).
+	/// </summary>
+	public class FragmentValue : SlotPacker
+	{
+		public FragmentValue(string fieldKey, int bitsPerSlot) : base(fieldKey, bitsPerSlot, 64)
+		{
+		}
+
+		public long Get(IRoleObject owner, int no)
+		{
+			return Read(owner, no);
+		}
+
+		/// <summary>
+		/// Keeps the low bitsPerSlot bits of value.
+		/// </summary>
+		public void Set(IRoleObject owner, int no, long value)
+		{
+			Write(owner, no, value);
+		}
+
+		/// <summary>
+		/// Returns the new value, which wraps past the slot width.
+		/// </summary>
+		public long Add(IRoleObject owner, int no, long delta)
+		{
+			return Change(owner, no, delta);
+		}
+
+		/// <summary>
+		/// Stops at 0.
+		/// </summary>
+		public void Sub(IRoleObject owner, int no, long delta)
+		{
+			Change(owner, no, -delta);
+		}
+
+		/// <summary>
+		/// Sets slots 1..maxNo to 0; later slots keep their values.
+		/// </summary>
+		public void Clear(IRoleObject owner, int maxNo)
+		{
+			ClearTo(owner, maxNo);
+		}
+	}
+}

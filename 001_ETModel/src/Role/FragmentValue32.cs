@@ -1,0 +1,49 @@
+namespace ETModel
+{
+	/// <summary>
+	/// Numbered counters of bitsPerSlot bits each, packed into 32-bit words (see SlotPacker).
+	/// </summary>
+	public class FragmentValue32 : SlotPacker
+	{
+		public FragmentValue32(string fieldKey, int bitsPerSlot) : base(fieldKey, bitsPerSlot, 32)
+		{
+		}
+
+		public int Get(IRoleObject owner, int no)
+		{
+			return (int)Read(owner, no);
+		}
+
+		/// <summary>
+		/// Keeps the low bitsPerSlot bits of value.
+		/// </summary>
+		public void Set(IRoleObject owner, int no, int value)
+		{
+			Write(owner, no, value);
+		}
+
+		/// <summary>
+		/// The sum wraps past the slot width.
+		/// </summary>
+		public void Add(IRoleObject owner, int no, int delta)
+		{
+			Change(owner, no, delta);
+		}
+
+		/// <summary>
+		/// Stops at 0.
+		/// </summary>
+		public void Sub(IRoleObject owner, int no, int delta)
+		{
+			Change(owner, no, -(long)delta);
+		}
+
+		/// <summary>
+		/// Sets every slot to 0.
+		/// </summary>
+		public void Clear(IRoleObject owner)
+		{
+			ClearAll(owner);
+		}
+	}
+}

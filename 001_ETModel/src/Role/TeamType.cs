@@ -1,0 +1,10 @@
+namespace ETModel
+{
+	/// <summary>
+	/// A role's teams. The numbers are saved as keys (EngramForgeInfo), so they must not change.
+	/// </summary>
+	public enum TeamType
+	{
+		None = 0,
+	}
+}

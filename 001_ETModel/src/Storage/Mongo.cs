@@ -1,0 +1,35 @@
+using MongoDB.Driver;
+
+namespace ETModel
+{
+	/// <summary>
+	/// The project's MongoDB databases; behind them the in-memory stand-in for the server.
+	/// </summary>
+	public static class Mongo
+	{
+		private static readonly MemoryMongoServer s_Server = new MemoryMongoServer();
+
+		/// <summary>
+		/// The battle logs.
+		/// </summary>
+		public static MongoDatabase Log { get; } = new MongoDatabase(s_Server, "Log");
+
+		/// <summary>
+		/// The operators' data, such as the dist aliases.
+		/// </summary>
+		public static MongoDatabase Admin { get; } = new MongoDatabase(s_Server, "Admin");
+
+		/// <summary>
+		/// The saved roles.
+		/// </summary>
+		public static MongoDatabase Role { get; } = new MongoDatabase(s_Server, "Role");
+
+		/// <summary>
+		/// The driver's builder of filters on documents of type T.
+		/// </summary>
+		public static FilterDefinitionBuilder<T> Filter<T>()
+		{
+			return Builders<T>.Filter;
+		}
+	}
+}
