@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using ETHotfix;
 using ETModel;
@@ -21,6 +22,11 @@ namespace ETServer
 				e.Cancel = true;
 				Stop();
 			};
+			using PosixSignalRegistration terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context =>
+			{
+				context.Cancel = true;
+				Stop();
+			});
 			try
 			{
 				Start(Options.Parse(args));
