@@ -140,5 +140,37 @@ namespace Tests
 			Assert.Equal(UnitJob.Mage, ThroneConfigCategory.Instance.Get(5002).Job);
 			Assert.Equal(30, ThroneConfigCategory.Instance.Get(5002).DItemNum);
 		}
+
+		[Fact]
+		public void EngramForgeCustom_FindsNodesBySlotAndPoint()
+		{
+			EngramForgeCustomConfigCategory nodes = EngramForgeCustomConfigCategory.Instance;
+			Assert.Equal(3, nodes.GetArrange());
+			Assert.Equal(new[] { 3, 4 }, nodes.GetNodes(2).Select(n => n.Id));
+			Assert.Null(nodes.GetNodes(3));
+			Assert.Equal(2, nodes.GetSlotIndex(nodes.Get(4)));
+			Assert.Equal(0, nodes.GetSlotIndex(nodes.Get(3)));
+			Assert.Null(nodes.GetSlotNode(3));
+			Assert.Equal(3, nodes.GetPointNode(3).Id);
+			Assert.Null(nodes.GetPointNode(9));
+			Assert.Null(nodes.GetPointNode(0));
+		}
+
+		[Fact]
+		public void EngramForgeCustom_ChecksPointsAgainstTheRolesLevels()
+		{
+			EngramForgeCustomConfigCategory nodes = EngramForgeCustomConfigCategory.Instance;
+			EngramForgeInfo info = new Role(1, "acc", new DData()).EngramForgeInfo;
+			Assert.True(nodes.IsPointActive(info, 1));
+			Assert.False(nodes.CheckPointsActive(info, new[] { 1, 3 }));
+			Assert.True(nodes.CheckPointsActive(info, new int[0]));
+			Assert.True(nodes.CheckAnyPointMaxLevel(info, null));
+			info.SetCustomLevel(3, 5);
+			info.SetCustomLevel(4, 1);
+			Assert.True(nodes.CheckPointsMaxLevel(info, new[] { 3, 4 }));
+			Assert.True(nodes.IsSlotActive(info, 2));
+			Assert.Equal(5 * 2 + 1 * 1, nodes.GetUsedCoreCount(info));
+			Assert.Equal(new[] { 5, 10 }, nodes.Get(3).GetAttrInfos(7).Select(a => a.Value.int_value));
+		}
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 using MongoDB.Bson;
 using Xunit;
@@ -99,6 +101,45 @@ namespace Tests
 			DData back = DData.FromProtoBytes(reentered.Data);
 			Assert.Equal(500, back.QueryData("profile").QueryInt("ev"));
 			Assert.Equal(2, back.QueryData("bag").QueryInt("1453"));
+		}
+
+		[Fact]
+		public void EngineTalentCommands_ChangeTheRecord_PushTheRefresh_AndPersist()
+		{
+			TestServer.Run(async () =>
+			{
+				RoleDocument seed = new RoleDocument { Id = 778, Account = "talent", Data = BsonDocument.Parse("{ bag: { '1052': 25 } }") };
+				await Mongo.Role.ReplaceAsync<RoleDocument>(d => d.Id == 778, seed, true);
+				return 0;
+			});
+
+			(TestClient client, G2C_EnterGame _) = Enter("talent", false);
+			using (client)
+			{
+				Assert.Equal(0, Command(client, 8980, new DData("id", 1)).QueryInt("code"));
+				Assert.Contains(client.Pushes, p => p.MsgId == 11 && DData.FromProtoBytes(p.Data).QueryLong("value") == 40);
+				Assert.Equal("EngineTalent_NoFrontLevel", Command(client, 8980, new DData("id", 2)).QueryString("msg"));
+				Assert.Equal("NotEnough_Item", Command(client, 8980, new DData("id", 1)).QueryString("msg"));
+				Assert.Equal(0, Command(client, 8981, new DData("id", 1)).QueryInt("code"));
+				Assert.Equal("Collection_Attr_Actived", Command(client, 8981, new DData("id", 1)).QueryString("msg"));
+				List<AttrInfo> attrs = TestServer.Run(async () =>
+				{
+					await ETTask.CompletedTask;
+					return SingleComponent<PlayerComponent>.Instance.Players["talent"].Role.CultivateData.EngineTalentAttrs;
+				});
+				Assert.Equal(new[] { ("HeroHp", 100), ("HeroHp", 120) }, attrs.Select(a => (a.Attr, a.Value.int_value)));
+			}
+
+			(TestClient second, G2C_EnterGame reentered) = Enter("talent", true);
+			using (second)
+			{
+				Role role = new Role(778, "talent", DData.FromProtoBytes(reentered.Data));
+				Assert.Equal((1, 1), (role.EngineTalentInfo.Level, role.EngineTalentInfo.GetLevel(1)));
+				Assert.True(role.EngineTalentInfo.CheckEngineTalentBonus(1));
+				Assert.Equal(15, role.Bag.GetNum(1052));
+				Assert.Equal(0, Command(second, 8982, new DData()).QueryInt("code"));
+				Assert.Equal("Data_Error", Command(second, 8982, new DData()).QueryString("msg"));
+			}
 		}
 
 		[Fact]

@@ -29,6 +29,28 @@ namespace ETModel
 			return Level >= ResonanceUnlockLevel;
 		}
 
+		public int GetItemNum(int classId)
+		{
+			return Role.Bag.GetNum(classId);
+		}
+
+		/// <summary>
+		/// Whether the role has at least so many of an item.
+		/// </summary>
+		public bool CheckCost(int classId, int amount)
+		{
+			return GetItemNum(classId) >= amount;
+		}
+
+		/// <summary>
+		/// Takes so many of an item; the use is logged.
+		/// </summary>
+		public void CostItem(int classId, int amount, string from)
+		{
+			Role.Bag.Add(classId, -amount);
+			Log.Info($"role {Role.Guid} spends {amount} x {classId} on {from}");
+		}
+
 		/// <summary>
 		/// Gives so many of an item; the source is logged.
 		/// </summary>

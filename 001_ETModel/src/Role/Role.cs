@@ -24,6 +24,9 @@ namespace ETModel
 		public EngramForgeInfo EngramForgeInfo { get; }
 		public ExploreInfo ExploreInfo { get; }
 
+		/// <summary>The attributes the role's cultivation grants, worked out again on each change.</summary>
+		public CultivateData CultivateData { get; }
+
 		public Role(long guid, string account, DData db) : base(db)
 		{
 			Guid = guid;
@@ -39,6 +42,7 @@ namespace ETModel
 			EngineTalentInfo = new EngineTalentInfo(this, Record("enginetalent"));
 			EngramForgeInfo = new EngramForgeInfo(this, Record("efinfo"));
 			ExploreInfo = new ExploreInfo(this, Record("explore"));
+			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
 		}
 

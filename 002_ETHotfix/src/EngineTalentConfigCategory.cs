@@ -1,0 +1,20 @@
+using System;
+using ETModel;
+
+namespace ETHotfix
+{
+	[Config(-1073741568)]
+	public class EngineTalentConfigCategory : ACategory<EngineTalentConfig>
+	{
+		public static EngineTalentConfigCategory Instance;
+
+		public override Type ConfigType => typeof(EngineTalentConfig);
+		public override string ConfigFile => "EngineTalentConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+}
