@@ -15,7 +15,7 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// Keeps the low bitsPerSlot bits of value.
+		/// Holds value within the slot: 0 below, the largest value past its width.
 		/// </summary>
 		public void Set(IRoleObject owner, int no, long value)
 		{
@@ -23,7 +23,7 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// Returns the new value, which wraps past the slot width.
+		/// Returns the new value, which stops at the slot's largest value.
 		/// </summary>
 		public long Add(IRoleObject owner, int no, long delta)
 		{

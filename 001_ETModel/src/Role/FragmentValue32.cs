@@ -15,7 +15,7 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// Keeps the low bitsPerSlot bits of value.
+		/// Holds value within the slot: 0 below, the largest value past its width.
 		/// </summary>
 		public void Set(IRoleObject owner, int no, int value)
 		{
@@ -23,7 +23,7 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// The sum wraps past the slot width.
+		/// The sum stops at the slot's largest value.
 		/// </summary>
 		public void Add(IRoleObject owner, int no, int delta)
 		{
