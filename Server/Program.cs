@@ -13,8 +13,6 @@ namespace ETServer
 	/// </summary>
 	public static class Program
 	{
-		private static volatile bool s_Stopping;
-
 		public static int Main(string[] args)
 		{
 			Console.CancelKeyPress += (sender, e) =>
@@ -57,6 +55,8 @@ namespace ETServer
 			scene.AddComponent<ConfigComponent>();
 			scene.AddComponent<MessageDispatcherComponent>();
 			scene.AddComponent<NetInnerComponent>().Listen(IPEndPoint.Parse(App.Config.InnerAddress));
+			scene.AddComponent<ServerStateComponent>();
+			scene.AddComponent<AdminApiComponent>();
 			if (AppTypeHelper.Is(App.AppType, AppType.Login | AppType.GameServer))
 			{
 				scene.AddComponent<NetOuterComponent>().Listen(IPEndPoint.Parse(App.Config.OuterAddress));
@@ -64,7 +64,6 @@ namespace ETServer
 			if (AppTypeHelper.Is(App.AppType, AppType.Login))
 			{
 				scene.AddComponent<WhiteListComponent>();
-				scene.AddComponent<ServerStateComponent>();
 				scene.AddComponent<VersionComponent>();
 				scene.AddComponent<LoginServerComponent>();
 			}
@@ -75,6 +74,16 @@ namespace ETServer
 				scene.AddComponent<RoleCommandComponent>();
 				scene.AddComponent<MailComponent>();
 			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Monitor | AppType.GameServer | AppType.DistServer))
+			{
+				scene.AddComponent<DistAliasComponent>();
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Monitor))
+			{
+				scene.AddComponent<AdminServerComponent>();
+				scene.AddComponent<WebAdminComponent>();
+				scene.AddComponent<HttpComponent>().Listen(App.Config.HttpAddress);
+			}
 			Log.Info($"server {App.AppId} ({App.AppType}) runs");
 		}
 
@@ -84,7 +93,7 @@ namespace ETServer
 		public static void Loop()
 		{
 			SynchronizationContext.SetSynchronizationContext(ThreadSynchronizationContext.Instance);
-			while (!s_Stopping)
+			while (!Game.IsStopping)
 			{
 				ThreadSynchronizationContext.Instance.Update();
 				Game.EventSystem.Update();
@@ -97,7 +106,7 @@ namespace ETServer
 		/// </summary>
 		public static void Stop()
 		{
-			s_Stopping = true;
+			Game.Stop();
 		}
 	}
 }

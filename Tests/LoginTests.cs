@@ -15,7 +15,7 @@ namespace Tests
 			TestServer.Start();
 		}
 
-		private static L2C_Login LoginAs(string account, string version = "1.0.0", string localIp = null, bool reconnect = false)
+		internal static L2C_Login LoginAs(string account, string version = "1.0.0", string localIp = null, bool reconnect = false)
 		{
 			using (TestClient client = new TestClient(Login, localIp))
 			{
@@ -24,7 +24,7 @@ namespace Tests
 			}
 		}
 
-		private static void SetState(int state)
+		internal static void SetState(int state)
 		{
 			TestServer.Run(async () =>
 			{
@@ -59,14 +59,14 @@ namespace Tests
 			Assert.NotEqual(0, ok.Key);
 		}
 
-		private static (TestClient client, G2C_EnterGame answer) Enter(string account, bool reconnect)
+		internal static (TestClient client, G2C_EnterGame answer) Enter(string account, bool reconnect)
 		{
 			L2C_Login login = LoginAs(account, reconnect: reconnect);
 			TestClient client = new TestClient(login.Address);
 			return (client, client.Call<G2C_EnterGame>(new C2G_EnterGame { Account = account, Key = login.Key }));
 		}
 
-		private static DData Command(TestClient client, int msgId, DData args)
+		internal static DData Command(TestClient client, int msgId, DData args)
 		{
 			G2C_RoleCommand answer = client.Call<G2C_RoleCommand>(new C2G_RoleCommand { MsgId = msgId, Args = args.ToProtoBytes() });
 			Assert.Equal((0, msgId), (answer.Error, answer.MsgId));

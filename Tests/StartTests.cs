@@ -14,34 +14,8 @@ namespace Tests
 		[Fact]
 		public void ServerProcess_LoadsTables_Runs_AndStopsOnCtrlC()
 		{
-			// A copy of Config/ on other ports, so this process and the test server both listen.
-			string root = Directory.CreateTempSubdirectory().FullName;
-			foreach (string file in Directory.GetFiles(App.ConfigDir, "*.json", SearchOption.AllDirectories))
+			using (Process process = TestServer.StartProcess(out List<string> lines))
 			{
-				string copy = Path.Combine(root, "Config", Path.GetRelativePath(App.ConfigDir, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
-			string start = Path.Combine(root, "Config", "StartConfig.json");
-			File.WriteAllText(start, File.ReadAllText(start).Replace(":20001", ":20901").Replace(":10001", ":10901").Replace(":8080", ":8980"));
-			string dll = typeof(ETServer.Program).Assembly.Location;
-			ProcessStartInfo info = new ProcessStartInfo("dotnet", $"\"{dll}\" --AppId 1")
-			{
-				RedirectStandardOutput = true,
-				WorkingDirectory = root,
-			};
-			using (Process process = Process.Start(info))
-			{
-				List<string> lines = new List<string>();
-				string line;
-				while ((line = process.StandardOutput.ReadLine()) != null)
-				{
-					lines.Add(line);
-					if (line.Contains("runs"))
-					{
-						break;
-					}
-				}
 				Assert.Contains(lines, l => l.Contains("config Throne/ThroneLevelConfig: 6 rows"));
 				Process.Start("kill", $"-INT {process.Id}").WaitForExit();
 				string rest = process.StandardOutput.ReadToEnd();

@@ -32,20 +32,43 @@ namespace Tests
 			m_Client.GetStream().Write(frame, 0, frame.Length);
 			while (true)
 			{
-				byte[] length = new byte[4];
-				m_Client.GetStream().ReadExactly(length, 0, 4);
-				byte[] body = new byte[BinaryPrimitives.ReadInt32LittleEndian(length)];
-				m_Client.GetStream().ReadExactly(body, 0, body.Length);
-				(ushort _, int id, object message) = MessageCodec.Decode(body);
-				if (message is G2C_Push push)
-				{
-					Pushes.Add(push);
-				}
-				else if (id == rpcId)
+				(int id, object message) = Read();
+				if (id == rpcId && !(message is G2C_Push))
 				{
 					return (T)message;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The data of the next push of the msg id, reading what comes until it does.
+		/// </summary>
+		public DData WaitPush(int msgId)
+		{
+			while (true)
+			{
+				G2C_Push push = Pushes.Find(p => p.MsgId == msgId);
+				if (push != null)
+				{
+					Pushes.Remove(push);
+					return DData.FromProtoBytes(push.Data);
+				}
+				Read();
+			}
+		}
+
+		private (int id, object message) Read()
+		{
+			byte[] length = new byte[4];
+			m_Client.GetStream().ReadExactly(length, 0, 4);
+			byte[] body = new byte[BinaryPrimitives.ReadInt32LittleEndian(length)];
+			m_Client.GetStream().ReadExactly(body, 0, body.Length);
+			(ushort _, int id, object message) = MessageCodec.Decode(body);
+			if (message is G2C_Push push)
+			{
+				Pushes.Add(push);
+			}
+			return (id, message);
 		}
 
 		public void Dispose()

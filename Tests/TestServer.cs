@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using ETModel;
@@ -29,6 +32,40 @@ namespace Tests
 				new Thread(ETServer.Program.Loop) { IsBackground = true }.Start();
 				s_Started = true;
 			}
+		}
+
+		/// <summary>
+		/// Starts the server as its own process (dotnet Server.dll --AppId 1) on a copy of
+		/// Config/ whose ports are moved by 900 (HTTP on 8980), and returns once it runs.
+		/// </summary>
+		public static Process StartProcess(out List<string> lines)
+		{
+			string root = Directory.CreateTempSubdirectory().FullName;
+			foreach (string file in Directory.GetFiles(App.ConfigDir, "*.json", SearchOption.AllDirectories))
+			{
+				string copy = Path.Combine(root, "Config", Path.GetRelativePath(App.ConfigDir, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(copy));
+				File.Copy(file, copy);
+			}
+			string start = Path.Combine(root, "Config", "StartConfig.json");
+			File.WriteAllText(start, File.ReadAllText(start).Replace(":20001", ":20901").Replace(":10001", ":10901").Replace(":8080", ":8980"));
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", $"\"{typeof(ETServer.Program).Assembly.Location}\" --AppId 1")
+			{
+				RedirectStandardOutput = true,
+				WorkingDirectory = root,
+			};
+			Process process = Process.Start(info);
+			lines = new List<string>();
+			string line;
+			while ((line = process.StandardOutput.ReadLine()) != null)
+			{
+				lines.Add(line);
+				if (line.Contains("runs"))
+				{
+					break;
+				}
+			}
+			return process;
 		}
 
 		public static T Run<T>(Func<ETTask<T>> action)

@@ -52,7 +52,8 @@ namespace ETHotfix
             {
                 SendOper(item, operArgs, task, result, count).Coroutine();
             }
-            await task;
+            if (count > 0)
+                await task;
             return result.ToString();
         }
 

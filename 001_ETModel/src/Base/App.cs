@@ -54,6 +54,7 @@ namespace ETModel
 			List<StartConfig> configs = JsonSerializer.Deserialize<List<StartConfig>>(File.ReadAllText(Path.Combine(ConfigDir, "StartConfig.json")), json);
 			StartConfig config = configs.FirstOrDefault(c => c.AppId == options.AppId)
 					?? throw new ArgumentException($"AppId {options.AppId} is not in StartConfig.json");
+			config.ManagerServer = new ManagerServerConfig(configs);
 			Options = options;
 			StartConfigs = configs;
 			Config = config;

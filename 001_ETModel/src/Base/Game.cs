@@ -8,5 +8,13 @@ namespace ETModel
 		/// The root that holds the components of this process's roles.
 		/// </summary>
 		public static Entity Scene { get; } = new Entity();
+
+		/// <summary>Set when the process is to end; the main loop then stops.</summary>
+		public static bool IsStopping { get; private set; }
+
+		public static void Stop()
+		{
+			IsStopping = true;
+		}
 	}
 }

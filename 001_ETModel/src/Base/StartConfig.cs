@@ -1,3 +1,5 @@
+using System.Text.Json.Serialization;
+
 namespace ETModel
 {
 	/// <summary>
@@ -19,5 +21,9 @@ namespace ETModel
 
 		/// <summary>The HTTP prefix this one listens on, e.g. http://127.0.0.1:8080/.</summary>
 		public string HttpAddress { get; set; }
+
+		/// <summary>Every server of the zone (not read from the entry).</summary>
+		[JsonIgnore]
+		public ManagerServerConfig ManagerServer { get; set; }
 	}
 }

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 
 namespace ETModel
 {
 	/// <summary>
 	/// Numbered commands between servers: Send asks the server at an inner address and waits for
-	/// its answer; each process registers the commands it serves.
+	/// its answer, or answers {"code": 1, "msg": why} itself when the server cannot be reached
+	/// or serves no such command; each process registers the commands it serves.
 	/// </summary>
 	public static class InnerCommand
 	{
@@ -19,13 +23,37 @@ namespace ETModel
 
 		public static async ETTask<DData> Send(IPEndPoint address, int cmd, DData args)
 		{
-			InnerCommandRequest request = new InnerCommandRequest { Cmd = cmd, Args = args.ToProtoBytes() };
-			InnerCommandResponse response = await NetInnerComponent.Instance.Get(address).Call<InnerCommandResponse>(request);
+			InnerCommandResponse response;
+			try
+			{
+				InnerCommandRequest request = new InnerCommandRequest { Cmd = cmd, Args = args.ToProtoBytes() };
+				response = await NetInnerComponent.Instance.Get(address).Call<InnerCommandResponse>(request);
+			}
+			catch (Exception e) when (e is SocketException || e is IOException)
+			{
+				response = new InnerCommandResponse { Error = 1, Message = e.Message };
+			}
 			if (response.Error != 0)
 			{
-				throw new Exception($"inner command {cmd} to {address}: {response.Message}");
+				Log.Warning($"inner command {cmd} to {address}: {response.Message}");
+				return new DData("code", response.Error, "msg", response.Message);
 			}
 			return DData.FromProtoBytes(response.Data);
+		}
+
+		/// <summary>
+		/// Sends to the first server of StartConfig that plays the role.
+		/// </summary>
+		public static ETTask<DData> Send(AppType appType, int cmd, DData args)
+		{
+			AServerConfig server = App.Config.ManagerServer.GetServers(appType).FirstOrDefault();
+			if (server == null)
+			{
+				ETTask<DData> task = ETTask<DData>.Create(true);
+				task.SetResult(new DData("code", 1, "msg", $"no {appType} server"));
+				return task;
+			}
+			return Send(server.InnerIPPort, cmd, args);
 		}
 
 		/// <summary>

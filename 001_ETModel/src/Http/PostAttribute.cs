@@ -1,0 +1,9 @@
+namespace ETModel
+{
+	public class PostAttribute : HttpRouteAttribute
+	{
+		public PostAttribute(string path) : base("POST", path)
+		{
+		}
+	}
+}
