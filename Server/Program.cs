@@ -27,6 +27,7 @@ namespace ETServer
 			});
 			try
 			{
+				Mongo.Open(ConfigComponent.ReadSetting("Mongo").QueryString("DataDir"));
 				Start(Options.Parse(args));
 			}
 			catch (Exception e)

@@ -15,7 +15,7 @@ namespace Tests
 			TestServer.Start();
 		}
 
-		private static DData Get(string url, string token = null)
+		internal static DData Get(string url, string token = null)
 		{
 			using (HttpClient http = new HttpClient())
 			{
@@ -28,7 +28,7 @@ namespace Tests
 			}
 		}
 
-		private static string Token(string admin = Admin)
+		internal static string Token(string admin = Admin)
 		{
 			return Get(admin + "login?account=admin&password=admin-password").QueryString("token");
 		}

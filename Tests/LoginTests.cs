@@ -15,9 +15,9 @@ namespace Tests
 			TestServer.Start();
 		}
 
-		internal static L2C_Login LoginAs(string account, string version = "1.0.0", string localIp = null, bool reconnect = false)
+		internal static L2C_Login LoginAs(string account, string version = "1.0.0", string localIp = null, bool reconnect = false, string login = Login)
 		{
-			using (TestClient client = new TestClient(Login, localIp))
+			using (TestClient client = new TestClient(login, localIp))
 			{
 				C2L_Login request = new C2L_Login { Account = account, Version = version, Client = "pc", DistId = 1, Reconnect = reconnect, Data = new DData("device", "test").ToProtoBytes() };
 				return client.Call<L2C_Login>(request);
@@ -59,9 +59,9 @@ namespace Tests
 			Assert.NotEqual(0, ok.Key);
 		}
 
-		internal static (TestClient client, G2C_EnterGame answer) Enter(string account, bool reconnect)
+		internal static (TestClient client, G2C_EnterGame answer) Enter(string account, bool reconnect, string address = Login)
 		{
-			L2C_Login login = LoginAs(account, reconnect: reconnect);
+			L2C_Login login = LoginAs(account, reconnect: reconnect, login: address);
 			TestClient client = new TestClient(login.Address);
 			return (client, client.Call<G2C_EnterGame>(new C2G_EnterGame { Account = account, Key = login.Key }));
 		}

@@ -28,6 +28,7 @@ namespace Tests
 				{
 					return;
 				}
+				Mongo.Open(Directory.CreateTempSubdirectory().FullName);
 				ETServer.Program.Start(new Options { AppId = 1 });
 				new Thread(ETServer.Program.Loop) { IsBackground = true }.Start();
 				s_Started = true;
@@ -36,16 +37,17 @@ namespace Tests
 
 		/// <summary>
 		/// Starts the server as its own process (dotnet Server.dll --AppId 1) on a copy of
-		/// Config/ whose ports are moved by 900 (HTTP on 8980), and returns once it runs.
+		/// Config/ whose ports are moved by 900 (HTTP on 8980), in root (a new folder if none is
+		/// given, so its Data/ is its own), and returns once it runs.
 		/// </summary>
-		public static Process StartProcess(out List<string> lines)
+		public static Process StartProcess(out List<string> lines, string root = null)
 		{
-			string root = Directory.CreateTempSubdirectory().FullName;
+			root ??= Directory.CreateTempSubdirectory().FullName;
 			foreach (string file in Directory.GetFiles(App.ConfigDir, "*.json", SearchOption.AllDirectories))
 			{
 				string copy = Path.Combine(root, "Config", Path.GetRelativePath(App.ConfigDir, file));
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
+				File.Copy(file, copy, true);
 			}
 			string start = Path.Combine(root, "Config", "StartConfig.json");
 			File.WriteAllText(start, File.ReadAllText(start).Replace(":20001", ":20901").Replace(":10001", ":10901").Replace(":8080", ":8980"));

@@ -1,19 +1,46 @@
 // Stand-in for the MongoDB server: keeps the documents of each database and collection in memory and runs replace, find and delete on them.
+// Opened on a data folder, it keeps each collection in <folder>/<Database>/<Collection>.json (relaxed extended JSON, one array of documents).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using MongoDB.Bson;
+using MongoDB.Bson.IO;
+using MongoDB.Bson.Serialization;
 
 namespace ETModel
 {
 	/// <summary>
 	/// The documents of every database and collection, in memory; one lock guards them all.
 	/// Documents go in and come out as copies, so no caller can change what is stored.
+	/// Once opened on a folder, a collection's file is written after each change.
 	/// </summary>
 	internal class MemoryMongoServer
 	{
 		private readonly object m_Lock = new object();
 		private readonly Dictionary<string, Dictionary<string, List<BsonDocument>>> m_Databases = new Dictionary<string, Dictionary<string, List<BsonDocument>>>();
+		private string m_Folder;
+
+		/// <summary>
+		/// Drops what is in memory and reads every collection file under folder.
+		/// </summary>
+		public void Open(string folder)
+		{
+			lock (m_Lock)
+			{
+				m_Databases.Clear();
+				m_Folder = folder;
+				Directory.CreateDirectory(folder);
+				foreach (string database in Directory.GetDirectories(folder))
+				{
+					foreach (string file in Directory.GetFiles(database, "*.json"))
+					{
+						BsonArray documents = BsonSerializer.Deserialize<BsonArray>(File.ReadAllText(file));
+						GetCollection(Path.GetFileName(database), Path.GetFileNameWithoutExtension(file), true).AddRange(documents.Select(d => d.AsBsonDocument));
+					}
+				}
+			}
+		}
 
 		/// <summary>
 		/// Replaces the first document that matches filter (keeping its _id); with upsert, inserts
@@ -38,6 +65,7 @@ namespace ETModel
 						throw new InvalidOperationException($"The _id of a document in {database}.{collection} cannot be changed");
 					}
 					documents[index] = stored;
+					Write(database, collection, documents);
 					return;
 				}
 				if (!upsert)
@@ -54,6 +82,7 @@ namespace ETModel
 					throw new InvalidOperationException($"Duplicate key _id {stored["_id"]} in {database}.{collection}");
 				}
 				documents.Add(stored);
+				Write(database, collection, documents);
 			}
 		}
 
@@ -104,18 +133,37 @@ namespace ETModel
 				{
 					return 0;
 				}
+				int count = 0;
 				if (many)
 				{
-					return documents.RemoveAll(d => MemoryMongoFilter.Matches(d, filter));
+					count = documents.RemoveAll(d => MemoryMongoFilter.Matches(d, filter));
 				}
-				int index = documents.FindIndex(d => MemoryMongoFilter.Matches(d, filter));
-				if (index < 0)
+				else
 				{
-					return 0;
+					int index = documents.FindIndex(d => MemoryMongoFilter.Matches(d, filter));
+					if (index >= 0)
+					{
+						documents.RemoveAt(index);
+						count = 1;
+					}
 				}
-				documents.RemoveAt(index);
-				return 1;
+				if (count > 0)
+				{
+					Write(database, collection, documents);
+				}
+				return count;
 			}
+		}
+
+		private void Write(string database, string collection, List<BsonDocument> documents)
+		{
+			if (m_Folder == null)
+			{
+				return;
+			}
+			string path = Path.Combine(m_Folder, database, collection + ".json");
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, new BsonArray(documents).ToJson(new JsonWriterSettings { OutputMode = JsonOutputMode.RelaxedExtendedJson, Indent = true }));
 		}
 
 		private List<BsonDocument> GetCollection(string database, string collection, bool create)

@@ -1,13 +1,24 @@
+using System.IO;
 using MongoDB.Driver;
 
 namespace ETModel
 {
 	/// <summary>
-	/// The project's MongoDB databases; behind them the in-memory stand-in for the server.
+	/// The project's MongoDB databases; behind them the stand-in for the server, in memory until
+	/// it is opened on its data folder.
 	/// </summary>
 	public static class Mongo
 	{
 		private static readonly MemoryMongoServer s_Server = new MemoryMongoServer();
+
+		/// <summary>
+		/// Loads the databases kept in folder (a relative one is taken from the folder that holds
+		/// Config/) and keeps them there from now on.
+		/// </summary>
+		public static void Open(string folder)
+		{
+			s_Server.Open(Path.Combine(Path.GetDirectoryName(App.ConfigDir), folder));
+		}
 
 		/// <summary>
 		/// The battle logs.
