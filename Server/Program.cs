@@ -70,6 +70,8 @@ namespace ETServer
 			}
 			if (AppTypeHelper.Is(App.AppType, AppType.GameServer))
 			{
+				scene.AddComponent<GlobalAttrHelper>();
+				scene.AddComponent<ItemHelper>();
 				scene.AddComponent<LoginKeyComponent>();
 				scene.AddComponent<PlayerComponent>();
 				scene.AddComponent<RoleCommandComponent>();

@@ -122,12 +122,7 @@ namespace Tests
 				Assert.Equal("NotEnough_Item", Command(client, 8980, new DData("id", 1)).QueryString("msg"));
 				Assert.Equal(0, Command(client, 8981, new DData("id", 1)).QueryInt("code"));
 				Assert.Equal("Collection_Attr_Actived", Command(client, 8981, new DData("id", 1)).QueryString("msg"));
-				List<AttrInfo> attrs = TestServer.Run(async () =>
-				{
-					await ETTask.CompletedTask;
-					return SingleComponent<PlayerComponent>.Instance.Players["talent"].Role.CultivateData.EngineTalentAttrs;
-				});
-				Assert.Equal(new[] { ("HeroHp", 100), ("HeroHp", 120) }, attrs.Select(a => (a.Attr, a.Value.int_value)));
+				Assert.Equal(220, AttrTests.Group("talent", 40).Get("HeroHp").int_value);
 			}
 
 			(TestClient second, G2C_EnterGame reentered) = Enter("talent", true);

@@ -3,28 +3,69 @@ using ETModel;
 
 namespace ETHotfix
 {
+	/// <summary>
+	/// Works out the role's attribute groups from its records (ExtTeamAttrHelper): 27 the engine
+	/// level, 40 the engine talents, 50 the engram forge battle level, 51 the engram items worn, 52
+	/// the engram custom tree.
+	/// </summary>
 	public static class CultivateDataSystem
 	{
+		public const long EngineTalentAttrType = 40;
+
 		/// <summary>
-		/// Works out the engine talents' attributes again: each node's attributes at its level,
-		/// and the attribute of each activated talent bonus.
+		/// Every group, as when the role enters.
+		/// </summary>
+		public static void RefreshAll(this CultivateData self)
+		{
+			self.RefreshEngineAttr();
+			self.RefreshEngineTalent();
+			self.RefreshEngramForgeAttr();
+			self.RefreshEngramForgeItemAttr();
+			self.RefreshEngramForgeCustomAttr();
+		}
+
+		public static void RefreshEngineAttr(this CultivateData self)
+		{
+			ExtTeamAttrHelper.RefreshEngineAttr(self.Groups, self.Role.Profile.EngineLevel);
+		}
+
+		/// <summary>
+		/// Each node's attributes at its level, and the attribute of each activated talent bonus.
 		/// </summary>
 		public static void RefreshEngineTalent(this CultivateData self)
 		{
 			EngineTalentInfo talents = self.Role.EngineTalentInfo;
-			List<AttrInfo> attrs = new List<AttrInfo>();
+			Dictionary<string, Fix64> attrs = new Dictionary<string, Fix64>();
 			foreach (EngineTalentConfig config in EngineTalentConfigCategory.Instance.Values)
 			{
-				attrs.AddRange(config.GetAttrInfos(talents.GetLevel(config.Id)));
+				foreach (AttrInfo info in config.GetAttrInfos(talents.GetLevel(config.Id)))
+				{
+					attrs[info.Attr] = attrs.GetValueOrDefault(info.Attr) + info.Value;
+				}
 			}
 			foreach (BaseAttrConfig config in EngineTalentAttrConfigCategory.Instance.Values)
 			{
 				if (talents.CheckEngineTalentBonus(config.Id))
 				{
-					attrs.Add(AttrInfo.New(config.Attr, config.Value));
+					attrs[config.Attr] = attrs.GetValueOrDefault(config.Attr) + config.Value;
 				}
 			}
-			self.EngineTalentAttrs = attrs;
+			ExtTeamAttrHelper.RefreshEngineTalent(self.Groups, EngineTalentAttrType, attrs);
+		}
+
+		public static void RefreshEngramForgeAttr(this CultivateData self)
+		{
+			ExtTeamAttrHelper.RefreshEngramForgeAttr(self.Groups, self.Role.EngramForgeInfo.BattleLevel);
+		}
+
+		public static void RefreshEngramForgeItemAttr(this CultivateData self)
+		{
+			ExtTeamAttrHelper.RefreshEngramForgeItemAttr(self.Groups, EngramForgeInfoExtension.GetEquipDatas(self.Role.EngramForgeInfo));
+		}
+
+		public static void RefreshEngramForgeCustomAttr(this CultivateData self)
+		{
+			ExtTeamAttrHelper.RefreshEngramForgeCustomAttr(self.Groups, self.Role.EngramForgeInfo.DB);
 		}
 	}
 }

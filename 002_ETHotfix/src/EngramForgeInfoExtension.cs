@@ -468,7 +468,7 @@ namespace ETHotfix
                    ?? EngramForgeLevelConfigCategory.Instance.Get(forgeLevel);
         }
 
-        public static string[] GetEngramForgeAttrPool(int quality)
+        public static string[] GetEngramForgeAttrPool(this int quality)
         {
             switch (quality)
             {

@@ -690,7 +690,7 @@ namespace ETHotfix
                                 // Entry configs are keyed by the stored level plus one, so a
                                 // stored 0 reads config 1.
                                 var entryCfg = EngramForgeEntryConfigCategory.Instance.Get((level+1));
-                                var entry = entryCfg?.QueryFix64Array(k);
+                                var entry = entryCfg?.QueryFix64ArrayS(k);
                                 if (entry == null || lv <= 0 || lv > entry.Length) continue;
                                 var isInt = SingleComponent<GlobalAttrHelper>.Instance.GetAttrIsInt(k);
                                 // The value is picked by item level, not entry level; for example,
@@ -720,7 +720,7 @@ namespace ETHotfix
                 // positive level falls back to Value1. Slot configs are skipped.
                 foreach (EngramForgeCustomConfig config in EngramForgeCustomConfigCategory.Instance.Values)
                 {
-                    int v = EngramForgeInfo.CustomLevelValue.Get(data, config.Id);
+                    int v = (int)EngramForgeInfo.CustomLevelValue.Get(data, config.Id);
                     if(v > 0 && !config.isSlot)
                     {
                         Fix64[] value = config.Value1;

@@ -24,6 +24,14 @@ namespace ETModel
 		}
 
 		/// <summary>
+		/// True with the probability, drawn in steps of 1/precision.
+		/// </summary>
+		public bool True(float probability, int precision)
+		{
+			return Next(precision) < probability * precision;
+		}
+
+		/// <summary>
 		/// An index picked with the values as weights; -1 when no weight is positive.
 		/// </summary>
 		public int Select(IList<int> weights)

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace ETModel
 {
 	/// <summary>
@@ -10,7 +8,7 @@ namespace ETModel
 	{
 		public Role Role { get; set; }
 
-		/// <summary>What the engine talents grant: the nodes' levels and the activated bonuses.</summary>
-		public List<AttrInfo> EngineTalentAttrs { get; set; } = new List<AttrInfo>();
+		/// <summary>The attribute groups of the role's sources (see ExtTeamAttrHelper).</summary>
+		public AttrGroups Groups { get; } = new AttrGroups();
 	}
 }

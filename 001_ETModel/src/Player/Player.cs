@@ -52,15 +52,6 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// Gives so many of an item; the source is logged.
-		/// </summary>
-		public void GiveBonus(int classId, int amount, string from)
-		{
-			Role.Bag.Add(classId, amount);
-			Log.Info($"role {Role.Guid} gets {amount} x {classId} from {from}");
-		}
-
-		/// <summary>
 		/// Pushes a message of a type with one value to the client.
 		/// </summary>
 		public void AddExtraMessage(int type, long value)

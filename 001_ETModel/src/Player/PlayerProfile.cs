@@ -1,10 +1,12 @@
 namespace ETModel
 {
 	/// <summary>
-	/// The role's profile: its level and its emblem luck.
+	/// The role's profile: its level, its emblem luck, its engine level and the engine crystals taken.
 	/// </summary>
 	public class PlayerProfile : IRoleObject
 	{
+		private static readonly BitFlagValue32 s_EngineCrystal = new BitFlagValue32("egc", 1);
+
 		public override string DataKey => "profile";
 
 		public int Level
@@ -18,6 +20,22 @@ namespace ETModel
 		{
 			get { return GetInt("ev", 0); }
 			set { SetInt("ev", value); }
+		}
+
+		public int EngineLevel
+		{
+			get { return GetInt("egl", 0); }
+			set { SetInt("egl", value); }
+		}
+
+		public bool IsGotEngineCrystal(int level)
+		{
+			return s_EngineCrystal.Check(this, level);
+		}
+
+		public void SetGotEngineCrystal(int level)
+		{
+			s_EngineCrystal.Set(this, level, true);
 		}
 
 		public PlayerProfile(DDomain domain, DData db) : base(domain, db, true, true) { }

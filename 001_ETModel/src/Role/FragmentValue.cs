@@ -14,6 +14,11 @@ namespace ETModel
 			return Read(owner, no);
 		}
 
+		public long Get(DData db, int no)
+		{
+			return Read(db, no);
+		}
+
 		/// <summary>
 		/// Holds value within the slot: 0 below, the largest value past its width.
 		/// </summary>

@@ -52,7 +52,7 @@ namespace ETModel
 		{
 		}
 
-		private void Changed()
+		protected void Changed()
 		{
 			if (m_Track && m_Domain != null)
 			{

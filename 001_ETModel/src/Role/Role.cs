@@ -23,6 +23,11 @@ namespace ETModel
 		public EngineTalentInfo EngineTalentInfo { get; }
 		public EngramForgeInfo EngramForgeInfo { get; }
 		public ExploreInfo ExploreInfo { get; }
+		public TaskRecord TaskRecord { get; }
+		public EngramForgeItemContainer EngramForgeItems { get; }
+
+		/// <summary>What this request has given the role.</summary>
+		public RewardList Rewards { get; } = new RewardList();
 
 		/// <summary>The attributes the role's cultivation grants, worked out again on each change.</summary>
 		public CultivateData CultivateData { get; }
@@ -42,6 +47,8 @@ namespace ETModel
 			EngineTalentInfo = new EngineTalentInfo(this, Record("enginetalent"));
 			EngramForgeInfo = new EngramForgeInfo(this, Record("efinfo"));
 			ExploreInfo = new ExploreInfo(this, Record("explore"));
+			TaskRecord = new TaskRecord(this, Record("task"));
+			EngramForgeItems = new EngramForgeItemContainer(this, Record("efitems"));
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
 		}
@@ -49,6 +56,16 @@ namespace ETModel
 		private DData Record(string dataKey)
 		{
 			return DB.QueryData(dataKey) ?? new DData();
+		}
+
+		public void LogError(string message)
+		{
+			Log.Error($"role {Guid}: {message}");
+		}
+
+		public void AddTaskRecord(TASKTYPE type, int count)
+		{
+			TaskRecord.Add((int)type, count);
 		}
 
 		/// <summary>

@@ -67,7 +67,15 @@ namespace ETModel
 
 		protected long Read(IRoleObject owner, int no)
 		{
-			DData words = owner.GetData(m_FieldKey);
+			return Read(owner.DB, no);
+		}
+
+		/// <summary>
+		/// The slot as a record's data holds it.
+		/// </summary>
+		protected long Read(DData db, int no)
+		{
+			DData words = db.QueryData(m_FieldKey);
 			if (words == null || no < 1)
 			{
 				return 0;

@@ -6,5 +6,6 @@ namespace ETModel
 	public enum TeamType
 	{
 		None = 0,
+		Main = 1,
 	}
 }

@@ -1,0 +1,28 @@
+namespace ETModel
+{
+	/// <summary>The counted deeds the tasks check, by their number.</summary>
+	public enum TASKTYPE
+	{
+		TASK_1100 = 1100,
+	}
+
+	/// <summary>
+	/// The role's task counts, under "task": how often each counted deed was done.
+	/// </summary>
+	public class TaskRecord : IRoleObject
+	{
+		public override string DataKey => "task";
+
+		public int Get(int type)
+		{
+			return GetInt(type.ToString(), 0);
+		}
+
+		public void Add(int type, int count)
+		{
+			SetInt(type.ToString(), Get(type) + count);
+		}
+
+		public TaskRecord(DDomain domain, DData db) : base(domain, db, true, true) { }
+	}
+}

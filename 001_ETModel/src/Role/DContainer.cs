@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+
+namespace ETModel
+{
+	/// <summary>
+	/// A record of instances (items that each have their own fields), each kept under its uid
+	/// (RadixHelper.UID of its instance id). An instance's changes mark the role dirty like the
+	/// record's own.
+	/// </summary>
+	public abstract class DContainer : IRoleObject
+	{
+		private Dictionary<string, IRoleObject> m_Items;
+
+		protected DContainer(DDomain domain, DData db) : base(domain, db, true, true) { }
+
+		protected override void OnCreated()
+		{
+			m_Items = new Dictionary<string, IRoleObject>();
+			foreach (KeyValuePair<string, object> kv in DB)
+			{
+				if (kv.Value is DData data)
+				{
+					m_Items.Add(kv.Key, Create(kv.Key, data));
+				}
+			}
+		}
+
+		/// <summary>
+		/// The instance over its fields.
+		/// </summary>
+		protected abstract IRoleObject Create(string uid, DData data);
+
+		public IEnumerable<IRoleObject> Items => m_Items.Values;
+
+		public bool Contains(string uid)
+		{
+			return m_Items.ContainsKey(uid);
+		}
+
+		/// <summary>
+		/// Adds an instance with these fields under uid; answers it.
+		/// </summary>
+		public object New(string uid, DData data)
+		{
+			IRoleObject item = Create(uid, data);
+			m_Items[uid] = item;
+			Set(uid, data);
+			return item;
+		}
+
+		protected IRoleObject GetItem(string uid)
+		{
+			return m_Items.GetValueOrDefault(uid);
+		}
+
+		public void Remove(string uid)
+		{
+			if (m_Items.Remove(uid))
+			{
+				DB.Remove(uid);
+				Changed();
+			}
+		}
+	}
+}

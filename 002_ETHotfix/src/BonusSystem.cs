@@ -1,0 +1,31 @@
+using ETModel;
+
+namespace ETHotfix
+{
+	/// <summary>
+	/// Gives the role items by their kind: an engram forge item becomes instances (the first with
+	/// the seed as its id), any other item is counted in the bag. The grant is logged.
+	/// </summary>
+	public static class BonusSystem
+	{
+		public static void GiveBonus(this Role role, int classId, int amount, string from, int magicType = 0, long seed = 0)
+		{
+			if (EngramForgeItemConfigCategory.Instance?.Get(classId) != null)
+			{
+				role.AddEngramForge(seed, classId, amount, from, magicType);
+				return;
+			}
+			role.Bag.Add(classId, amount);
+			if (magicType != 1)
+			{
+				role.Rewards.Add(0, classId, amount, magicType);
+			}
+			LogUtil.LogItem(role, classId, 1, amount, from);
+		}
+
+		public static void GiveBonus(this Player player, int classId, int amount, string from, int magicType = 0, long seed = 0)
+		{
+			player.Role.GiveBonus(classId, amount, from, magicType, seed);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using ETModel;
+
+namespace ETHotfix
+{
+	[Config(-1073741568)]
+	public class CollectionSteleMapConfigCategory : MapNodeConfigCategory
+	{
+		public static CollectionSteleMapConfigCategory Instance;
+
+		public override string ConfigFile => "Collection/CollectionSteleMapConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+}

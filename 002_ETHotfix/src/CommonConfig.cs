@@ -1,0 +1,44 @@
+using ETModel;
+
+namespace ETHotfix
+{
+	/// <summary>
+	/// The shared settings of Config/CommonConfig.json; a list is one string of comma-joined
+	/// values. The engram forge item entries: by quality 0-5, the attribute pool, the weight of
+	/// each pool attribute and the weight of each entry level.
+	/// </summary>
+	public static class CommonConfig
+	{
+		private static DData s_Settings;
+
+		private static string[] Strings(string key)
+		{
+			s_Settings ??= ConfigComponent.ReadSetting("CommonConfig");
+			return s_Settings.QueryString(key).Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
+		}
+
+		private static int[] Ints(string key)
+		{
+			return System.Array.ConvertAll(Strings(key), int.Parse);
+		}
+
+		public static string[] EngramForgeItemAttrPool0 => Strings("EngramForgeItemAttrPool0");
+		public static string[] EngramForgeItemAttrPool1 => Strings("EngramForgeItemAttrPool1");
+		public static string[] EngramForgeItemAttrPool2 => Strings("EngramForgeItemAttrPool2");
+		public static string[] EngramForgeItemAttrPool3 => Strings("EngramForgeItemAttrPool3");
+		public static string[] EngramForgeItemAttrPool4 => Strings("EngramForgeItemAttrPool4");
+		public static string[] EngramForgeItemAttrPool5 => Strings("EngramForgeItemAttrPool5");
+		public static int[] EngramForgeItemAttrWeight0 => Ints("EngramForgeItemAttrWeight0");
+		public static int[] EngramForgeItemAttrWeight1 => Ints("EngramForgeItemAttrWeight1");
+		public static int[] EngramForgeItemAttrWeight2 => Ints("EngramForgeItemAttrWeight2");
+		public static int[] EngramForgeItemAttrWeight3 => Ints("EngramForgeItemAttrWeight3");
+		public static int[] EngramForgeItemAttrWeight4 => Ints("EngramForgeItemAttrWeight4");
+		public static int[] EngramForgeItemAttrWeight5 => Ints("EngramForgeItemAttrWeight5");
+		public static int[] EngramForgeItemAttrLevel0 => Ints("EngramForgeItemAttrLevel0");
+		public static int[] EngramForgeItemAttrLevel1 => Ints("EngramForgeItemAttrLevel1");
+		public static int[] EngramForgeItemAttrLevel2 => Ints("EngramForgeItemAttrLevel2");
+		public static int[] EngramForgeItemAttrLevel3 => Ints("EngramForgeItemAttrLevel3");
+		public static int[] EngramForgeItemAttrLevel4 => Ints("EngramForgeItemAttrLevel4");
+		public static int[] EngramForgeItemAttrLevel5 => Ints("EngramForgeItemAttrLevel5");
+	}
+}

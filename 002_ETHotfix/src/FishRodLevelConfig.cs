@@ -1,0 +1,23 @@
+using System;
+using ETModel;
+
+namespace ETHotfix
+{
+	/// <summary>
+	/// The attributes of a fishing rod level.
+	/// </summary>
+	[Config(-1073741568)]
+	public class FishRodLevelConfigCategory : ACategory<MultiAttrConfig>
+	{
+		public static FishRodLevelConfigCategory Instance;
+
+		public override Type ConfigType => typeof(MultiAttrConfig);
+		public override string ConfigFile => "Fish/FishRodLevelConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+}
