@@ -111,5 +111,87 @@ namespace Tests
 				Assert.Equal((2, 4), (custom.Get("HeroHp").int_value, custom.Get("HeroAtk").int_value));
 			}
 		}
+	
+		[Fact]
+		public void CollectionFamily_WritesTheCallersType_CountingConditions()
+		{
+			AttrGroups groups = OnLoop(() =>
+			{
+				AttrGroups g = new Role(1, "c", new DData()).CultivateData.Groups;
+				AttribCfg cfg = AttribCfg.Create();
+				cfg.AttribType = 30;
+				ExtTeamAttrHelper.RefreshCollection(g, cfg, new CollectionEns { ID = 1, IsActive = true, Star = 1, Level = 3 }, require => require.Param + 2);
+				ExtTeamAttrHelper.RefreshCollection(g, cfg, new CollectionEns { ID = 1, IsActive = false, Star = 1, Level = 3 }, null);
+				ExtTeamAttrHelper.RefreshCollection(g, cfg, new CollectionEns { ID = 2, IsActive = true, Star = 1, Level = 3 }, null);
+				ExtTeamAttrHelper.RefreshCollectValue(g, cfg, 7, "HeroRes");
+				ExtTeamAttrHelper.RefreshCollectionStele(g, cfg, 1002003);
+				ExtTeamAttrHelper.RefreshOriginAltar(g, cfg, 2001001);
+				return g;
+			});
+			AttrGroup group = groups.GetGroup(30, false);
+			Assert.Equal(170, group.Get("HeroHp").int_value);
+			Assert.Equal(10, group.Get("HeroAtk").int_value);
+			Assert.Equal((20, 22, 30), (group.Get("HeroDef").int_value, group.Get("HeroRes").int_value, group.Get("HeroInt").int_value));
+			Assert.False(group.Attrs.ContainsKey("Gold"));
+		}
+
+		[Fact]
+		public void DictionaryFamily_ReplacesTheGroup_AndEmptyClearsOnlyWhereItShould()
+		{
+			AttrGroups groups = OnLoop(() =>
+			{
+				AttrGroups g = new Role(1, "d", new DData()).CultivateData.Groups;
+				foreach (long type in new long[] { 60, 61, 62 })
+				{
+					g.GetGroup(type, true).SetAttr("HeroOld", 1);
+				}
+				Dictionary<string, Fix64> attrs = new Dictionary<string, Fix64> { { "HeroHp", 5 } };
+				ExtTeamAttrHelper.RefreshShapeAttr(g, 60, attrs);
+				ExtTeamAttrHelper.RefreshShapeAttr(g, 60, null);
+				ExtTeamAttrHelper.RefreshThroneAttr(g, 61, attrs);
+				ExtTeamAttrHelper.RefreshEngineTalent(g, 62, null);
+				ExtTeamAttrHelper.RefreshDroneAttr(g, 63, attrs);
+				ExtTeamAttrHelper.RefreshFishsAttr(g, 64, attrs);
+				return g;
+			});
+			Assert.Equal(new[] { "HeroHp" }, groups.GetGroup(60, false).Attrs.Keys);
+			Assert.Equal(new[] { "HeroHp" }, groups.GetGroup(61, false).Attrs.Keys);
+			Assert.Null(groups.GetGroup(62, false));
+			Assert.Equal((5, 5), (groups.GetGroup(63, false).Get("HeroHp").int_value, groups.GetGroup(64, false).Get("HeroHp").int_value));
+		}
+
+		[Fact]
+		public void LevelTables_WriteTheirOwnGroups()
+		{
+			AttrGroups groups = OnLoop(() =>
+			{
+				AttrGroups g = new Role(1, "l", new DData()).CultivateData.Groups;
+				ExtTeamAttrHelper.RefreshVipAttr(g, 2);
+				ExtTeamAttrHelper.RefreshBlessAttr(g, 60);
+				ExtTeamAttrHelper.RefreshZodiac(g, 70, UnitJob.Warrior, 1, 1);
+				ExtTeamAttrHelper.RefreshZodiac(g, 71, 1, 1);
+				ExtTeamAttrHelper.RefreshCastlePeakGodAttr(g, 1);
+				ExtTeamAttrHelper.RefreshWorldTreeAttr(g, 1);
+				ExtTeamAttrHelper.RefreshFishingAttr(g, 1, 1);
+				ExtTeamAttrHelper.RefreshFishRodAttr(g, 1, 0);
+				ExtTeamAttrHelper.RefreshTitleLevelAttr(g, 1);
+				ExtTeamAttrHelper.RefreshPartAddtionAttr(g, new DData("1", 1, "2", 1));
+				ExtTeamAttrHelper.RefreshPictureAttr(g, new Dictionary<string, Fix64> { { "HeroHp", Fix64.New(2.5) } });
+				ExtTeamAttrHelper.RefreshEngineAttr(g, 0);
+				return g;
+			});
+			Assert.Equal((200, "0.02"), (groups.GetGroup(13, false).Get("HeroHp").int_value, groups.GetGroup(13, false).Get("HeroG_AtkPercent").ToString()));
+			Assert.Equal((18000, "0.02"), (groups.GetGroup(14, false).Get("Hp").int_value, groups.GetGroup(14, false).Get("G_HpPercent").ToString()));
+			Assert.Equal((100, "0.05"), (groups.GetGroup(70, false).Get("WarriorHp").int_value, groups.GetGroup(70, false).Get("WarriorG_HpPercent").ToString()));
+			Assert.Equal(100, groups.GetGroup(71, false).Get("HeroHp").int_value);
+			Assert.Equal((50, 500), (groups.GetGroup(21, false).Get("HeroAtk").int_value, groups.GetGroup(21, false).Get("HeroHp").int_value));
+			Assert.Equal(new[] { "HeroHp", "HeroAtk" }, groups.GetGroup(38, false).Attrs.Keys);
+			Assert.Equal("120", groups.GetGroup(41, false).Get("HeroHp").ToString());
+			Assert.Equal(50, groups.GetGroup(43, false).Get("HeroAtk").int_value);
+			Assert.Equal((100, "0.05"), (groups.GetGroup(45, false).Get("HeroHp").int_value, groups.GetGroup(45, false).Get("HeroG_HpPercent").ToString()));
+			Assert.Equal(("0.03", "0.01"), (groups.GetGroup(26, false).Get("HeroG_HpPercent").ToString(), groups.GetGroup(26, false).Get("HeroG_AtkPercent").ToString()));
+			Assert.Equal(2, groups.GetGroup(22, false).Get("HeroHp").int_value);
+			Assert.Null(groups.GetGroup(27, false));
+		}
 	}
 }
