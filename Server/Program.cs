@@ -85,6 +85,13 @@ namespace ETServer
 			{
 				scene.AddComponent<AdminServerComponent>();
 				scene.AddComponent<WebAdminComponent>();
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Charge | AppType.GameServer))
+			{
+				scene.AddComponent<StoreComponent>();
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Monitor | AppType.Charge))
+			{
 				scene.AddComponent<HttpComponent>().Listen(App.Config.HttpAddress);
 			}
 			Log.Info($"server {App.AppId} ({App.AppType}) runs");

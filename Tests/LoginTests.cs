@@ -19,7 +19,7 @@ namespace Tests
 		{
 			using (TestClient client = new TestClient(login, localIp))
 			{
-				C2L_Login request = new C2L_Login { Account = account, Version = version, Client = "pc", DistId = 1, Reconnect = reconnect, Data = new DData("device", "test").ToProtoBytes() };
+				C2L_Login request = new C2L_Login { Account = account, Version = version, Client = "pc", DistId = 1, Reconnect = reconnect, Data = new DData("device", "test", "channel", "test").ToProtoBytes() };
 				return client.Call<L2C_Login>(request);
 			}
 		}

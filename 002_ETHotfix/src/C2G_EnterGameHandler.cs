@@ -12,7 +12,7 @@ namespace ETHotfix
 	{
 		protected override async ETTask Run(Session session, C2G_EnterGame request, G2C_EnterGame response, Action reply)
 		{
-			if (!SingleComponent<LoginKeyComponent>.Instance.Take(request.Key, request.Account))
+			if (!SingleComponent<LoginKeyComponent>.Instance.Take(request.Key, request.Account, out GameChannel channel))
 			{
 				response.Error = 2;
 				response.Message = "Login_Key_Error";
@@ -20,6 +20,7 @@ namespace ETHotfix
 				return;
 			}
 			Player player = await SingleComponent<PlayerComponent>.Instance.Enter(request.Account, session);
+			player.ChannelType = channel;
 			await Game.EventSystem.PublishAsync(new AsyncEvent.EnterWorld { Role = player.Role });
 			response.Data = player.Role.DB.ToProtoBytes();
 			reply();

@@ -21,6 +21,7 @@ namespace ETHotfix
 				reply();
 				return;
 			}
+			player.Role.Rewards.Items.Clear();
 			RoleCommand command = SingleComponent<RoleCommandComponent>.Instance.Get(request.MsgId);
 			DData result = command == null
 					? ResponseUtil.CommonError("Unknown_Command", request.MsgId.ToString())

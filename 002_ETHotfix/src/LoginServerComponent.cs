@@ -15,7 +15,7 @@ namespace ETHotfix
 
 		public ETTask Login(string account, int distId, DData data, L2C_Login response, Action reply, Func<bool> isSessionAlive)
 		{
-			return GetKey(account, distId, response, reply, isSessionAlive);
+			return GetKey(account, distId, data, response, reply, isSessionAlive);
 		}
 
 		/// <summary>
@@ -24,10 +24,10 @@ namespace ETHotfix
 		/// </summary>
 		public ETTask Reconnect(string account, int distId, DData data, L2C_Login response, Action reply, Func<bool> isSessionAlive)
 		{
-			return GetKey(account, distId, response, reply, isSessionAlive);
+			return GetKey(account, distId, data, response, reply, isSessionAlive);
 		}
 
-		private async ETTask GetKey(string account, int distId, L2C_Login response, Action reply, Func<bool> isSessionAlive)
+		private async ETTask GetKey(string account, int distId, DData data, L2C_Login response, Action reply, Func<bool> isSessionAlive)
 		{
 			StartConfig game = App.StartConfigs.FirstOrDefault(c => AppTypeHelper.Is(c.AppType, AppType.GameServer) && c.DistId == distId);
 			if (game == null)
@@ -36,7 +36,7 @@ namespace ETHotfix
 				reply();
 				return;
 			}
-			DData back = await InnerCommand.Send(IPEndPoint.Parse(game.InnerAddress), L2G_LOGIN_KEY, new DData("account", account));
+			DData back = await InnerCommand.Send(IPEndPoint.Parse(game.InnerAddress), L2G_LOGIN_KEY, new DData("account", account, "channel", data?.QueryString("channel")));
 			if (!isSessionAlive())
 			{
 				return;

@@ -24,6 +24,9 @@ namespace ETModel
 
 		public static int DistId => Config.DistId;
 
+		/// <summary>Whether the fake store takes orders; off unless a test turns it on.</summary>
+		public static bool SupportFakeStore { get; set; }
+
 		/// <summary>
 		/// The Config folder: the nearest one above the working folder or the program's folder.
 		/// </summary>

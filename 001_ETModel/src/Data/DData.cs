@@ -56,6 +56,8 @@ namespace ETModel
 		/// </summary>
 		public static DData Empty => new DData();
 
+		public static DData RestoreJson(string json) => new DData(json);
+
 		public object Query(string key)
 		{
 			TryGetValue(key, out object value);

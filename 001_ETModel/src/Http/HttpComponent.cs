@@ -82,7 +82,7 @@ namespace ETModel
 			string path = request.Url.AbsolutePath;
 			Route route = m_Routes.FirstOrDefault(r => r.HttpMethod == request.HttpMethod && (r.Path == path || r.Path.EndsWith("/") && path.StartsWith(r.Path)));
 			int status = 200;
-			DData result;
+			object result;
 			CpuProfiler profiler = new CpuProfiler();
 			try
 			{
@@ -104,7 +104,7 @@ namespace ETModel
 					{
 						CurrentRequest = null;
 					}
-					result = returned is ETTask<DData> task ? await task : (DData)returned;
+					result = returned is ETTask<DData> task ? await task : returned is ETTask<string> text ? await text : returned;
 				}
 			}
 			catch (Exception e)
@@ -137,13 +137,16 @@ namespace ETModel
 			return type == typeof(string) ? rest : null;
 		}
 
-		private static void Write(HttpListenerResponse response, int status, DData result)
+		/// <summary>
+		/// A DData goes as JSON, a string (a payment platform's answer) as it is.
+		/// </summary>
+		private static void Write(HttpListenerResponse response, int status, object result)
 		{
 			try
 			{
 				byte[] body = Encoding.UTF8.GetBytes((result ?? new DData()).ToString());
 				response.StatusCode = status;
-				response.ContentType = "application/json; charset=utf-8";
+				response.ContentType = result is string ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";
 				response.ContentLength64 = body.Length;
 				response.OutputStream.Write(body, 0, body.Length);
 				response.Close();

@@ -12,6 +12,9 @@ namespace ETModel
 
 		public Session Session { get; set; }
 
+		/// <summary>The channel the client logged in on.</summary>
+		public GameChannel ChannelType { get; set; }
+
 		public string Account => Role.Account;
 
 		public PlayerProfile Profile => Role.Profile;

@@ -24,6 +24,7 @@ namespace ETModel
 		public EngramForgeInfo EngramForgeInfo { get; }
 		public ExploreInfo ExploreInfo { get; }
 		public TaskRecord TaskRecord { get; }
+		public ChargeData Charge { get; }
 		public EngramForgeItemContainer EngramForgeItems { get; }
 
 		/// <summary>What this request has given the role.</summary>
@@ -48,6 +49,7 @@ namespace ETModel
 			EngramForgeInfo = new EngramForgeInfo(this, Record("efinfo"));
 			ExploreInfo = new ExploreInfo(this, Record("explore"));
 			TaskRecord = new TaskRecord(this, Record("task"));
+			Charge = new ChargeData(this, Record("charge"));
 			EngramForgeItems = new EngramForgeItemContainer(this, Record("efitems"));
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
