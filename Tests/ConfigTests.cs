@@ -14,11 +14,23 @@ namespace Tests
 			TestServer.Start();
 		}
 
+		/// <summary>
+		/// A category of these rows; the loaded one stays the Instance the server uses.
+		/// </summary>
 		private static T Category<T>(params DData[] rows) where T : ACategory, new()
 		{
+			System.Reflection.FieldInfo instance = typeof(T).GetField("Instance");
+			object loaded = instance?.GetValue(null);
 			T category = new T();
-			category.BeginInit(rows);
-			category.EndInit();
+			try
+			{
+				category.BeginInit(rows);
+				category.EndInit();
+			}
+			finally
+			{
+				instance?.SetValue(null, loaded);
+			}
 			return category;
 		}
 
