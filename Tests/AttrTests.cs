@@ -45,7 +45,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void EngineUpgrade_CostsMaterial_AndCrystalIsTakenOnce()
+		public void EngineUpgrade_CostsMaterial_RefreshesTheEngineGroup_UpToTheTop()
 		{
 			Role seed = new Role(880, "engineer", new DData());
 			seed.Bag.Add(1052, 35);
@@ -53,7 +53,6 @@ namespace Tests
 			(TestClient client, G2C_EnterGame _) = LoginTests.Enter("engineer", false);
 			using (client)
 			{
-				Assert.Equal("Data_Error", LoginTests.Command(client, 6801, new DData("lv", 2)).QueryString("msg"));
 				Assert.Equal(0, LoginTests.Command(client, 6800, new DData()).QueryInt("code"));
 				Assert.Equal(100, Group("engineer", 27).Get("HeroHp").int_value);
 				Assert.Equal(0, LoginTests.Command(client, 6800, new DData()).QueryInt("code"));
@@ -62,17 +61,13 @@ namespace Tests
 				Assert.Equal((200, 20), (engine.Get("HeroHp").int_value, engine.Get("HeroAtn").int_value));
 				Assert.Equal(Fix64.New(0.05), engine.Get("HeroG_HpPercent"));
 				Assert.Equal("NotEnough_Material", LoginTests.Command(client, 6800, new DData()).QueryString("msg"));
-
-				Assert.Equal(0, LoginTests.Command(client, 6801, new DData("lv", 2)).QueryInt("code"));
-				Assert.Equal("Data_Error", LoginTests.Command(client, 6801, new DData("lv", 2)).QueryString("msg"));
-				Assert.Equal("Data_Error", LoginTests.Command(client, 6801, new DData("lv", 3)).QueryString("msg"));
 			}
 
 			(TestClient second, G2C_EnterGame reentered) = LoginTests.Enter("engineer", true);
 			using (second)
 			{
 				Role role = new Role(880, "engineer", DData.FromProtoBytes(reentered.Data));
-				Assert.Equal((2, 5, 50), (role.Profile.EngineLevel, role.Bag.GetNum(1052), role.Bag.GetNum(1013)));
+				Assert.Equal((2, 5), (role.Profile.EngineLevel, role.Bag.GetNum(1052)));
 				Assert.Equal(2, role.TaskRecord.Get((int)TASKTYPE.TASK_1100));
 				Assert.Equal(200, Group("engineer", 27).Get("HeroHp").int_value);
 			}
@@ -85,6 +80,27 @@ namespace Tests
 			using (third)
 			{
 				Assert.Equal("Data_Error", LoginTests.Command(third, 6800, new DData()).QueryString("msg"));
+			}
+		}
+
+		[Fact]
+		public void EngineCrystal_OfAReachedLevelWithAReward_IsTakenOnce()
+		{
+			Role seed = new Role(883, "crystal", new DData());
+			seed.Profile.EngineLevel = 2;
+			Seed(seed);
+			(TestClient client, G2C_EnterGame _) = LoginTests.Enter("crystal", false);
+			using (client)
+			{
+				Assert.Equal("Data_Error", LoginTests.Command(client, 6801, new DData("lv", 1)).QueryString("msg"));
+				Assert.Equal("Data_Error", LoginTests.Command(client, 6801, new DData("lv", 3)).QueryString("msg"));
+				Assert.Equal(0, LoginTests.Command(client, 6801, new DData("lv", 2)).QueryInt("code"));
+				Assert.Equal("Data_Error", LoginTests.Command(client, 6801, new DData("lv", 2)).QueryString("msg"));
+			}
+			(TestClient second, G2C_EnterGame reentered) = LoginTests.Enter("crystal", true);
+			using (second)
+			{
+				Assert.Equal(50, DData.FromProtoBytes(reentered.Data).QueryData("bag").QueryInt("1013"));
 			}
 		}
 
