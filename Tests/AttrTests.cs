@@ -209,5 +209,22 @@ namespace Tests
 			Assert.Equal(2, groups.GetGroup(22, false).Get("HeroHp").int_value);
 			Assert.Null(groups.GetGroup(27, false));
 		}
+	
+		[Fact]
+		public void RaceBonus_IsAPartOfTheUnitsBattleData_NotAddedTwice()
+		{
+			BattleData data = OnLoop(() =>
+			{
+				BattleData d = new BattleData();
+				UnitRaceBonusConfig config = new UnitRaceBonusConfig();
+				config.Init(new DData("Id", 4, "AttrType1", "HeroAtk", "Value1", 10, "AttrType2", "", "Value2", 0));
+				ExtTeamAttrHelper.RefreshRaceBonus(d, config);
+				ExtTeamAttrHelper.RefreshRaceBonus(d, config);
+				return d;
+			});
+			AttrGroup group = data.Attrs.GetGroup(100311, false);
+			Assert.Equal(new[] { "HeroAtk" }, group.Attrs.Keys);
+			Assert.Equal(10, group.Get("HeroAtk").int_value);
+		}
 	}
 }
