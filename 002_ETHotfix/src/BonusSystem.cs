@@ -4,7 +4,8 @@ namespace ETHotfix
 {
 	/// <summary>
 	/// Gives the role items by their kind: an engram forge item becomes instances (the first with
-	/// the seed as its id), any other item is counted in the bag. The grant is logged.
+	/// the seed as its id), an emblem goes to its stack (EmblemEnsExtension.AddEmblem), any other
+	/// item is counted in the bag. The grant is logged.
 	/// </summary>
 	public static class BonusSystem
 	{
@@ -15,7 +16,14 @@ namespace ETHotfix
 				role.AddEngramForge(seed, classId, amount, from, magicType);
 				return;
 			}
-			role.Bag.Add(classId, amount);
+			if (EmblemConfigCategory.Instance?.Get(classId) != null)
+			{
+				role.AddEmblem(seed, classId, amount);
+			}
+			else
+			{
+				role.Bag.Add(classId, amount);
+			}
 			if (magicType != 1)
 			{
 				role.Rewards.Add(0, classId, amount, magicType);

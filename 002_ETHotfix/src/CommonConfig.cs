@@ -5,7 +5,8 @@ namespace ETHotfix
 	/// <summary>
 	/// The shared settings of Config/CommonConfig.json; a list is one string of comma-joined
 	/// values. The engram forge item entries: by quality 0-5, the attribute pool, the weight of
-	/// each pool attribute and the weight of each entry level.
+	/// each pool attribute and the weight of each entry level. The emblem slots: by slot, the unit
+	/// quality and the player level it opens at.
 	/// </summary>
 	public static class CommonConfig
 	{
@@ -40,5 +41,7 @@ namespace ETHotfix
 		public static int[] EngramForgeItemAttrLevel3 => Ints("EngramForgeItemAttrLevel3");
 		public static int[] EngramForgeItemAttrLevel4 => Ints("EngramForgeItemAttrLevel4");
 		public static int[] EngramForgeItemAttrLevel5 => Ints("EngramForgeItemAttrLevel5");
+		public static int[] EmblemSlotQuality => Ints("EmblemSlotQuality");
+		public static int[] EmblemSlotLevel => Ints("EmblemSlotLevel");
 	}
 }

@@ -3,7 +3,7 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A role that enters has its attribute groups worked out.
+	/// A role that enters has its attribute groups worked out, and its units their emblems'.
 	/// </summary>
 	[AsyncEvent]
 	public class EnterWorld_CultivateData : AAsyncEvent<AsyncEvent.EnterWorld>
@@ -11,6 +11,10 @@ namespace ETHotfix
 		protected override async ETTask Run(AsyncEvent.EnterWorld arg)
 		{
 			arg.Role.CultivateData.RefreshAll();
+			foreach (UnitEns unit in arg.Role.Units.Values)
+			{
+				unit.RefreshEmblem();
+			}
 			await ETTask.CompletedTask;
 		}
 	}

@@ -1,15 +1,21 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
 {
 	/// <summary>
-	/// An item (Id: its class id).
+	/// An item (Id: its class id), its kind and quality.
 	/// </summary>
 	public class ItemConfig : IConfig
 	{
 		protected string m_Name;
 		public string Name { get { Initialize(); return m_Name; } protected set { m_Name = value; } }
+		protected ItemType m_Type;
+		public ItemType Type { get { Initialize(); return m_Type; } protected set { m_Type = value; } }
+		protected Quality m_Quality;
+		public Quality Quality { get { Initialize(); return m_Quality; } protected set { m_Quality = value; } }
 
 		public override bool Initialize()
 		{
@@ -19,6 +25,8 @@ namespace ETHotfix
 			}
 
 			Name = QueryString("Name");
+			Type = (ItemType)QueryInt("Type");
+			Quality = (Quality)QueryInt("Quality");
 
 			return base.Initialize();
 		}
@@ -36,6 +44,19 @@ namespace ETHotfix
 		{
 			base.EndInit();
 			Instance = this;
+		}
+
+		/// <summary>
+		/// The ids of the items of a kind and quality, lowest first.
+		/// </summary>
+		public List<int> GetItemsByQualityType(ItemType type, Quality quality)
+		{
+			return Values.Where(c => c.Type == type && c.Quality == quality).Select(c => c.Id).OrderBy(id => id).ToList();
+		}
+
+		public Quality GetItemQuality(int classId)
+		{
+			return TryGet(classId)?.Quality ?? Quality.Invalid;
 		}
 	}
 }

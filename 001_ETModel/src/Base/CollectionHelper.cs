@@ -27,6 +27,14 @@ namespace ETModel
 		}
 
 		/// <summary>
+		/// Adds to the count under the key; an absent key counts from 0 and is added.
+		/// </summary>
+		public static void AddValue<K>(this Dictionary<K, int> self, K key, int value)
+		{
+			self[key] = self.GetValue(key) + value;
+		}
+
+		/// <summary>
 		/// The value under the key, or the default when it is absent.
 		/// </summary>
 		public static V GetValue<K, V>(this Dictionary<K, V> self, K key)

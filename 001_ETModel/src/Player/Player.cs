@@ -8,6 +8,9 @@ namespace ETModel
 		/// <summary>The profile level from which resonance is open.</summary>
 		public const int ResonanceUnlockLevel = 30;
 
+		/// <summary>The item class of gold.</summary>
+		public const int Gold = 1001;
+
 		public Role Role { get; set; }
 
 		public Session Session { get; set; }
@@ -27,6 +30,26 @@ namespace ETModel
 
 		public ResonanceInfo ResonanceInfo => Role.ResonanceInfo;
 
+		public EmblemContainer Emblems => Role.Emblems;
+
+		public UnitEns GetUnit(long iid)
+		{
+			return Role.GetUnit(iid);
+		}
+
+		/// <summary>
+		/// Empties the unit's slot that holds the emblem.
+		/// </summary>
+		public void TakeOffEmblem(long emblemId, long unitId)
+		{
+			UnitEns unit = GetUnit(unitId);
+			int slot = unit?.GetEmblemSlot(emblemId) ?? -1;
+			if (slot >= 0)
+			{
+				unit.SetEmblem(slot, 0);
+			}
+		}
+
 		public bool IsUnlockResonance()
 		{
 			return Level >= ResonanceUnlockLevel;
@@ -42,7 +65,17 @@ namespace ETModel
 		/// </summary>
 		public bool CheckCost(int classId, int amount)
 		{
-			return GetItemNum(classId) >= amount;
+			return Role.CheckCost(classId, amount);
+		}
+
+		public bool CheckGold(int amount)
+		{
+			return CheckCost(Gold, amount);
+		}
+
+		public void UseGold(int amount, string from)
+		{
+			CostItem(Gold, amount, from);
 		}
 
 		/// <summary>

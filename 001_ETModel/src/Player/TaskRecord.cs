@@ -4,6 +4,10 @@ namespace ETModel
 	public enum TASKTYPE
 	{
 		TASK_1100 = 1100,
+		/// <summary>An emblem put on.</summary>
+		TASK_1109 = 1109,
+		/// <summary>Emblems made by composing all.</summary>
+		TASK_1110 = 1110,
 	}
 
 	/// <summary>

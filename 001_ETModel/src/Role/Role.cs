@@ -26,6 +26,8 @@ namespace ETModel
 		public TaskRecord TaskRecord { get; }
 		public ChargeData Charge { get; }
 		public EngramForgeItemContainer EngramForgeItems { get; }
+		public EmblemContainer Emblems { get; }
+		public UnitContainer Units { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -51,6 +53,8 @@ namespace ETModel
 			TaskRecord = new TaskRecord(this, Record("task"));
 			Charge = new ChargeData(this, Record("charge"));
 			EngramForgeItems = new EngramForgeItemContainer(this, Record("efitems"));
+			Emblems = new EmblemContainer(this, Record("emblems"));
+			Units = new UnitContainer(this, Record("units"));
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
 		}
@@ -63,6 +67,27 @@ namespace ETModel
 		public void LogError(string message)
 		{
 			Log.Error($"role {Guid}: {message}");
+		}
+
+		public UnitEns GetUnit(long iid)
+		{
+			return Units.Get(iid);
+		}
+
+		/// <summary>
+		/// Whether the role has at least so many of an item.
+		/// </summary>
+		public bool CheckCost(int classId, int amount)
+		{
+			return Bag.GetNum(classId) >= amount;
+		}
+
+		/// <summary>
+		/// Lists a grant in this request's rewards.
+		/// </summary>
+		public void AddReward(long uid, int classId, int amount)
+		{
+			Rewards.Add(uid, classId, amount, 0);
 		}
 
 		public void AddTaskRecord(TASKTYPE type, int count)
