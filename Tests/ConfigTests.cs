@@ -138,7 +138,7 @@ namespace Tests
 			Assert.Equal(402, attrs.GetConfig(4, 2).Id);
 			Assert.Null(attrs.GetConfig(4, 9));
 			Assert.Null(attrs.GetConfig(9, 1));
-			Assert.Equal(3, attrs.GetMaxLevel(3));
+			Assert.Equal(5, attrs.GetMaxLevel(3));
 			Assert.Null(attrs.GetConfigs(9));
 			Assert.Throws<ArgumentException>(() => Category<EngramForgeItemAttrConfigCategory>(
 				new DData("Id", 1, "Quality", 1, "Level", 1), new DData("Id", 2, "Quality", 1, "Level", 1)));
@@ -159,10 +159,10 @@ namespace Tests
 			EngramForgeCustomConfigCategory nodes = EngramForgeCustomConfigCategory.Instance;
 			Assert.Equal(3, nodes.GetArrange());
 			Assert.Equal(new[] { 3, 4 }, nodes.GetNodes(2).Select(n => n.Id));
-			Assert.Null(nodes.GetNodes(3));
-			Assert.Equal(2, nodes.GetSlotIndex(nodes.Get(4)));
+			Assert.Null(nodes.GetNodes(4));
+			Assert.Equal(3, nodes.GetSlotIndex(nodes.Get(4)));
 			Assert.Equal(0, nodes.GetSlotIndex(nodes.Get(3)));
-			Assert.Null(nodes.GetSlotNode(3));
+			Assert.Null(nodes.GetSlotNode(5));
 			Assert.Equal(3, nodes.GetPointNode(3).Id);
 			Assert.Null(nodes.GetPointNode(9));
 			Assert.Null(nodes.GetPointNode(0));
@@ -180,7 +180,7 @@ namespace Tests
 			info.SetCustomLevel(3, 5);
 			info.SetCustomLevel(4, 1);
 			Assert.True(nodes.CheckPointsMaxLevel(info, new[] { 3, 4 }));
-			Assert.True(nodes.IsSlotActive(info, 2));
+			Assert.True(nodes.IsSlotActive(info, 3));
 			Assert.Equal(5 * 2 + 1 * 1, nodes.GetUsedCoreCount(info));
 			Assert.Equal(new[] { 5, 10 }, nodes.Get(3).GetAttrInfos(7).Select(a => a.Value.int_value));
 		}

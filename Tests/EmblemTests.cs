@@ -17,7 +17,7 @@ namespace Tests
 		/// <summary>
 		/// Stores the role, enters it and answers its client and its live role.
 		/// </summary>
-		private static (TestClient, Role) Enter(Role role)
+		internal static (TestClient, Role) Enter(Role role)
 		{
 			TestServer.Run(async () =>
 			{
@@ -38,7 +38,7 @@ namespace Tests
 			});
 		}
 
-		private static string Error(TestClient client, int msgId, DData args)
+		internal static string Error(TestClient client, int msgId, DData args)
 		{
 			DData answer = LoginTests.Command(client, msgId, args);
 			return answer.QueryInt("code") == 0 ? null : answer.QueryString("msg");

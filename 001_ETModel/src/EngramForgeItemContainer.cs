@@ -27,7 +27,8 @@ namespace ETModel
 
 	/// <summary>
 	/// An engram forge item: its class, level, star, awakening and entries (attrs: a{i} the pool
-	/// index of entry i, l{i} its level), and the snapshot of the item as it was first obtained.
+	/// index of entry i, l{i} its level), the snapshot of the item as it was first obtained, the
+	/// snapshots of the copies its stars consumed ("cl") and the entries a rebuild rolled ("rb").
 	/// </summary>
 	public class EngramForgeItemEns : IRoleObject
 	{
@@ -58,19 +59,77 @@ namespace ETModel
 			set { SetData("base", value); }
 		}
 
+		public DData[] ConsumeList => DB.QueryDataList("cl")?.ToArray();
+
+		/// <summary>The entries a rebuild rolled, until they are applied or cleared.</summary>
+		public DData RebuildAttrs
+		{
+			get { return GetData("rb"); }
+			set { SetData("rb", value); }
+		}
+
 		public EngramForgeItemEns(DDomain domain, DData db, long iid) : base(domain, db, false, true)
 		{
 			IID = iid;
 		}
 
 		/// <summary>
-		/// The item's fields as they are now, without its base snapshot.
+		/// The item's fields as they are now, without its snapshots and rebuild.
 		/// </summary>
 		public DData BuildBaseSnapshot()
 		{
 			DData snapshot = Clone(DB);
 			snapshot.Remove("base");
+			snapshot.Remove("cl");
+			snapshot.Remove("rb");
 			return snapshot;
+		}
+
+		public DData ExportSnapshot()
+		{
+			return BuildBaseSnapshot();
+		}
+
+		/// <summary>
+		/// The item as it was first obtained, or as it is when it never consumed a copy.
+		/// </summary>
+		public DData ExportBaseSnapshot()
+		{
+			return BaseItemData == null ? ExportSnapshot() : Clone(BaseItemData);
+		}
+
+		public void AppendConsumeSnapshots(List<DData> snapshots)
+		{
+			Set("cl", (DB.QueryDataList("cl") ?? new List<DData>()).Concat(snapshots).ToList());
+		}
+
+		public void ClearRebuildAttrs()
+		{
+			Set("rb", null);
+		}
+
+		/// <summary>
+		/// The rolled entries become the item's (without their lock marks k{i}); false when there
+		/// are none.
+		/// </summary>
+		public bool ApplyRebuildAttrs()
+		{
+			DData rebuilt = RebuildAttrs;
+			if (rebuilt == null)
+			{
+				return false;
+			}
+			DData attrs = new DData();
+			foreach (KeyValuePair<string, object> kv in rebuilt)
+			{
+				if (!kv.Key.StartsWith("k"))
+				{
+					attrs.Set(kv.Key, kv.Value);
+				}
+			}
+			SetData("attrs", attrs);
+			ClearRebuildAttrs();
+			return true;
 		}
 
 		/// <summary>

@@ -444,7 +444,7 @@ namespace ETHotfix
         /// Any non-positive team is treated as Main. A team whose config lacks EngramMutex shares
         /// the equip set stored under TeamType.None.
         /// </summary>
-        public static ETModel.TeamType NormalizeEquipTeamType(ETModel.TeamType teamType)
+        public static ETModel.TeamType NormalizeEquipTeamType(this ETModel.TeamType teamType)
         {
             if (teamType <= ETModel.TeamType.None)
             {
@@ -535,7 +535,7 @@ namespace ETHotfix
         /// Attributes may be stored either as a key string or as a pool index. An index is resolved
         /// against the pool of the given quality, and an index out of range yields null.
         /// </summary>
-        public static string ResolveAttrKey(ETModel.DData attrs, int quality, int slot)
+        public static string ResolveAttrKey(this ETModel.DData attrs, int quality, int slot)
         {
             object value = attrs?.Query($"a{slot}");
             if (value == null)

@@ -1,13 +1,17 @@
 using System;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
 {
 	/// <summary>
-	/// A team of the role (Id: its TeamType): whether it wears an engram forge set of its own.
+	/// A team of the role (Id: its number): its TeamType, and whether it wears an engram forge set
+	/// of its own.
 	/// </summary>
 	public class RoleTeamConfig : IConfig
 	{
+		protected TeamType m_TeamType;
+		public TeamType TeamType { get { Initialize(); return m_TeamType; } protected set { m_TeamType = value; } }
 		protected bool m_EngramMutex;
 		public bool EngramMutex { get { Initialize(); return m_EngramMutex; } protected set { m_EngramMutex = value; } }
 
@@ -18,6 +22,7 @@ namespace ETHotfix
 				return false;
 			}
 
+			TeamType = (TeamType)QueryInt("TeamType");
 			EngramMutex = QueryBoolean("EngramMutex");
 
 			return base.Initialize();
@@ -40,7 +45,24 @@ namespace ETHotfix
 
 		public RoleTeamConfig GetConfig(TeamType teamType)
 		{
-			return Get((int)teamType);
+			return Values.FirstOrDefault(config => config.TeamType == teamType);
+		}
+
+		public RoleTeamConfig GetConfig(int teamNo)
+		{
+			return Get(teamNo);
+		}
+	}
+
+	/// <summary>
+	/// Team numbers and their TeamTypes (RoleTeamConfig).
+	/// </summary>
+	public static class TeamConfig
+	{
+		/// <summary>The type of a team number; None when there is no such team.</summary>
+		public static TeamType GetTeamType(int teamNo)
+		{
+			return RoleTeamConfigCategory.Instance.GetConfig(teamNo)?.TeamType ?? TeamType.None;
 		}
 	}
 }

@@ -32,9 +32,9 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// An index picked with the values as weights; -1 when no weight is positive.
+		/// An index picked with the values as weights; none (-1) when no weight is positive.
 		/// </summary>
-		public int Select(IList<int> weights)
+		public int Select(IList<int> weights, int none = -1)
 		{
 			int total = 0;
 			foreach (int weight in weights)
@@ -43,7 +43,7 @@ namespace ETModel
 			}
 			if (total <= 0)
 			{
-				return -1;
+				return none;
 			}
 			int roll = Next(total);
 			for (int i = 0; i < weights.Count; i++)
@@ -54,7 +54,7 @@ namespace ETModel
 					return i;
 				}
 			}
-			return -1;
+			return none;
 		}
 	}
 }

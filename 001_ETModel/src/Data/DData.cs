@@ -188,14 +188,26 @@ namespace ETModel
 			return QueryIntArray(key)?.ToList();
 		}
 
-		public List<long> QueryLongList(string key)
+		/// <summary>
+		/// The values under the key; when it is absent, null, or an empty list with create.
+		/// </summary>
+		public List<long> QueryLongList(string key, bool create = false)
 		{
-			return QueryLongArray(key)?.ToList();
+			return QueryLongArray(key)?.ToList() ?? (create ? new List<long>() : null);
 		}
 
 		public List<DData> QueryDataList(string key)
 		{
 			return Items(Query(key))?.Cast<DData>().ToList();
+		}
+
+		/// <summary>
+		/// The value as a T, stored as it is or read back from its JSON form; default when absent.
+		/// </summary>
+		public T Query<T>(string key)
+		{
+			object value = Query(key);
+			return value is T t ? t : value == null ? default : JsonSerializer.Deserialize<T>(ToJson(value), s_JsonOptions);
 		}
 
 		/// <summary>

@@ -9,4 +9,12 @@ namespace ETModel
 		Orange = 3,
 		Red = 4,
 	}
+
+	public static class QualityHelper
+	{
+		public static bool IsQualityGreaterOrEqual(this int quality, Quality other)
+		{
+			return quality >= (int)other;
+		}
+	}
 }

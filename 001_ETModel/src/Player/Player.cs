@@ -8,8 +8,9 @@ namespace ETModel
 		/// <summary>The profile level from which resonance is open.</summary>
 		public const int ResonanceUnlockLevel = 30;
 
-		/// <summary>The item class of gold.</summary>
+		/// <summary>The item classes of gold and diamonds.</summary>
 		public const int Gold = 1001;
+		public const int Diamond = 1002;
 
 		public Role Role { get; set; }
 
@@ -78,12 +79,27 @@ namespace ETModel
 			CostItem(Gold, amount, from);
 		}
 
+		public bool CheckDiamond(int amount)
+		{
+			return CheckCost(Diamond, amount);
+		}
+
+		public void UseDiamond(int amount, string from)
+		{
+			CostItem(Diamond, amount, from);
+		}
+
 		/// <summary>
-		/// Takes so many of an item; the use is logged.
+		/// Takes so many of an item; the use is logged, and with export listed in this request's
+		/// rewards as a negative amount.
 		/// </summary>
-		public void CostItem(int classId, int amount, string from)
+		public void CostItem(int classId, int amount, string from, bool export = false)
 		{
 			Role.Bag.Add(classId, -amount);
+			if (export)
+			{
+				Role.Rewards.Add(0, classId, -amount, 0);
+			}
 			Log.Info($"role {Role.Guid} spends {amount} x {classId} on {from}");
 		}
 

@@ -14,5 +14,13 @@ namespace ETModel
 		{
 			Items.Add((uid, classId, amount, magicType));
 		}
+
+		/// <summary>
+		/// Takes an instance's grants off the list.
+		/// </summary>
+		public void Remove(long uid)
+		{
+			Items.RemoveAll(item => item.Uid == uid);
+		}
 	}
 }

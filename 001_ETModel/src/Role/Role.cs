@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ETModel
 {
 	/// <summary>
@@ -88,6 +90,22 @@ namespace ETModel
 		public void AddReward(long uid, int classId, int amount)
 		{
 			Rewards.Add(uid, classId, amount, 0);
+		}
+
+		/// <summary>
+		/// This request's grants, each {"ID", "Num"} and "IID" for an instance, under "items".
+		/// </summary>
+		public DData ExportBonus()
+		{
+			List<DData> items = Rewards.Items.ConvertAll(item => item.Uid > 0
+				? new DData("ID", item.ClassId, "Num", item.Amount, "IID", item.Uid)
+				: new DData("ID", item.ClassId, "Num", item.Amount));
+			return new DData("items", items);
+		}
+
+		public void LogItem(int classId, int dir, int amount, string from)
+		{
+			LogUtil.LogItem(this, classId, dir, amount, from);
 		}
 
 		public void AddTaskRecord(TASKTYPE type, int count)

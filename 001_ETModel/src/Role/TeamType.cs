@@ -7,5 +7,7 @@ namespace ETModel
 	{
 		None = 0,
 		Main = 1,
+		/// <summary>The team a client means when it names none.</summary>
+		CURRENTTEAM = Main,
 	}
 }
