@@ -4,7 +4,8 @@ namespace ETHotfix
 {
 	/// <summary>
 	/// Gives the role items by their kind: an engram forge item becomes instances (the first with
-	/// the seed as its id), an emblem goes to its stack (EmblemEnsExtension.AddEmblem), any other
+	/// the seed as its id), an emblem goes to its stack (EmblemEnsExtension.AddEmblem), equipment
+	/// becomes pieces (EquipEnsExtension.AddEquip), any other
 	/// item is counted in the bag. The grant is logged.
 	/// </summary>
 	public static class BonusSystem
@@ -19,6 +20,10 @@ namespace ETHotfix
 			if (EmblemConfigCategory.Instance?.Get(classId) != null)
 			{
 				role.AddEmblem(seed, classId, amount);
+			}
+			else if (ItemConfigCategory.Instance?.Get(classId)?.Type == ItemType.Equip)
+			{
+				role.AddEquip(seed, classId, amount);
 			}
 			else
 			{

@@ -6,7 +6,7 @@ namespace ETHotfix
 	/// The shared settings of Config/CommonConfig.json; a list is one string of comma-joined
 	/// values. The engram forge item entries: by quality 0-5, the attribute pool, the weight of
 	/// each pool attribute and the weight of each entry level. The emblem slots: by slot, the unit
-	/// quality and the player level it opens at.
+	/// quality and the player level it opens at. The gold of each equipment strength level.
 	/// </summary>
 	public static class CommonConfig
 	{
@@ -43,5 +43,6 @@ namespace ETHotfix
 		public static int[] EngramForgeItemAttrLevel5 => Ints("EngramForgeItemAttrLevel5");
 		public static int[] EmblemSlotQuality => Ints("EmblemSlotQuality");
 		public static int[] EmblemSlotLevel => Ints("EmblemSlotLevel");
+		public static int[] EquipStrengthGold => Ints("EquipStrengthGold");
 	}
 }

@@ -3,7 +3,7 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A role that enters has its attribute groups worked out, and its units their emblems'.
+	/// A role that enters has its attribute groups worked out, and its units their emblems' and equipment's.
 	/// </summary>
 	[AsyncEvent]
 	public class EnterWorld_CultivateData : AAsyncEvent<AsyncEvent.EnterWorld>
@@ -14,6 +14,7 @@ namespace ETHotfix
 			foreach (UnitEns unit in arg.Role.Units.Values)
 			{
 				unit.RefreshEmblem();
+				unit.RefreshEquip();
 			}
 			await ETTask.CompletedTask;
 		}

@@ -6,7 +6,7 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// An item (Id: its class id), its kind and quality.
+	/// An item (Id: its class id), its kind and quality; for equipment, its slot (ChildType).
 	/// </summary>
 	public class ItemConfig : IConfig
 	{
@@ -16,6 +16,8 @@ namespace ETHotfix
 		public ItemType Type { get { Initialize(); return m_Type; } protected set { m_Type = value; } }
 		protected Quality m_Quality;
 		public Quality Quality { get { Initialize(); return m_Quality; } protected set { m_Quality = value; } }
+		protected int m_ChildType;
+		public int ChildType { get { Initialize(); return m_ChildType; } protected set { m_ChildType = value; } }
 
 		public override bool Initialize()
 		{
@@ -27,6 +29,7 @@ namespace ETHotfix
 			Name = QueryString("Name");
 			Type = (ItemType)QueryInt("Type");
 			Quality = (Quality)QueryInt("Quality");
+			ChildType = QueryInt("ChildType");
 
 			return base.Initialize();
 		}

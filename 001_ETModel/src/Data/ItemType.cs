@@ -6,5 +6,6 @@ namespace ETModel
 		Material = 1,
 		Emblem = 2,
 		GachaTicket = 3,
+		Equip = 4,
 	}
 }

@@ -8,6 +8,7 @@ namespace ETModel
 		Purple = 2,
 		Orange = 3,
 		Red = 4,
+		Gold = 5,
 	}
 
 	public static class QualityHelper

@@ -51,6 +51,16 @@ namespace ETModel
 			}
 		}
 
+		public bool IsExercise(int id)
+		{
+			return PlayerProfile.Exercise.Check(Profile, id);
+		}
+
+		public bool IsExerciseReward(int id)
+		{
+			return PlayerProfile.ExerciseReward.Check(Profile, id);
+		}
+
 		public bool IsUnlockResonance()
 		{
 			return Level >= ResonanceUnlockLevel;

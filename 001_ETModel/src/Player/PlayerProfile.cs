@@ -1,11 +1,16 @@
 namespace ETModel
 {
 	/// <summary>
-	/// The role's profile: its level, its emblem luck, its engine level and the engine crystals taken.
+	/// The role's profile: its level, its emblem luck, its engine level and the engine crystals taken,
+	/// the exercises won and their rewards taken.
 	/// </summary>
 	public class PlayerProfile : IRoleObject
 	{
 		private static readonly BitFlagValue32 s_EngineCrystal = new BitFlagValue32("egc", 1);
+
+		/// <summary>The exercises won ("exw") and the exercise rewards taken ("exr"), by id.</summary>
+		public static readonly BitFlagValue32 Exercise = new BitFlagValue32("exw", 1);
+		public static readonly BitFlagValue32 ExerciseReward = new BitFlagValue32("exr", 1);
 
 		public override string DataKey => "profile";
 
@@ -20,6 +25,16 @@ namespace ETModel
 		{
 			get { return GetInt("ev", 0); }
 			set { SetInt("ev", value); }
+		}
+
+		public void SetExercise(int id, bool flag)
+		{
+			Exercise.Set(this, id, flag);
+		}
+
+		public void SetExerciseReward(int id, bool flag)
+		{
+			ExerciseReward.Set(this, id, flag);
 		}
 
 		public int EngineLevel

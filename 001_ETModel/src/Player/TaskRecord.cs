@@ -10,6 +10,13 @@ namespace ETModel
 		TASK_1110 = 1110,
 	}
 
+	/// <summary>Counted deeds of the battles, by their number.</summary>
+	public enum TaskType
+	{
+		/// <summary>Exercise battles won, counted by their ids.</summary>
+		ExerciseBattle = 1201,
+	}
+
 	/// <summary>
 	/// The role's task counts, under "task": how often each counted deed was done.
 	/// </summary>

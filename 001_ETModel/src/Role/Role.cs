@@ -30,6 +30,7 @@ namespace ETModel
 		public EngramForgeItemContainer EngramForgeItems { get; }
 		public EmblemContainer Emblems { get; }
 		public UnitContainer Units { get; }
+		public EquipContainer Equips { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -57,6 +58,7 @@ namespace ETModel
 			EngramForgeItems = new EngramForgeItemContainer(this, Record("efitems"));
 			Emblems = new EmblemContainer(this, Record("emblems"));
 			Units = new UnitContainer(this, Record("units"));
+			Equips = new EquipContainer(this, Record("equips"));
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
 		}
@@ -109,6 +111,11 @@ namespace ETModel
 		}
 
 		public void AddTaskRecord(TASKTYPE type, int count)
+		{
+			TaskRecord.Add((int)type, count);
+		}
+
+		public void AddTaskRecord(TaskType type, int count)
 		{
 			TaskRecord.Add((int)type, count);
 		}

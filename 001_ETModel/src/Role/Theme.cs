@@ -1,0 +1,25 @@
+namespace ETModel
+{
+	/// <summary>The kinds of theme (ThemesConfig ThemeId).</summary>
+	public static class ThemeConstants
+	{
+		public enum Type
+		{
+			ExerciseType = 60,
+		}
+	}
+
+	/// <summary>
+	/// A theme (an event) of a role: its id and the times it runs between (0: unbounded).
+	/// </summary>
+	public class Theme
+	{
+		public Role Domain { get; set; }
+
+		public int ID { get; set; }
+
+		public long StartTime { get; set; }
+
+		public long EndTime { get; set; }
+	}
+}

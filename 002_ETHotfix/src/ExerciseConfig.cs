@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using ETModel;
+
+namespace ETHotfix
+{
+	/// <summary>
+	/// A theme (Id: its id): its kind (ThemeId), the times it runs between (0: unbounded), and
+	/// whether it is off.
+	/// </summary>
+	public class ThemesConfig : IConfig
+	{
+		protected int m_ThemeId;
+		public int ThemeId { get { Initialize(); return m_ThemeId; } protected set { m_ThemeId = value; } }
+		protected long m_StartTime;
+		public long StartTime { get { Initialize(); return m_StartTime; } protected set { m_StartTime = value; } }
+		protected long m_EndTime;
+		public long EndTime { get { Initialize(); return m_EndTime; } protected set { m_EndTime = value; } }
+		protected bool m_Disable;
+		public bool Disable { get { Initialize(); return m_Disable; } protected set { m_Disable = value; } }
+
+		public override bool Initialize()
+		{
+			if (m_Initialized)
+			{
+				return false;
+			}
+
+			ThemeId = QueryInt("ThemeId");
+			StartTime = DB.QueryLong("StartTime");
+			EndTime = DB.QueryLong("EndTime");
+			Disable = QueryBoolean("Disable");
+
+			return base.Initialize();
+		}
+	}
+
+	[Config(-1073741568)]
+	public class ThemesConfigCategory : ACategory<ThemesConfig>
+	{
+		public static ThemesConfigCategory Instance;
+
+		public override Type ConfigType => typeof(ThemesConfig);
+		public override string ConfigFile => "Theme/ThemesConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+
+	/// <summary>
+	/// An exercise battle (Id: its id): the role level it opens at and its bonus (BonusId1/BonusNum1, ...).
+	/// </summary>
+	public class ExerciseDataConfig : IConfig
+	{
+		protected int m_Level;
+		public int Level { get { Initialize(); return m_Level; } protected set { m_Level = value; } }
+
+		public ExerciseDataConfig()
+		{
+			m_HasBonus = true;
+		}
+
+		public override bool Initialize()
+		{
+			if (m_Initialized)
+			{
+				return false;
+			}
+
+			Level = QueryInt("Level");
+
+			return base.Initialize();
+		}
+
+		public bool CheckUnlock(Player player)
+		{
+			return player.Level >= Level;
+		}
+	}
+
+	[Config(-1073741568)]
+	public class ExerciseDataConfigCategory : ACategory<ExerciseDataConfig>
+	{
+		public static ExerciseDataConfigCategory Instance;
+
+		public override Type ConfigType => typeof(ExerciseDataConfig);
+		public override string ConfigFile => "Exercise/ExerciseDataConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+
+	/// <summary>
+	/// An exercise reward (Id: its id): the exercises to win for it, and its bonus.
+	/// </summary>
+	public class ExerciseRewardConfig : IConfig
+	{
+		protected int[] m_Exercises;
+		public int[] Exercises { get { Initialize(); return m_Exercises; } protected set { m_Exercises = value; } }
+
+		public ExerciseRewardConfig()
+		{
+			m_HasBonus = true;
+		}
+
+		public override bool Initialize()
+		{
+			if (m_Initialized)
+			{
+				return false;
+			}
+
+			Exercises = QueryIntArrayS("Exercises");
+
+			return base.Initialize();
+		}
+	}
+
+	[Config(-1073741568)]
+	public class ExerciseRewardConfigCategory : ACategory<ExerciseRewardConfig>
+	{
+		public static ExerciseRewardConfigCategory Instance;
+
+		public override Type ConfigType => typeof(ExerciseRewardConfig);
+		public override string ConfigFile => "Exercise/ExerciseRewardConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+
+	public static class ExerciseSystem
+	{
+		/// <summary>
+		/// The role's theme of a kind (the first ThemesConfig row of that ThemeId), or null.
+		/// </summary>
+		public static Theme GetThemeByType(this Role role, ThemeConstants.Type type)
+		{
+			ThemesConfig config = ThemesConfigCategory.Instance?.Values.FirstOrDefault(c => c.ThemeId == (int)type);
+			return config == null ? null : new Theme { Domain = role, ID = config.Id, StartTime = config.StartTime, EndTime = config.EndTime };
+		}
+
+		/// <summary>
+		/// Whether the theme runs now: its row is on and now is within its times.
+		/// </summary>
+		public static bool IsOpening(this Theme self)
+		{
+			ThemesConfig config = ThemesConfigCategory.Instance.Get(self.ID);
+			int now = DateMgr.Game.Now;
+			return config != null && !config.Disable && (self.StartTime <= 0 || now >= self.StartTime) && (self.EndTime <= 0 || now < self.EndTime);
+		}
+
+		/// <summary>
+		/// How many of the reward's exercises the role has won (num) of how many it names (count).
+		/// </summary>
+		public static void GetExerciseReceive(this Player player, ExerciseRewardConfig config, ref int num, ref int count)
+		{
+			count = config.Exercises.Length;
+			num = config.Exercises.Count(player.IsExercise);
+		}
+	}
+}
