@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using ETHotfix;
 using ETModel;
+using Model.TD;
 
 namespace ETServer
 {
@@ -76,6 +77,22 @@ namespace ETServer
 				scene.AddComponent<PlayerComponent>();
 				scene.AddComponent<RoleCommandComponent>();
 				scene.AddComponent<MailComponent>();
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Battle))
+			{
+				scene.AddComponent<BattleMgr>();
+				scene.AddComponent<UnitHelper>();
+				scene.AddComponent<SkillHelper>();
+				scene.AddComponent<BuffHelper>();
+				if (options.IsTestMode)
+				{
+					scene.AddComponent<BattleServerTestComponent>();
+				}
+				else
+				{
+					scene.AddComponent<BattleServerComponent>();
+				}
+				InnerCommand.Register(BattleHelper.G2B_BATTLE_CHECK, BattleHelper.OnBattleCheck);
 			}
 			if (AppTypeHelper.Is(App.AppType, AppType.Monitor | AppType.GameServer | AppType.DistServer))
 			{

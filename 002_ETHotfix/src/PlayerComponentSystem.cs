@@ -10,6 +10,7 @@ namespace ETHotfix
 		public override void Awake(PlayerComponent self)
 		{
 			Game.EventSystem.Register<Player>(EventIdType.PlayerOffline, player => self.Leave(player).Coroutine());
+			InnerCommand.Register(BattleHelper.B2G_BATTLE_RESULT, BattleResultSystem.OnBattleResult);
 		}
 	}
 

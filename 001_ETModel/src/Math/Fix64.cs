@@ -51,6 +51,8 @@ namespace ETModel
 
 		public static Fix64 operator /(Fix64 a, int b) => new Fix64(a.raw_value / b);
 
+		public static Fix64 operator *(int a, Fix64 b) => b * a;
+
 		public static Fix64 operator *(Fix64 a, float b) => a * New(b);
 
 		public static Fix64 operator /(Fix64 a, float b) => a / New(b);

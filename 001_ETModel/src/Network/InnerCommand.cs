@@ -57,6 +57,14 @@ namespace ETModel
 		}
 
 		/// <summary>
+		/// Sends to the game server of a dist without waiting for the answer.
+		/// </summary>
+		public static void Post(int distId, int cmd, DData args)
+		{
+			Send(App.Config.ManagerServer.GetDist(distId).InnerIPPort, cmd, args).Coroutine();
+		}
+
+		/// <summary>
 		/// Runs a command this process serves; null when it serves none of that number.
 		/// </summary>
 		public static ETTask<DData> Handle(int cmd, DData args)

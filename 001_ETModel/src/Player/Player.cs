@@ -33,6 +33,9 @@ namespace ETModel
 
 		public EmblemContainer Emblems => Role.Emblems;
 
+		/// <summary>The checked battles of this session, by kind.</summary>
+		public System.Collections.Generic.Dictionary<BattleType, DData> Battles { get; } = new System.Collections.Generic.Dictionary<BattleType, DData>();
+
 		public UnitEns GetUnit(long iid)
 		{
 			return Role.GetUnit(iid);
