@@ -37,6 +37,7 @@ namespace ETServer
 				return 1;
 			}
 			Loop();
+			SingleComponent<BattleRecordComponent>.Instance?.Unload().Coroutine();
 			Game.Scene.Dispose();
 			Log.Info($"server {App.AppId} stopped");
 			return 0;
@@ -77,6 +78,12 @@ namespace ETServer
 				scene.AddComponent<PlayerComponent>();
 				scene.AddComponent<RoleCommandComponent>();
 				scene.AddComponent<MailComponent>();
+				scene.AddComponent<FigureComponent>();
+				scene.AddComponent<CupMatchComponent>();
+				scene.AddComponent<LogRecordComponent>();
+				scene.AddComponent<BattleLogDataComponent>();
+				scene.AddComponent<BattleRecordComponent>().Init().Coroutine();
+				InnerCommand.Register(BattleHelper.G2G_QUERY_BATTLE_LOG, SingleComponent<BattleRecordComponent>.Instance.CMD_G2G_QUERY_BATTLE_LOG);
 			}
 			if (AppTypeHelper.Is(App.AppType, AppType.Battle))
 			{

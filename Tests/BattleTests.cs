@@ -55,6 +55,36 @@ namespace Tests
 		}
 
 		[Fact]
+		public void CheckedBattle_LeavesALogARecordAndAMailboxEntry_WhichAClientReads()
+		{
+			Role seed = new Role(992, "recorder", new DData());
+			seed.Units.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			(TestClient client, Role _) = EmblemTests.Enter(seed);
+			using (client)
+			{
+				int before = LoginTests.Command(client, 7103, new DData("type", "p4")).Count;
+				Player player = SingleComponent<PlayerComponent>.Instance.Players["recorder"];
+				Assert.True(TestServer.Run(() => BattleHelper.QueryBattle(BattleType.Normal, player, new DData("seed", 9, "chapter", 1, "lv", 1))).QueryBoolean("iswin"));
+				Assert.False(TestServer.Run(() => BattleHelper.QueryBattle(BattleType.Normal, player, new DData("seed", 9, "chapter", 2, "lv", 1))).QueryBoolean("iswin"));
+
+				List<DData> records = LoginTests.Command(client, 7101, new DData("type", (int)BattleType.Normal, "group", 1001)).QueryDataList("list");
+				DData record = records.Single(r => r.QueryString("guid") == "992");
+				Assert.Equal("recorder", record.QueryString("name"));
+				Assert.Empty(LoginTests.Command(client, 7101, new DData("type", (int)BattleType.Normal, "group", 2001)).QueryDataList("list"));
+				byte[] replay = (byte[])LoginTests.Command(client, 7102, new DData("type", (int)BattleType.Normal, "id", record.QueryString("id"))).Query("b");
+				Assert.True(DData.FromBytes(replay).QueryBoolean("iswin"));
+
+				DData mailbox = LoginTests.Command(client, 7103, new DData("type", "p4"));
+				Assert.Equal(before + 2, mailbox.Count);
+				List<DData> entries = mailbox.Values.Cast<DData>().ToList();
+				DData lost = entries.Last().QueryData("p3");
+				Assert.Equal((false, 2001), (lost.QueryBoolean("iswin"), entries.Last().QueryInt("p2")));
+				Assert.NotNull(TestServer.Run(() => SingleComponent<BattleLogDataComponent>.Instance.GetLogAsync(lost.QueryString("log"))));
+				Assert.Equal("Data_Error", LoginTests.Command(client, 7103, new DData("type", "p5")).QueryString("msg"));
+			}
+		}
+
+		[Fact]
 		public void BattleKind_WrapsTheLogWithItsQuickResult_AndALazyCheckComesBackThrough7009()
 		{
 			DData battle = Check(new DData("type", (int)BattleType.Normal, "checkKind", (int)BattleCheckKind.Battle, "seed", 5, "chapter", 1, "lv", 1, "team", Team(1, 1)));

@@ -16,6 +16,7 @@ namespace ETHotfix
 	{
 		public const int G2B_BATTLE_CHECK = 7008;
 		public const int B2G_BATTLE_RESULT = 7009;
+		public const int G2G_QUERY_BATTLE_LOG = 7034;
 
 		/// <summary>Wall-clock ms a battle may take before it counts as timed out.</summary>
 		public const long TimeOutMs = 10000;
@@ -108,13 +109,56 @@ namespace ETHotfix
 		/// Has the battle server check a battle of the role (args: "seed", "chapter", "lv", and
 		/// "checkKind"); answers the check's log, or an error.
 		/// </summary>
-		public static ETTask<DData> QueryBattle(BattleType type, Player player, DData args)
+		public static async ETTask<DData> QueryBattle(BattleType type, Player player, DData args)
 		{
 			args.SetInt("type", (int)type);
 			args.SetString("account", player.Account);
 			args.SetInt("dist", App.DistId);
 			args.Set("team", BuildTeam(player.Role));
-			return InnerCommand.Send(AppType.Battle, G2B_BATTLE_CHECK, args);
+			DData log = await InnerCommand.Send(AppType.Battle, G2B_BATTLE_CHECK, args);
+			if (log.ContainsKey("iswin"))
+			{
+				await Keep(player, type, args, log);
+			}
+			return log;
+		}
+
+		/// <summary>
+		/// Keeps a checked battle: its log a day (BattleLogData), a won level battle in the
+		/// records of its kind (by the team's power: what its units add), and an entry in the
+		/// role's "p4" combat-log mailbox (p0 the time, p1 the kind, p2 the level group, p3 the
+		/// result, the log index and the record as link fragments).
+		/// </summary>
+		private static async ETTask Keep(Player player, BattleType type, DData args, DData log)
+		{
+			string index = await SingleComponent<BattleLogDataComponent>.Instance.AddLogAsync(log);
+			int chapter = args.QueryInt("chapter");
+			int lv = args.QueryInt("lv");
+			long power = args.QueryDataList("team").Sum(u => (long)u.QueryInt("Hp") + u.QueryInt("Atk") + u.QueryInt("Def"));
+			BattleRecordComponent records = SingleComponent<BattleRecordComponent>.Instance;
+			bool isWin = log.QueryBoolean("iswin");
+			if (isWin)
+			{
+				switch (type)
+				{
+					case BattleType.Normal:
+						records.RecordNormal(player, chapter, lv, log, power);
+						break;
+					case BattleType.Tower:
+						records.RecordTower(player, lv, log, power);
+						break;
+					case BattleType.RaceTower:
+						records.RecordRaceTower(player, args.QueryInt("race"), lv, log, power);
+						break;
+					case BattleType.TrialTowerSingle:
+					case BattleType.TrialTowerAll:
+						records.RecordTrialTowerTower(player, lv, log, power, type);
+						break;
+				}
+			}
+			DData fragments = new DData("iswin", isWin, "log", index, "power", power);
+			DData entry = new DData(ParamKey.GetParam(0), DateMgr.Game.Now, ParamKey.GetParam(1), (int)type, ParamKey.GetParam(2), BattleRecordGroup.GetNormal(chapter, lv), ParamKey.GetParam(3), fragments.ToRedisX());
+			await SingleComponent<LogRecordComponent>.Instance.Get("p4").WriteAsync(player.Guid, entry);
 		}
 
 		/// <summary>

@@ -252,7 +252,7 @@ namespace ETHotfix
 
         public static string Record(this BattleRecordComponent self, BattleType type, string guid, int group, DData data, long power = 0L)
         {
-            BattleRecords records = self.Get(type);
+            IBattleRecordHandler records = self.Get(type);
             // Unlike the overload above, the id produced by the handler is returned so the caller
             // can refer to this record later.
             return records.Insert(guid, group, data, power);
@@ -328,7 +328,7 @@ namespace ETHotfix
                     foreach (KeyValuePair<string, object> value in data)
                     {
                         int group = int.Parse(value.Key);
-                        DData[] datas = value.Value as DData[];
+                        List<DData> datas = data.QueryDataList(value.Key);
                         List<BattleRecord> list = new List<BattleRecord>(capacity);
                         foreach (DData item in datas)
                         {

@@ -27,6 +27,16 @@ namespace ETModel
 		}
 
 		/// <summary>
+		/// Sorts the list in place by the key, ascending or descending; equal keys keep their order.
+		/// </summary>
+		public static void SortQ<T>(this List<T> self, Func<T, ulong> key, bool ascending)
+		{
+			List<T> sorted = ascending ? self.OrderBy(key).ToList() : self.OrderByDescending(key).ToList();
+			self.Clear();
+			self.AddRange(sorted);
+		}
+
+		/// <summary>
 		/// Adds to the count under the key; an absent key counts from 0 and is added.
 		/// </summary>
 		public static void AddValue<K>(this Dictionary<K, int> self, K key, int value)

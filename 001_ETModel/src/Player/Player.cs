@@ -21,6 +21,11 @@ namespace ETModel
 
 		public string Account => Role.Account;
 
+		/// <summary>The role's id, as the records and mailboxes name their owner.</summary>
+		public string Guid => Role.Guid.ToString();
+
+		public long ActorId => Role.Guid;
+
 		public PlayerProfile Profile => Role.Profile;
 
 		public int Level => Profile.Level;

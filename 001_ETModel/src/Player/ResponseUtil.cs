@@ -15,6 +15,11 @@ namespace ETModel
 			return task;
 		}
 
+		public static DData CommonError()
+		{
+			return CommonError("Data_Error");
+		}
+
 		public static DData CommonError(string key, params string[] args)
 		{
 			return new DData("code", 1, "msg", key, "args", args);

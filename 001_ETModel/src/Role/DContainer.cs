@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ETModel
 {
@@ -51,6 +52,18 @@ namespace ETModel
 		protected IRoleObject GetItem(string uid)
 		{
 			return m_Items.GetValueOrDefault(uid);
+		}
+
+		public object Query(string uid)
+		{
+			return GetItem(uid);
+		}
+
+		public int Count => m_Items.Count;
+
+		public void Clear()
+		{
+			m_Items.Keys.ToList().ForEach(Remove);
 		}
 
 		public void Remove(string uid)

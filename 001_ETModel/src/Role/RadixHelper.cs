@@ -26,6 +26,12 @@ namespace ETModel
 			return new string(chars, start, chars.Length - start);
 		}
 
+		/// <summary>The app whose IdGenerater made the id of the uid.</summary>
+		public static int AppId(string uid)
+		{
+			return (int)((uid.UID() >> 47) & 0xFFFF);
+		}
+
 		public static long UID(this string uid)
 		{
 			ulong value = 0;
