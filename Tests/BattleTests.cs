@@ -194,6 +194,7 @@ namespace Tests
 			{
 				await ETTask.CompletedTask;
 				server.SetBattleLimit(12);
+				server.SetBattlePriorityAging(6);
 				return 0;
 			});
 		}
