@@ -190,6 +190,19 @@ namespace Tests
 			});
 			Assert.Equal(2, running);
 			Assert.True(SpinWait.SpinUntil(() => order.Count == 11, 5000));
+
+			// A reload runs what waits, even in a pause.
+			TestServer.Run(async () =>
+			{
+				await ETTask.CompletedTask;
+				server.InPause = true;
+				Enqueue("reload", BattleType.Normal);
+				Enqueue("reload", BattleType.Normal);
+				Game.EventSystem.Load();
+				return 0;
+			});
+			Assert.True(SpinWait.SpinUntil(() => order.Count == 13, 5000));
+			server.InPause = false;
 			TestServer.Run(async () =>
 			{
 				await ETTask.CompletedTask;
