@@ -304,8 +304,22 @@ namespace ETHotfix
 			{
 				return "Data_Error";
 			}
-			List<EquipEns> spare = GetSpare(player.Role, classId);
-			if (spare.Count < ComposeNum)
+			string error = TakeSpare(player, config, 0, ComposeNum);
+			if (error == null)
+			{
+				player.GiveBonus(config.Item, 1, LogFrom);
+			}
+			return error;
+		}
+
+		/// <summary>
+		/// Takes the compose row's gold and so many unworn pieces of its class (not the one
+		/// excluded); answers the refusal, or null when taken.
+		/// </summary>
+		private static string TakeSpare(Player player, EquipComposeConfig config, long excluded, int count)
+		{
+			List<EquipEns> spare = GetSpare(player.Role, config.Id, excluded);
+			if (spare.Count < count)
 			{
 				return "NotEnough_Material";
 			}
@@ -314,8 +328,7 @@ namespace ETHotfix
 				return "NotEnough_Gold";
 			}
 			player.UseGold(config.Gold, LogFrom);
-			spare.Take(ComposeNum).ToList().ForEach(e => Remove(player.Role, e));
-			player.GiveBonus(config.Item, 1, LogFrom);
+			spare.Take(count).ToList().ForEach(e => Remove(player.Role, e));
 			return null;
 		}
 
@@ -421,17 +434,11 @@ namespace ETHotfix
 			{
 				return ResponseUtil.CommonError("Data_Error");
 			}
-			List<EquipEns> spare = GetSpare(player.Role, equip.ClassId, equip.IID);
-			if (spare.Count < ComposeNum - 1)
+			string error = TakeSpare(player, config, equip.IID, ComposeNum - 1);
+			if (error != null)
 			{
-				return ResponseUtil.CommonError("NotEnough_Material");
+				return ResponseUtil.CommonError(error);
 			}
-			if (!player.CheckGold(config.Gold))
-			{
-				return ResponseUtil.CommonError("NotEnough_Gold");
-			}
-			player.UseGold(config.Gold, LogFrom);
-			spare.Take(ComposeNum - 1).ToList().ForEach(e => Remove(player.Role, e));
 			equip.ClassId = config.Item;
 			RefreshWearer(player.Role, equip);
 			return ResponseUtil.Success;
