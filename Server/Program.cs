@@ -74,6 +74,7 @@ namespace ETServer
 			{
 				scene.AddComponent<GlobalAttrHelper>();
 				scene.AddComponent<ItemHelper>();
+				scene.AddComponent<CollectionUtil>();
 				scene.AddComponent<LoginKeyComponent>();
 				scene.AddComponent<PlayerComponent>();
 				scene.AddComponent<RoleCommandComponent>();

@@ -33,7 +33,7 @@ namespace Tests
 		public void QueryBattle_ChecksTheRolesUnits_OnTheBattleServer_TheSameSeedGivesTheSameBattle()
 		{
 			Role seed = new Role(990, "fighter", new DData());
-			seed.Units.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
 			(TestClient client, Role _) = EmblemTests.Enter(seed);
 			using (client)
 			{
@@ -58,7 +58,7 @@ namespace Tests
 		public void CheckedBattle_LeavesALogARecordAndAMailboxEntry_WhichAClientReads()
 		{
 			Role seed = new Role(992, "recorder", new DData());
-			seed.Units.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
 			(TestClient client, Role _) = EmblemTests.Enter(seed);
 			using (client)
 			{
@@ -94,7 +94,7 @@ namespace Tests
 			Assert.Equal("Benchmark-Normal-run-3", benchmark.QueryData("Other").QueryString("IsTest"));
 
 			Role seed = new Role(991, "idler", new DData());
-			seed.Units.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
 			(TestClient client, Role _) = EmblemTests.Enter(seed);
 			using (client)
 			{

@@ -87,7 +87,7 @@ namespace Tests
 			Role seed = new Role(901, "refiner", new DData());
 			Emblem(seed, 1461, 1461, 1);
 			seed.Emblems.Get(1461).Equipers = new List<long> { 7 };
-			seed.Units.New(7L.UID(), new DData("ClassId", 1, "q", 3, "em", new List<long> { 1461 }));
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3, "em", new List<long> { 1461 }));
 			seed.Bag.Add(1102, 6);
 			(TestClient client, Role role) = Enter(seed);
 			using (client)
@@ -112,8 +112,8 @@ namespace Tests
 			Role seed = new Role(903, "wearer", new DData());
 			Emblem(seed, 1463, 1463, 1);
 			Emblem(seed, 1460, 1460, 1);
-			seed.Units.New(1L.UID(), new DData("ClassId", 1, "q", 3));
-			seed.Units.New(2L.UID(), new DData("ClassId", 2, "q", 1));
+			seed.UnitContainer.New(1L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.UnitContainer.New(2L.UID(), new DData("ClassId", 2, "q", 1));
 			seed.Profile.Level = 60;
 			(TestClient client, Role role) = Enter(seed);
 			using (client)
@@ -147,7 +147,7 @@ namespace Tests
 			Emblem(seed, 11460, 11460, 3);
 			Emblem(seed, 11463, 11463, 1);
 			seed.Emblems.Get(11460).Equipers = new List<long> { 1 };
-			seed.Units.New(1L.UID(), new DData("ClassId", 1, "q", 3, "em", new List<long> { 11460 }));
+			seed.UnitContainer.New(1L.UID(), new DData("ClassId", 1, "q", 3, "em", new List<long> { 11460 }));
 			seed.Bag.Add(1103, 1);
 			(TestClient client, Role role) = Enter(seed);
 			using (client)

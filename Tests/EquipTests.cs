@@ -21,8 +21,8 @@ namespace Tests
 		private static Role Smith(long guid, params int[] bag)
 		{
 			Role role = new Role(guid, "smith" + guid, new DData());
-			role.Units.New(1L.UID(), new DData("ClassId", 1, "q", 3));
-			role.Units.New(2L.UID(), new DData("ClassId", 2, "q", 3));
+			role.UnitContainer.New(1L.UID(), new DData("ClassId", 1, "q", 3));
+			role.UnitContainer.New(2L.UID(), new DData("ClassId", 2, "q", 3));
 			for (int i = 0; i < bag.Length; i += 2)
 			{
 				role.Bag.Add(bag[i], bag[i + 1]);

@@ -23,6 +23,18 @@ namespace ETModel
 		}
 
 		public IEnumerable<UnitEns> Values => Items.Cast<UnitEns>();
+
+		public int GetHerosCount()
+		{
+			return Values.Count(unit => UnitConfigCategory.Instance.TryGet(unit.ClassId)?.IsHero == true);
+		}
+
+		/// <summary>A new unit of the class, at its configured quality.</summary>
+		public UnitEns Add(int classId)
+		{
+			int quality = UnitConfigCategory.Instance.TryGet(classId)?.Quality ?? 0;
+			return (UnitEns)New(IdGenerater.GenerateId().UID(), new DData("ClassId", classId, "q", quality));
+		}
 	}
 
 	/// <summary>

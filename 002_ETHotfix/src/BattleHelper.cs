@@ -91,7 +91,7 @@ namespace ETHotfix
 		public static List<DData> BuildTeam(Role role)
 		{
 			List<DData> team = new List<DData>();
-			foreach (UnitEns unit in role.Units.Values)
+			foreach (UnitEns unit in role.UnitContainer.Values)
 			{
 				DData data = new DData("IID", unit.IID, "UnitId", unit.ClassId);
 				foreach ((string key, string attr) in new[] { ("Hp", "Hp"), ("Atk", "Atk"), ("Def", "Defend") })

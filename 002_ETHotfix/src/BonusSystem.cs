@@ -21,7 +21,7 @@ namespace ETHotfix
 			{
 				role.AddEmblem(seed, classId, amount);
 			}
-			else if (ItemConfigCategory.Instance?.Get(classId)?.Type == ItemType.Equip)
+			else if (ItemConfigCategory.Instance?.Get(classId)?.ItemType == ItemType.Equip)
 			{
 				role.AddEquip(seed, classId, amount);
 			}

@@ -11,7 +11,7 @@ namespace ETHotfix
 		protected override async ETTask Run(AsyncEvent.EnterWorld arg)
 		{
 			arg.Role.CultivateData.RefreshAll();
-			foreach (UnitEns unit in arg.Role.Units.Values)
+			foreach (UnitEns unit in arg.Role.UnitContainer.Values)
 			{
 				unit.RefreshEmblem();
 				unit.RefreshEquip();

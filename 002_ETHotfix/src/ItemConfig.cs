@@ -12,10 +12,10 @@ namespace ETHotfix
 	{
 		protected string m_Name;
 		public string Name { get { Initialize(); return m_Name; } protected set { m_Name = value; } }
-		protected ItemType m_Type;
-		public ItemType Type { get { Initialize(); return m_Type; } protected set { m_Type = value; } }
-		protected Quality m_Quality;
-		public Quality Quality { get { Initialize(); return m_Quality; } protected set { m_Quality = value; } }
+		protected ItemType m_ItemType;
+		public ItemType ItemType { get { Initialize(); return m_ItemType; } protected set { m_ItemType = value; } }
+		protected int m_Quality;
+		public int Quality { get { Initialize(); return m_Quality; } protected set { m_Quality = value; } }
 		protected int m_ChildType;
 		public int ChildType { get { Initialize(); return m_ChildType; } protected set { m_ChildType = value; } }
 
@@ -27,8 +27,8 @@ namespace ETHotfix
 			}
 
 			Name = QueryString("Name");
-			Type = (ItemType)QueryInt("Type");
-			Quality = (Quality)QueryInt("Quality");
+			ItemType = (ItemType)QueryInt("Type");
+			Quality = QueryInt("Quality");
 			ChildType = QueryInt("ChildType");
 
 			return base.Initialize();
@@ -54,12 +54,12 @@ namespace ETHotfix
 		/// </summary>
 		public List<int> GetItemsByQualityType(ItemType type, Quality quality)
 		{
-			return Values.Where(c => c.Type == type && c.Quality == quality).Select(c => c.Id).OrderBy(id => id).ToList();
+			return Values.Where(c => c.ItemType == type && c.Quality == (int)quality).Select(c => c.Id).OrderBy(id => id).ToList();
 		}
 
 		public Quality GetItemQuality(int classId)
 		{
-			return TryGet(classId)?.Quality ?? Quality.Invalid;
+			return (Quality?)TryGet(classId)?.Quality ?? Quality.Invalid;
 		}
 	}
 }

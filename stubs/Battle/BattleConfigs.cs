@@ -1,5 +1,6 @@
-// Stand-in for the battle engine's config tables (not the real engine): the units, buffs and
-// level waves the stand-in simulation reads, with the columns it uses.
+// Stand-in for the battle engine's config tables (not the real engine): the buffs and level
+// waves the stand-in simulation reads, with the columns it uses. Units come from the game's
+// UnitConfig (ETModel).
 using System;
 using ETModel;
 
@@ -57,60 +58,6 @@ namespace Model.TD.Logic.Config
 
 		public override Type ConfigType => typeof(UnitBuffConfig);
 		public override string ConfigFile => "Battle/UnitBuffConfig";
-
-		public override void EndInit()
-		{
-			base.EndInit();
-			foreach (IConfig config in Values)
-			{
-				config.Initialize();
-			}
-			Instance = this;
-		}
-	}
-
-	/// <summary>
-	/// A unit: its name, kind (1 hero, 2 armor, 3 guard, else a monster), base numbers, attack
-	/// cooldown (seconds), the buffs it starts with and whether its hits turn a monster (mutiny).
-	/// </summary>
-	public class UnitConfig : IConfig
-	{
-		public string Name { get; private set; }
-		public int Kind { get; private set; }
-		public int Hp { get; private set; }
-		public int Atk { get; private set; }
-		public int Def { get; private set; }
-		public int Res { get; private set; }
-		public Fix64 Cd { get; private set; }
-		public int[] Buffs { get; private set; }
-		public bool Mutiny { get; private set; }
-
-		public override bool Initialize()
-		{
-			if (m_Initialized)
-			{
-				return false;
-			}
-			Name = QueryString("Name");
-			Kind = QueryInt("Kind");
-			Hp = QueryInt("Hp");
-			Atk = QueryInt("Atk");
-			Def = QueryInt("Def");
-			Res = QueryInt("Res");
-			Cd = DB.ContainsKey("Cd") ? QueryFix64("Cd") : 1;
-			Buffs = QueryIntArrayS("Buffs");
-			Mutiny = QueryBoolean("Mutiny");
-			return base.Initialize();
-		}
-	}
-
-	[Config((int)AppType.Battle)]
-	public class UnitConfigCategory : ACategory<UnitConfig>
-	{
-		public static UnitConfigCategory Instance;
-
-		public override Type ConfigType => typeof(UnitConfig);
-		public override string ConfigFile => "Battle/UnitConfig";
 
 		public override void EndInit()
 		{

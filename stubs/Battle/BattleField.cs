@@ -8,6 +8,7 @@
 // waves; the battle is won when the last wave falls and lost when the player's side falls or at
 // 90 s.
 using System;
+using ETModel;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;

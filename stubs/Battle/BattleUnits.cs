@@ -107,14 +107,6 @@ namespace Model.TD
 		}
 	}
 
-	public class UnitHelper : SingleComponent<UnitHelper>
-	{
-		public string GetUnitFullName(int unitId)
-		{
-			return UnitConfigCategory.Instance?.Get(unitId)?.Name ?? unitId.ToString();
-		}
-	}
-
 	public class SkillHelper : SingleComponent<SkillHelper>
 	{
 		/// <summary>

@@ -29,7 +29,7 @@ namespace ETModel
 		public ChargeData Charge { get; }
 		public EngramForgeItemContainer EngramForgeItems { get; }
 		public EmblemContainer Emblems { get; }
-		public UnitContainer Units { get; }
+		public UnitContainer UnitContainer { get; }
 		public EquipContainer Equips { get; }
 
 		/// <summary>What this request has given the role.</summary>
@@ -57,7 +57,7 @@ namespace ETModel
 			Charge = new ChargeData(this, Record("charge"));
 			EngramForgeItems = new EngramForgeItemContainer(this, Record("efitems"));
 			Emblems = new EmblemContainer(this, Record("emblems"));
-			Units = new UnitContainer(this, Record("units"));
+			UnitContainer = new UnitContainer(this, Record("units"));
 			Equips = new EquipContainer(this, Record("equips"));
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
@@ -75,7 +75,7 @@ namespace ETModel
 
 		public UnitEns GetUnit(long iid)
 		{
-			return Units.Get(iid);
+			return UnitContainer.Get(iid);
 		}
 
 		/// <summary>
