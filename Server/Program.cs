@@ -75,6 +75,7 @@ namespace ETServer
 				scene.AddComponent<GlobalAttrHelper>();
 				scene.AddComponent<ItemHelper>();
 				scene.AddComponent<CollectionUtil>();
+				scene.AddComponent<DrawHelper>();
 				scene.AddComponent<LoginKeyComponent>();
 				scene.AddComponent<PlayerComponent>();
 				scene.AddComponent<RoleCommandComponent>();

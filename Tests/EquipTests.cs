@@ -70,7 +70,7 @@ namespace Tests
 		[Fact]
 		public void StrengthRefineStarAndAwakening_CostTheirShare_RaiseTheWearer_AndStopAtTheirLimits()
 		{
-			Role seed = Smith(971, 1001, 300, 1201, 3);
+			Role seed = Smith(971, 1001, 300, 1211, 3);
 			Equip(seed, 21, 2001, 1);
 			for (long iid = 22; iid <= 29; iid++)
 			{
@@ -163,7 +163,7 @@ namespace Tests
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 4209, new DData("q", 0)));
 				Assert.Null(EmblemTests.Error(client, 4203, new DData("iid", 50)));
 				Assert.Null(EmblemTests.Error(client, 4209, new DData("q", 0)));
-				Assert.Equal((1, 4), (role.Equips.Values.Count(), role.Bag.GetNum(1202)));
+				Assert.Equal((1, 4), (role.Equips.Values.Count(), role.Bag.GetNum(1212)));
 			}
 		}
 

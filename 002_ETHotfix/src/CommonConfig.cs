@@ -6,7 +6,11 @@ namespace ETHotfix
 	/// The shared settings of Config/CommonConfig.json; a list is one string of comma-joined
 	/// values. The engram forge item entries: by quality 0-5, the attribute pool, the weight of
 	/// each pool attribute and the weight of each entry level. The emblem slots: by slot, the unit
-	/// quality and the player level it opens at. The gold of each equipment strength level.
+	/// quality and the player level it opens at. The gold of each equipment strength level. The
+	/// heroes a role may hold; the range of a wish draw's next guard; the crystal-core recruit's
+	/// outcome weights (index 1 an item, the others an orange hero) for the four and the dimming
+	/// races, and the crystal cores a race recruit adds a draw; the castle training camp's low and
+	/// high draw tickets.
 	/// </summary>
 	public static class CommonConfig
 	{
@@ -44,5 +48,11 @@ namespace ETHotfix
 		public static int[] EmblemSlotQuality => Ints("EmblemSlotQuality");
 		public static int[] EmblemSlotLevel => Ints("EmblemSlotLevel");
 		public static int[] EquipStrengthGold => Ints("EquipStrengthGold");
+		public static int HeroBagLimit => Ints("HeroBagLimit")[0];
+		public static int[] ThemeDrawNextGuard => Ints("ThemeDrawNextGuard");
+		public static int[] RaceDrawAccuProp => Ints("RaceDrawAccuProp");
+		public static int[] RaceDrawAccuDimmingProp => Ints("RaceDrawAccuDimmingProp");
+		public static int RaceDrawAccuPoint => Ints("RaceDrawAccuPoint")[0];
+		public static int[] CastleTrainCampDrawItem => Ints("CastleTrainCampDrawItem");
 	}
 }

@@ -21,8 +21,8 @@ namespace ETHotfix
 		private const int MaxStar = 5;
 		private const int MaxRefine = 5;
 		private const int ComposeNum = 3;
-		private const int RefineItem = 1201;
-		private const int EssenceItem = 1202;
+		private const int RefineItem = 1211;
+		private const int EssenceItem = 1212;
 		private const string LogFrom = "EquipSmith";
 
 		private static ItemConfig GetConfig(this EquipEns self)

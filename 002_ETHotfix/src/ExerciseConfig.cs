@@ -10,6 +10,8 @@ namespace ETHotfix
 	/// </summary>
 	public class ThemesConfig : IConfig
 	{
+		protected string m_Name;
+		public string Name { get { Initialize(); return m_Name; } protected set { m_Name = value; } }
 		protected int m_ThemeId;
 		public int ThemeId { get { Initialize(); return m_ThemeId; } protected set { m_ThemeId = value; } }
 		protected long m_StartTime;
@@ -26,12 +28,25 @@ namespace ETHotfix
 				return false;
 			}
 
+			Name = QueryString("Name");
 			ThemeId = QueryInt("ThemeId");
 			StartTime = DB.QueryLong("StartTime");
 			EndTime = DB.QueryLong("EndTime");
 			Disable = QueryBoolean("Disable");
 
 			return base.Initialize();
+		}
+
+		/// <summary>The theme's table named in its Config2 column (a ConfigFile), or null.</summary>
+		public T GetCategory2<T>() where T : ACategory
+		{
+			return ConfigComponent.Instance.GetCategory(QueryString("Config2")) as T;
+		}
+
+		/// <summary>The theme's table named in its Config3 column, or null.</summary>
+		public T GetCategory3<T>() where T : ACategory
+		{
+			return ConfigComponent.Instance.GetCategory(QueryString("Config3")) as T;
 		}
 	}
 

@@ -18,6 +18,8 @@ namespace ETHotfix
 		public int Quality { get { Initialize(); return m_Quality; } protected set { m_Quality = value; } }
 		protected int m_ChildType;
 		public int ChildType { get { Initialize(); return m_ChildType; } protected set { m_ChildType = value; } }
+		protected DData m_Other;
+		public DData Other { get { Initialize(); return m_Other; } protected set { m_Other = value; } }
 
 		public override bool Initialize()
 		{
@@ -30,6 +32,7 @@ namespace ETHotfix
 			ItemType = (ItemType)QueryInt("Type");
 			Quality = QueryInt("Quality");
 			ChildType = QueryInt("ChildType");
+			Other = DB.QueryData("Other") ?? new DData();
 
 			return base.Initialize();
 		}
@@ -55,6 +58,30 @@ namespace ETHotfix
 		public List<int> GetItemsByQualityType(ItemType type, Quality quality)
 		{
 			return Values.Where(c => c.ItemType == type && c.Quality == (int)quality).Select(c => c.Id).OrderBy(id => id).ToList();
+		}
+
+		/// <summary>The star-up material of the race and quality, or 0.</summary>
+		public int GetUnitQualityItemByRaceAndQuality(UnitRace race, Quality quality)
+		{
+			return GetRaceItems(ItemType.StarMaterial, quality, r => r == race).FirstOrDefault();
+		}
+
+		/// <summary>The hero chips of the race and quality, or 0.</summary>
+		public int GetRaceSoulStone(UnitRace race, Quality quality)
+		{
+			return GetRaceItems(ItemType.HeroChip, quality, r => r == race).FirstOrDefault();
+		}
+
+		/// <summary>The orange hero chips of a dimming race, picked at random; 0 when none.</summary>
+		public int GetRandomDimmingSoulStone(RandomX random)
+		{
+			List<int> ids = GetRaceItems(ItemType.HeroChip, Quality.Orange, r => r == UnitRace.Demigod || r == UnitRace.Darkin).ToList();
+			return ids.Count > 0 ? random.SelectItem(ids) : 0;
+		}
+
+		private IEnumerable<int> GetRaceItems(ItemType type, Quality quality, Func<UnitRace, bool> race)
+		{
+			return Values.Where(c => c.ItemType == type && c.Quality == (int)quality && race((UnitRace)c.ChildType)).Select(c => c.Id).OrderBy(id => id);
 		}
 
 		public Quality GetItemQuality(int classId)

@@ -31,9 +31,26 @@ namespace ETModel
 		/// </summary>
 		public static void SortQ<T>(this List<T> self, Func<T, ulong> key, bool ascending)
 		{
+			self.SortQ(item => (long)(key(item) ^ (1UL << 63)), ascending);
+		}
+
+		public static void SortQ<T>(this List<T> self, Func<T, long> key, bool ascending)
+		{
 			List<T> sorted = ascending ? self.OrderBy(key).ToList() : self.OrderByDescending(key).ToList();
 			self.Clear();
 			self.AddRange(sorted);
+		}
+
+		/// <summary>
+		/// Appends the value to the list under the key; an absent key gets a new list.
+		/// </summary>
+		public static void Add<K, V>(this Dictionary<K, List<V>> self, K key, V value)
+		{
+			if (!self.TryGetValue(key, out List<V> list))
+			{
+				self[key] = list = new List<V>();
+			}
+			list.Add(value);
 		}
 
 		/// <summary>

@@ -56,5 +56,69 @@ namespace ETModel
 			}
 			return none;
 		}
+
+		/// <summary>min to max, both included.</summary>
+		public int Select(int min, int max)
+		{
+			return min + Next(max - min + 1);
+		}
+
+		/// <summary>A key picked with the values as weights; 0 when no weight is positive.</summary>
+		public int Select(Dictionary<int, int> weights)
+		{
+			List<int> keys = new List<int>(weights.Keys);
+			int index = Select(keys.ConvertAll(key => weights[key]));
+			return index < 0 ? 0 : keys[index];
+		}
+
+		/// <summary>An item picked by the weight of each (given the item and its index); default when none weighs.</summary>
+		public T Select<T>(IList<T> items, Func<T, int, int> weight)
+		{
+			int[] weights = new int[items.Count];
+			for (int i = 0; i < items.Count; i++)
+			{
+				weights[i] = weight(items[i], i);
+			}
+			int index = Select(weights);
+			return index < 0 ? default : items[index];
+		}
+
+		public T Select<T>(IList<T> items, Func<T, int> weight)
+		{
+			return Select(items, (item, i) => weight(item));
+		}
+
+		public T SelectItem<T>(IList<T> items)
+		{
+			return items[Next(items.Count)];
+		}
+
+		/// <summary>n different items (all when there are fewer), in picked order.</summary>
+		public IEnumerable<T> SelectItems<T>(T[] items, int n)
+		{
+			List<T> left = new List<T>(items);
+			for (int i = 0; i < n && left.Count > 0; i++)
+			{
+				int index = Next(left.Count);
+				yield return left[index];
+				left.RemoveAt(index);
+			}
+		}
+
+		/// <summary>n picks with the weights (index -> times picked); null when no weight is positive.</summary>
+		public Dictionary<int, int> SelectMulti(List<int> weights, int n)
+		{
+			Dictionary<int, int> picked = new Dictionary<int, int>();
+			for (int i = 0; i < n; i++)
+			{
+				int index = Select(weights);
+				if (index < 0)
+				{
+					return null;
+				}
+				picked.AddValue(index, 1);
+			}
+			return picked;
+		}
 	}
 }

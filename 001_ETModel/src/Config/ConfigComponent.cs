@@ -45,6 +45,14 @@ namespace ETModel
 			return new DData(File.ReadAllText(Path.Combine(App.ConfigDir, file + ".json")));
 		}
 
+		private readonly Dictionary<string, ACategory> m_Categories = new Dictionary<string, ACategory>();
+
+		/// <summary>The loaded table of the file, or null.</summary>
+		public ACategory GetCategory(string configFile)
+		{
+			return configFile == null ? null : m_Categories.GetValue(configFile);
+		}
+
 		/// <summary>
 		/// Loads (or loads again) the tables; the categories set their Instance in EndInit.
 		/// </summary>
@@ -59,6 +67,7 @@ namespace ETModel
 				ACategory category = (ACategory)Activator.CreateInstance(type);
 				category.BeginInit(ReadRows(category.ConfigFile));
 				category.EndInit();
+				m_Categories[category.ConfigFile] = category;
 				Log.Info($"config {category.ConfigFile}: {category.Count} rows");
 			}
 		}

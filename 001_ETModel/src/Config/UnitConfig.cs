@@ -90,6 +90,11 @@ namespace ETModel
 			Instance = this;
 		}
 
+		public UnitRace GetUnitRace(int unitId)
+		{
+			return TryGet(unitId)?.UnitRace ?? UnitRace.None;
+		}
+
 		public bool IsUnitDisable(int unitId, Player player)
 		{
 			return TryGet(unitId)?.Disable ?? true;

@@ -7,5 +7,9 @@ namespace ETModel
 		Emblem = 2,
 		GachaTicket = 3,
 		Equip = 4,
+		/// <summary>A hero's star-up material (ChildType: its race).</summary>
+		StarMaterial = 5,
+		/// <summary>Chips of a hero of a race (ChildType) and quality.</summary>
+		HeroChip = 6,
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ETModel
 {
@@ -8,6 +9,14 @@ namespace ETModel
 	public class PlayerComponent : SingleComponent<PlayerComponent>
 	{
 		public Dictionary<string, Player> Players { get; } = new Dictionary<string, Player>();
+
+		/// <summary>
+		/// The online player of the role, or null.
+		/// </summary>
+		public Player Get(long guid)
+		{
+			return Players.Values.FirstOrDefault(player => player.Role.Guid == guid);
+		}
 
 		/// <summary>
 		/// Pushes a message to every player online.

@@ -78,6 +78,11 @@ namespace ETModel
 			return UnitContainer.Get(iid);
 		}
 
+		public int GetItemNum(int classId)
+		{
+			return Bag.GetNum(classId);
+		}
+
 		/// <summary>
 		/// Whether the role has at least so many of an item.
 		/// </summary>

@@ -9,6 +9,14 @@ namespace ETModel
 		}
 	}
 
+	/// <summary>The kinds of theme that draw (ThemesConfig ThemeId).</summary>
+	public enum ThemeFuncType
+	{
+		WheelDraw = 61,
+		ShapeDraw2 = 62,
+		ThroneDraw = 63,
+	}
+
 	/// <summary>
 	/// A theme (an event) of a role: its id and the times it runs between (0: unbounded).
 	/// </summary>
