@@ -4,10 +4,13 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A collectible: whether it is disabled, and the CollectionAttrConfig ids of its base and fixed attributes.
+	/// A collectible: whether it is disabled, its quality, and the CollectionAttrConfig ids of its base and fixed attributes.
 	/// </summary>
 	public class CollectionConfig : IConfig
 	{
+		protected int m_Quality;
+		public int Quality { get { Initialize(); return m_Quality; } protected set { m_Quality = value; } }
+
 		protected bool m_Disable;
 		public bool Disable { get { Initialize(); return m_Disable; } protected set { m_Disable = value; } }
 
@@ -24,6 +27,7 @@ namespace ETHotfix
 				return false;
 			}
 
+			Quality = QueryInt("Quality");
 			Disable = QueryBoolean("Disable");
 			BaseAttr = QueryIntArrayS("BaseAttr");
 			FixedAttr = QueryIntArrayS("FixedAttr");

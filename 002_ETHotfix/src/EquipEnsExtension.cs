@@ -48,6 +48,16 @@ namespace ETHotfix
 		}
 
 		/// <summary>
+		/// A piece no role holds, made from the resonance's fields ("ClassId", "lv", "st", "ak",
+		/// "slv") and worn by the unit iid (0: by every resonating unit).
+		/// </summary>
+		public static EquipEns GenerateResonanceEquip(long iid, DData data)
+		{
+			data.SetLong("er", iid);
+			return HeroEquipEns.Create(null, "0", data);
+		}
+
+		/// <summary>
 		/// The unit's equipment group anew from what it wears.
 		/// </summary>
 		public static void RefreshEquip(this UnitEns unit)

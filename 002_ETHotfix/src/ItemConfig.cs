@@ -61,5 +61,13 @@ namespace ETHotfix
 		{
 			return (Quality?)TryGet(classId)?.Quality ?? Quality.Invalid;
 		}
+
+		/// <summary>
+		/// The lowest id of the equipment items of a slot (ChildType) and quality, or 0.
+		/// </summary>
+		public int GetHeroEquip(int slot, Quality quality)
+		{
+			return Values.Where(c => c.ItemType == ItemType.Equip && c.ChildType == slot && c.Quality == (int)quality).Select(c => c.Id).DefaultIfEmpty(0).Min();
+		}
 	}
 }

@@ -54,6 +54,9 @@ namespace ETModel
 	{
 		/// <summary>Whether battles write their detailed log lines.</summary>
 		public static bool PrintBattleLog = false;
+
+		/// <summary>Every equipment slot, in slot order.</summary>
+		public static readonly EquipType[] EquipTypes = { EquipType.Weapon, EquipType.Armor, EquipType.Helmet, EquipType.Ring };
 	}
 
 	public static class MathUtil

@@ -12,6 +12,9 @@ namespace ETModel
 		public static readonly BitFlagValue32 Exercise = new BitFlagValue32("exw", 1);
 		public static readonly BitFlagValue32 ExerciseReward = new BitFlagValue32("exr", 1);
 
+		/// <summary>The level of each shape fetter ("sf"), by ShapeFetterConfig id.</summary>
+		public static readonly FragmentValue ShapeFetters = new FragmentValue("sf", 8);
+
 		public override string DataKey => "profile";
 
 		public int Level

@@ -7,6 +7,9 @@ namespace ETModel
 	{
 		public override string DataKey => "resonance";
 
+		/// <summary>The resonance's equipment of each slot (no: the EquipType), an EquipInfo.</summary>
+		public static readonly FragmentValue EquipResonanceValue = new FragmentValue("eq", 32);
+
 		public int HeroRefreshTime
 		{
 			get { return GetInt("ht", 0); }

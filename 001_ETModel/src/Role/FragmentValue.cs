@@ -14,9 +14,12 @@ namespace ETModel
 			return Read(owner, no);
 		}
 
-		public long Get(DData db, int no)
+		/// <summary>
+		/// The slot as exported data holds it; the slots read this way fit an int.
+		/// </summary>
+		public int Get(DData db, int no)
 		{
-			return Read(db, no);
+			return (int)Read(db, no);
 		}
 
 		/// <summary>
