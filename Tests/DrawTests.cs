@@ -54,6 +54,7 @@ namespace Tests
 				Assert.Equal((1040, 5), (role.DrawInfo.AccuRace, role.DrawInfo.TotalRaceTimes));
 				DData accu = LoginTests.Command(client, 1202, new DData("race", 1));
 				DData card = accu.QueryDataList("cards").Single();
+				Assert.Equal(card.QueryLong("IID"), accu.QueryDataList("items").Single().QueryLong("IID"));
 				Assert.Equal((3, UnitRace.Human), (card.QueryInt("Quality"), UnitConfigCategory.Instance.GetUnitRace(card.QueryInt("UnitId"))));
 				Assert.Equal("NotEnough_Item", EmblemTests.Error(client, 1202, new DData("race", 1)));
 			}

@@ -118,8 +118,9 @@ namespace ETHotfix
 				return ResponseUtil.CommonError("Data_Error");
 			}
 			role.DrawInfo.AccuRace -= cost;
+			List<DData> cards = new List<DData> { CMD_DRAW.GiveHero(role, heroId) };
 			DData result = role.ExportBonus();
-			result.Set("cards", new List<DData> { CMD_DRAW.GiveHero(role, heroId) });
+			result.Set("cards", cards);
 			await ETTask.CompletedTask;
 			return result;
 		}
