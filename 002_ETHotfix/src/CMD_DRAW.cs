@@ -48,7 +48,8 @@ namespace ETHotfix
 			ExDrawType[] exDrawTypes = new ExDrawType[num];
 			helper.PreDraw(ref param, cards, exDrawTypes, type, RandomX.I);
 
-			Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(info.TotalNormalTimes, 3, type);
+			int total = type == DrawType.Race ? info.TotalRaceTimes : info.TotalNormalTimes;
+			Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, 3, type);
 			Dictionary<int, int> drawn = new Dictionary<int, int>();
 			List<DData> heroes = new List<DData>();
 			for (int i = 0; i < num; i++)

@@ -5,8 +5,8 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A theme (Id: its id): its kind (ThemeId), the times it runs between (0: unbounded), and
-	/// whether it is off.
+	/// A theme (Id: its id): its name, kind (ThemeId), the times it runs between (0: unbounded),
+	/// whether it is off, and the files of its own tables (Config2, Config3).
 	/// </summary>
 	public class ThemesConfig : IConfig
 	{
