@@ -6,26 +6,14 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A row of a theme's table: its number (No) and its conditions (Cond, Cond2); the theme's
-	/// tables derive their rows from it.
+	/// A row of a theme's table: its number (No) and its conditions (Cond, Cond2); each theme
+	/// table's row derives from it and reads its own columns.
 	/// </summary>
-	public class ThemeConfig : IConfig
+	public abstract class ThemeConfig : IConfig
 	{
 		public virtual int No { get; protected set; }
 		public virtual int Cond { get; protected set; }
 		public virtual int Cond2 { get; protected set; }
-
-		public override bool Initialize()
-		{
-			if (m_Initialized)
-			{
-				return false;
-			}
-			No = QueryInt("No");
-			Cond = QueryInt("Cond");
-			Cond2 = QueryInt("Cond2");
-			return base.Initialize();
-		}
 	}
 
 	/// <summary>
