@@ -28,6 +28,7 @@ namespace Tests
 			using (client)
 			{
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 1201, new DData("type", 0, "num", 3)));
+				Assert.Equal("Data_Error", EmblemTests.Error(client, 1201, new DData("type", 5, "num", 1)));
 				DData ten = LoginTests.Command(client, 1201, new DData("type", 0, "num", 10));
 				Assert.Equal(10, ten.QueryDataList("cards").Count);
 				Assert.True(Heroes(ten, 3) >= 1);

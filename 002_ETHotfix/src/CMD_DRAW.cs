@@ -23,8 +23,9 @@ namespace ETHotfix
 			UnitRace race = type == DrawType.Race ? (UnitRace)args.QueryInt("race") : UnitRace.None;
 			DrawHelper helper = DrawHelper.Instance;
 			Dictionary<int, List<int>> pool = PlayerExtension.GetDrawPool(true, race);
-			// A race recruit needs heroes of the race at every quality a slot may give.
-			string error = helper.CheckDraw(role, num, type) ?? (pool == null || pool.Count < 4 ? "Data_Error" : null);
+			// A race recruit needs heroes of the race at every quality a slot may give; the theme
+			// recruit goes through its theme.
+			string error = type < DrawType.None || type > DrawType.Score || pool == null || pool.Count < 4 ? "Data_Error" : helper.CheckDraw(role, num, type);
 			if (error != null)
 			{
 				return ResponseUtil.CommonError(error);
