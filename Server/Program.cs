@@ -80,6 +80,7 @@ namespace ETServer
 				scene.AddComponent<PlayerComponent>();
 				scene.AddComponent<RoleCommandComponent>();
 				scene.AddComponent<MailComponent>();
+				scene.AddComponent<ThemeComponent>();
 				scene.AddComponent<FigureComponent>();
 				scene.AddComponent<CupMatchComponent>();
 				scene.AddComponent<LogRecordComponent>();

@@ -29,7 +29,7 @@ namespace Tests
 			return (client, Live(role.Account));
 		}
 
-		private static Role Live(string account)
+		internal static Role Live(string account)
 		{
 			return TestServer.Run(async () =>
 			{

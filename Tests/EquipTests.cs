@@ -189,25 +189,10 @@ namespace Tests
 				Assert.Null(EmblemTests.Error(client, 6602, new DData("configId", 1)));
 				Assert.Equal((3000, 100, 3), (role.Bag.GetNum(1001), role.Bag.GetNum(1002), role.TaskRecord.Get((int)TaskType.ExerciseBattle)));
 
-				ThemesConfigCategory open = ThemesConfigCategory.Instance;
-				ThemesConfigCategory closed = new ThemesConfigCategory();
-				closed.BeginInit(new[] { new DData("Id", 6001, "ThemeId", 60, "EndTime", 1) });
-				TestServer.Run(async () =>
+				role.Themes.Get(6001).EndTime = 1;
+				foreach (int msgId in new[] { 6600, 6601, 6602 })
 				{
-					await ETTask.CompletedTask;
-					closed.EndInit();
-					return 0;
-				});
-				try
-				{
-					foreach (int msgId in new[] { 6600, 6601, 6602 })
-					{
-						Assert.Equal("Activity_Expired", EmblemTests.Error(client, msgId, new DData("configId", 1)));
-					}
-				}
-				finally
-				{
-					ThemesConfigCategory.Instance = open;
+					Assert.Equal("Activity_Expired", EmblemTests.Error(client, msgId, new DData("configId", 1)));
 				}
 			}
 		}

@@ -6,7 +6,8 @@ namespace ETHotfix
 {
 	/// <summary>
 	/// A theme (Id: its id): its name, kind (ThemeId), the times it runs between (0: unbounded),
-	/// whether it is off, and the files of its own tables (Config2, Config3).
+	/// whether it is off, its handler and role-state classes (Handler, Type), the loop variant of
+	/// its table (Loops), and the files of its own tables (Config, TaskConfig, Config2, Config3).
 	/// </summary>
 	public class ThemesConfig : IConfig
 	{
@@ -35,6 +36,24 @@ namespace ETHotfix
 			Disable = QueryBoolean("Disable");
 
 			return base.Initialize();
+		}
+
+		/// <summary>The class of its server handler (Handler column); Theme_Expired when empty.</summary>
+		public string Handler => QueryString("Handler");
+
+		/// <summary>The class of a role's state in it (Type column, a Theme subclass); Theme when empty.</summary>
+		public string Type => QueryString("Type");
+
+		/// <summary>The theme's table named in its Config column (a ConfigFile), or null.</summary>
+		public ThemeConfigCategory GetCategory()
+		{
+			return ConfigComponent.Instance.GetCategory(QueryString("Config")) as ThemeConfigCategory;
+		}
+
+		/// <summary>The theme's task table named in its TaskConfig column, or null.</summary>
+		public ThemeTaskConfigCategory GetTaskCategory()
+		{
+			return ConfigComponent.Instance.GetCategory(QueryString("TaskConfig")) as ThemeTaskConfigCategory;
 		}
 
 		/// <summary>The theme's table named in its Config2 column (a ConfigFile), or null.</summary>
@@ -155,12 +174,11 @@ namespace ETHotfix
 	public static class ExerciseSystem
 	{
 		/// <summary>
-		/// The role's theme of a kind (the first ThemesConfig row of that ThemeId), or null.
+		/// The role's run of a theme of a kind (ThemesConfig ThemeId), or null.
 		/// </summary>
 		public static Theme GetThemeByType(this Role role, ThemeConstants.Type type)
 		{
-			ThemesConfig config = ThemesConfigCategory.Instance?.Values.FirstOrDefault(c => c.ThemeId == (int)type);
-			return config == null ? null : new Theme { Domain = role, ID = config.Id, StartTime = config.StartTime, EndTime = config.EndTime };
+			return role.Themes.Values.FirstOrDefault(t => ThemesConfigCategory.Instance.Get(t.ID)?.ThemeId == (int)type);
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using ETModel;
-using Random = ETModel.Random;
 
 namespace ETHotfix
 {

@@ -19,6 +19,25 @@ namespace ETModel
 		}
 
 		/// <summary>
+		/// Runs the action on the role of every player online; one that fails is logged with the
+		/// tag and the others go on.
+		/// </summary>
+		public void BroadcastAction(System.Action<Role> action, string tag)
+		{
+			foreach (Player player in Players.Values.ToList())
+			{
+				try
+				{
+					action(player.Role);
+				}
+				catch (System.Exception e)
+				{
+					Log.Error($"{tag}: {e}");
+				}
+			}
+		}
+
+		/// <summary>
 		/// Pushes a message to every player online.
 		/// </summary>
 		public void Broadcast(int msgId, DData data)

@@ -31,6 +31,7 @@ namespace ETModel
 		public EmblemContainer Emblems { get; }
 		public UnitContainer UnitContainer { get; }
 		public EquipContainer Equips { get; }
+		public ThemeContainer Themes { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -59,6 +60,7 @@ namespace ETModel
 			Emblems = new EmblemContainer(this, Record("emblems"));
 			UnitContainer = new UnitContainer(this, Record("units"));
 			Equips = new EquipContainer(this, Record("equips"));
+			Themes = new ThemeContainer(this, Record("themes"));
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
 		}
@@ -76,6 +78,16 @@ namespace ETModel
 		public UnitEns GetUnit(long iid)
 		{
 			return UnitContainer.Get(iid);
+		}
+
+		public Theme GetTheme(int id)
+		{
+			return Themes.Get(id);
+		}
+
+		public T GetTheme<T>(int id) where T : Theme
+		{
+			return Themes.Get(id) as T;
 		}
 
 		public int GetItemNum(int classId)

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace ETModel
 {
 	/// <summary>The kinds of theme (ThemesConfig ThemeId).</summary>
@@ -18,16 +22,79 @@ namespace ETModel
 	}
 
 	/// <summary>
-	/// A theme (an event) of a role: its id and the times it runs between (0: unbounded).
+	/// A role's state in one run of a theme (an event), kept in the role's "themes" under its
+	/// index (the theme's id): the run's times (0: unbounded), its loop variant, the day step it
+	/// has reached, its progress and its claimed entries.
 	/// </summary>
-	public class Theme
+	public class Theme : IRoleObject
 	{
-		public Role Domain { get; set; }
+		public static readonly BitFlagValue32 BonusFlag = new BitFlagValue32("bf", 1);
 
-		public int ID { get; set; }
+		public Theme(DDomain domain, DData db) : base(domain, db, false, true) { }
 
-		public long StartTime { get; set; }
+		public override string DataKey => Index.ToString();
 
-		public long EndTime { get; set; }
+		public int ID => GetInt("ID", 0);
+
+		/// <summary>The theme's key in the role's themes: its id.</summary>
+		public int Index => ID;
+
+		public long StartTime { get { return GetLong("st", 0); } set { SetLong("st", value); } }
+
+		public long EndTime { get { return GetLong("et", 0); } set { SetLong("et", value); } }
+
+		/// <summary>Which loop variant of the theme's table the run uses.</summary>
+		public int Loops { get { return GetInt("lp", 0); } set { SetInt("lp", value); } }
+
+		/// <summary>Whole days from the run's start to the day the role last saw.</summary>
+		public int Step { get { return GetInt("sp", 0); } set { SetInt("sp", value); } }
+
+		/// <summary>The run's day the role is in, from 1.</summary>
+		public int StepDays => Step + 1;
+
+		public int ProgValue { get { return GetInt("pv", 0); } set { SetInt("pv", value); } }
+
+		/// <summary>The progress the server's players share (a rush theme's).</summary>
+		public int ShareProgValue { get { return GetInt("spv", 0); } set { SetInt("spv", value); } }
+	}
+
+	/// <summary>A theme whose progress all the server's players make together.</summary>
+	public class ThemeRush : Theme
+	{
+		public ThemeRush(DDomain domain, DData db) : base(domain, db) { }
+	}
+
+	/// <summary>
+	/// The role's themes, under "themes"; each keeps the name of its class under "T".
+	/// </summary>
+	public class ThemeContainer : DContainer
+	{
+		public override string DataKey => "themes";
+
+		public ThemeContainer(DDomain domain, DData db) : base(domain, db) { }
+
+		protected override IRoleObject Create(string uid, DData data)
+		{
+			Type type = typeof(Theme).Assembly.GetType("ETModel." + data.QueryString("T")) ?? typeof(Theme);
+			return (Theme)Activator.CreateInstance(type, Domain, data);
+		}
+
+		/// <summary>A new run of the theme of this class (a Theme subclass's name, empty for Theme).</summary>
+		public Theme Add(int id, string type)
+		{
+			return (Theme)New(id.ToString(), new DData("ID", id, "T", type ?? ""));
+		}
+
+		public Theme Get(int id)
+		{
+			return GetItem(id.ToString()) as Theme;
+		}
+
+		public void Remove(int index)
+		{
+			Remove(index.ToString());
+		}
+
+		public IEnumerable<Theme> Values => Items.Cast<Theme>().ToList();
 	}
 }

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ETModel;
+
+namespace ETHotfix
+{
+	/// <summary>
+	/// The game server's themes: a handler for each ThemesConfig row that is on, the modules the
+	/// themes share by name, and the scheduler that starts and stops them.
+	/// </summary>
+	public class ThemeComponent : SingleComponent<ThemeComponent>
+	{
+		public Dictionary<int, Theme_Expired> Handlers { get; } = new Dictionary<int, Theme_Expired>();
+
+		public Dictionary<string, object> Modules { get; } = new Dictionary<string, object>();
+
+		public TimeScheduler Scheduler { get; } = new TimeScheduler();
+	}
+
+	[ObjectSystem]
+	public class ThemeComponentAwakeSystem : AwakeSystem<ThemeComponent>
+	{
+		public override void Awake(ThemeComponent self)
+		{
+			self.Modules["ThemeRush"] = new ThemeRushModule();
+			self.Load(false);
+		}
+	}
+
+	/// <summary>The rush module's tick: the shared progress that changed reaches the players online.</summary>
+	[ObjectSystem]
+	public class ThemeComponentUpdateSystem : UpdateSystem<ThemeComponent>
+	{
+		public override void Update(ThemeComponent self)
+		{
+			self.GetModule<ThemeRushModule>("ThemeRush").Update();
+		}
+	}
+
+	public static partial class ThemeComponentSystem
+	{
+		/// <summary>
+		/// Builds a handler for each theme that is on, of the class its Handler column names, and
+		/// schedules it; a reload first disposes of the handlers it had.
+		/// </summary>
+		public static void Load(this ThemeComponent self, bool reload)
+		{
+			foreach (Theme_Expired handler in self.Handlers.Values)
+			{
+				handler.Dispose();
+			}
+			self.Handlers.Clear();
+			self.Scheduler.Clear();
+			foreach (ThemesConfig config in ThemesConfigCategory.Instance.Values.Where(c => !c.Disable))
+			{
+				string name = string.IsNullOrEmpty(config.Handler) ? nameof(Theme_Expired) : config.Handler;
+				Type type = typeof(ThemeComponent).Assembly.GetType($"{nameof(ETHotfix)}.{name}");
+				if (type == null)
+				{
+					Log.Error($"theme {config.Id}: no handler {name}");
+					continue;
+				}
+				Theme_Expired handler = (Theme_Expired)Activator.CreateInstance(type);
+				self.Handlers.Add(config.Id, handler);
+				handler.Init(config, self.Scheduler);
+			}
+			Log.Info($"themes {(reload ? "reloaded" : "loaded")}: {self.Handlers.Count}");
+		}
+
+		public static T GetHandler<T>(this ThemeComponent self, int id) where T : class, IThemeHandler
+		{
+			return self.Handlers.GetValueOrDefault(id) as T;
+		}
+
+		public static IThemeHandler GetHandler(this ThemeComponent self, int id)
+		{
+			return self.Handlers.GetValueOrDefault(id);
+		}
+
+		public static T GetModule<T>(this ThemeComponent self, string name) where T : class
+		{
+			return self.Modules.GetValueOrDefault(name) as T;
+		}
+
+		/// <summary>
+		/// A role enters: its runs of themes no longer configured are dropped, then each theme
+		/// opens, steps or closes the role's run.
+		/// </summary>
+		public static void OnEnterWorld(this ThemeComponent self, Role role)
+		{
+			foreach (Theme theme in role.Themes.Values.Where(t => !self.Handlers.ContainsKey(t.ID)))
+			{
+				role.Themes.Remove(theme.Index);
+			}
+			foreach (Theme_Expired handler in self.Handlers.Values)
+			{
+				handler.EnterWorld(role);
+			}
+		}
+	}
+}
