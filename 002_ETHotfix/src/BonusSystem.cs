@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using ETModel;
 
 namespace ETHotfix
@@ -34,6 +35,11 @@ namespace ETHotfix
 				role.Rewards.Add(0, classId, amount, magicType);
 			}
 			LogUtil.LogItem(role, classId, 1, amount, from);
+		}
+
+		public static void GiveBonus(this Role role, List<BonusInfo> infos, string from, int magicType = 0)
+		{
+			infos.ForEach(info => role.GiveBonus(info.ClassId, info.Amount, from, magicType));
 		}
 
 		public static void GiveBonus(this Player player, int classId, int amount, string from, int magicType = 0, long seed = 0)

@@ -182,16 +182,6 @@ namespace ETHotfix
 		}
 
 		/// <summary>
-		/// Whether the theme runs now: its row is on and now is within its times.
-		/// </summary>
-		public static bool IsOpening(this Theme self)
-		{
-			ThemesConfig config = ThemesConfigCategory.Instance.Get(self.ID);
-			int now = DateMgr.Game.Now;
-			return config != null && !config.Disable && (self.StartTime <= 0 || now >= self.StartTime) && (self.EndTime <= 0 || now < self.EndTime);
-		}
-
-		/// <summary>
 		/// How many of the reward's exercises the role has won (num) of how many it names (count).
 		/// </summary>
 		public static void GetExerciseReceive(this Player player, ExerciseRewardConfig config, ref int num, ref int count)

@@ -78,17 +78,91 @@ namespace ETHotfix
 			return self.Handlers.GetValueOrDefault(id);
 		}
 
+		public static IThemeRankHandler GetRankHandler(this ThemeComponent self, int id)
+		{
+			return self.Handlers.GetValueOrDefault(id) as IThemeRankHandler;
+		}
+
+		/// <summary>
+		/// Puts the role's score in the theme's rank list of that date (0: the list going on) when
+		/// it beats the one there.
+		/// </summary>
+		public static void TryInsertRank(this ThemeComponent self, Role role, Theme theme, long score, long rankDate = 0)
+		{
+			if (self.GetRankHandler(theme.ID) is IThemeRankHandler handler)
+			{
+				RankList.TryInsertAsync(0, theme.ID, rankDate != 0 ? rankDate : handler.RankDate, role.Guid, score).Coroutine();
+			}
+		}
+
+		/// <summary>Why the role cannot claim the entry of the theme now, or null.</summary>
+		public static string CheckBonus(this ThemeComponent self, Role role, int id, int no)
+		{
+			Theme theme = role.GetTheme(id);
+			if (theme == null || !theme.IsOpening() || self.GetHandler(id) == null)
+			{
+				return "Activity_Expired";
+			}
+			if (theme.GetConfig(no) == null || theme.IsBonused(no))
+			{
+				return "Data_Error";
+			}
+			return theme.IsFinish(no) ? null : theme.GetUnfinishError(no);
+		}
+
+		/// <summary>Claims a finished entry of the theme; null when done, else the error key.</summary>
+		public static string DoBonus(this ThemeComponent self, Role role, int id, int no)
+		{
+			return self.CheckBonus(role, id, no) ?? self.GetHandler(id).DoBonus(role, no);
+		}
+
+		/// <summary>Why the role cannot claim the task of the theme now, or null.</summary>
+		public static string CheckBonusTask(this ThemeComponent self, Role role, int id, int taskId)
+		{
+			Theme theme = role.GetTheme(id);
+			if (theme == null || !theme.IsOpening() || self.GetHandler(id) == null)
+			{
+				return "Activity_Expired";
+			}
+			if (theme.GetTaskConfig(taskId) == null || theme.IsTaskBonused(taskId))
+			{
+				return "Data_Error";
+			}
+			return theme.IsTaskFinish(taskId) ? null : theme.GetUnfinishError(taskId);
+		}
+
+		/// <summary>Adds progress to the role's tasks of the theme whose argument is arg.</summary>
+		public static void AddTaskProg(this ThemeComponent self, Role role, int id, int value, int arg)
+		{
+			Theme theme = role.GetTheme(id);
+			if (theme == null || !theme.IsOpening())
+			{
+				return;
+			}
+			foreach (ThemeTaskConfig task in theme.GetTasks()?.Values.Where(t => t.TaskArg == arg) ?? Enumerable.Empty<ThemeTaskConfig>())
+			{
+				theme.AddTaskProgress(task.Id, value, task.Task);
+			}
+		}
+
 		public static T GetModule<T>(this ThemeComponent self, string name) where T : class
 		{
 			return self.Modules.GetValueOrDefault(name) as T;
 		}
 
 		/// <summary>
-		/// A role enters: its runs of themes no longer configured are dropped, then each theme
-		/// opens, steps or closes the role's run.
+		/// A role enters: on the first entry of a day its runs get their daily update; its runs of
+		/// themes no longer configured are dropped, then each theme opens, steps or closes the
+		/// role's run.
 		/// </summary>
 		public static void OnEnterWorld(this ThemeComponent self, Role role)
 		{
+			int day = DateMgr.Game.GetLocalDay();
+			if (role.Themes.GetInt("day", 0) != day)
+			{
+				role.Themes.UpdateDaily();
+				role.Themes.SetInt("day", day);
+			}
 			foreach (Theme theme in role.Themes.Values.Where(t => !self.Handlers.ContainsKey(t.ID)))
 			{
 				role.Themes.Remove(theme.Index);

@@ -19,6 +19,17 @@ namespace ETHotfix
 	}
 
 	/// <summary>
+	/// The server side of a theme whose roles are ranked: its stage and the date its rank list
+	/// began.
+	/// </summary>
+	public interface IThemeRankHandler : IThemeHandler
+	{
+		int Stage { get; }
+
+		long RankDate { get; }
+	}
+
+	/// <summary>
 	/// The handler of a theme (one ThemesConfig row), and the base of every handler class named in
 	/// its Handler column: it starts and stops with the theme's times (the component's
 	/// TimeScheduler), and on a role's entry it opens the role's run of the theme, steps it on a
@@ -105,7 +116,7 @@ namespace ETHotfix
 			if (theme != null && (theme.StartTime != StartTime || !IsOpening()))
 			{
 				OnClose(role, theme);
-				role.Themes.Remove(theme.Index);
+				role.RemoveTheme(theme);
 				theme = null;
 			}
 			if (!IsOpening())
@@ -118,13 +129,15 @@ namespace ETHotfix
 				theme.StartTime = StartTime;
 				theme.EndTime = EndTime;
 				theme.Loops = Config.QueryInt("Loops");
-				theme.Step = GetStep(theme);
+				theme.SetStep(GetStep(theme));
+				theme.OnStart();
 				OnOpen(role, theme);
 			}
 			int step = GetStep(theme);
 			if (step > theme.Step)
 			{
-				theme.Step = step;
+				theme.SetStep(step);
+				theme.OnStep();
 				OnStep(role, theme);
 			}
 			SyncModule(role);
@@ -156,40 +169,70 @@ namespace ETHotfix
 		protected virtual void OnClose(Role role, Theme theme)
 		{
 			DoExpiredBonus(role, theme);
+			DoExpireTaskBonus(role, theme);
 		}
 
-		/// <summary>Claims an entry the role finished; null when done, else the error key.</summary>
+		/// <summary>Whether the theme's rules apply now (a staged theme: while it fights or balances).</summary>
+		public virtual bool CheckRule()
+		{
+			return true;
+		}
+
+		/// <summary>Pays an entry ThemeComponent.CheckBonus found finished and not claimed; null when done.</summary>
 		public virtual string DoBonus(Role role, int no)
 		{
-			return "Data_Error";
+			Theme theme = role.GetTheme(Index);
+			theme.SetBonused(no);
+			role.GiveBonus(theme.GetBonusInfos(no), Name);
+			LogToDB(role, no, false, false);
+			return null;
 		}
 
+		/// <summary>Pays a task ThemeComponent.CheckBonusTask found finished and not claimed; null when done.</summary>
 		public virtual string DoBonusTask(Role role, int task)
 		{
-			return "Data_Error";
+			Theme theme = role.GetTheme(Index);
+			theme.SetTaskBonused(task);
+			role.GiveBonus(theme.GetTaskConfig(task).GetBonusInfos(), Name);
+			LogTask(role, task, false, false);
+			return null;
 		}
 
-		/// <summary>Mails the entries the role finished (its progress reached their Cond) and did not claim.</summary>
+		/// <summary>Mails the entries the role finished and did not claim.</summary>
 		protected virtual void DoExpiredBonus(Role role, Theme theme, bool expired = true)
 		{
-			ThemeConfigCategory category = Config.GetCategory();
-			if (category == null)
+			BonusInfos infos = BonusInfos.Create();
+			foreach (KeyValuePair<int, ThemeConfig> kv in theme.GetConfigs() ?? new Dictionary<int, ThemeConfig>())
 			{
-				return;
-			}
-			List<BonusInfo> infos = new List<BonusInfo>();
-			foreach (ThemeConfig config in category.GetConfigs(theme.Loops).Values)
-			{
-				if (!Theme.BonusFlag.Check(theme, config.No) && theme.ProgValue >= config.Cond)
+				if (!theme.IsBonused(kv.Key) && theme.IsFinish(kv.Key))
 				{
-					Theme.BonusFlag.Set(theme, config.No, true);
-					LogToDB(role, config.No, expired, false);
-					infos.AddRange(config.GetBonusInfos());
+					theme.SetBonused(kv.Key);
+					LogToDB(role, kv.Key, expired, false);
+					infos.Add(kv.Value.GetBonusInfos());
 				}
 			}
-			if (infos.Count > 0)
+			if (!infos.IsEmpty)
 			{
-				SendBonus(role, theme, infos, expired);
+				SendBonus(role, theme, infos.Export(), expired);
+			}
+		}
+
+		/// <summary>Mails the tasks the role finished and did not claim.</summary>
+		protected virtual void DoExpireTaskBonus(Role role, Theme theme, bool expired = true)
+		{
+			BonusInfos infos = BonusInfos.Create();
+			foreach (KeyValuePair<int, ThemeTaskConfig> kv in theme.GetTasks() ?? new Dictionary<int, ThemeTaskConfig>())
+			{
+				if (!kv.Value.IsFree && !theme.IsTaskBonused(kv.Key) && theme.IsTaskFinish(kv.Key))
+				{
+					theme.SetTaskBonused(kv.Key);
+					LogTask(role, kv.Key, expired, false);
+					infos.Add(kv.Value.GetBonusInfos());
+				}
+			}
+			if (!infos.IsEmpty)
+			{
+				SendBonus(role, theme, infos.Export(), expired);
 			}
 		}
 
@@ -201,6 +244,74 @@ namespace ETHotfix
 		protected void LogToDB(Role role, int no, bool expired, bool vip)
 		{
 			Log.Info($"role {role.Guid} theme {Name}/{ID} bonus {no}{(vip ? " vip" : "")}{(expired ? " expired" : "")}");
+		}
+
+		protected void LogTask(Role role, int taskId, bool expired, bool vip)
+		{
+			Log.Info($"role {role.Guid} theme {Name}/{ID} task {taskId}{(vip ? " vip" : "")}{(expired ? " expired" : "")}");
+		}
+	}
+
+	/// <summary>
+	/// A theme whose roles are ranked by their best score in a list that begins at RankDate (the
+	/// theme's start unless its timer says otherwise); a balance mails the rank rewards of its
+	/// Config2 table (RankBonusConfig) to the ranked roles.
+	/// </summary>
+	public class Theme_Rank : Theme_Expired, IThemeRankHandler
+	{
+		/// <summary>How many places a balance pays.</summary>
+		private const int RankCount = 100;
+
+		protected long m_RankDate;
+
+		public long RankDate => m_RankDate;
+
+		public virtual int Stage => 0;
+
+		protected override void StartTimer()
+		{
+			m_RankDate = StartTime;
+		}
+
+		protected async ETVoid Balance(long rankDate)
+		{
+			List<RankRecord> records = await RankList.QueryMembersAsync(0, ID, 1, RankCount, rankDate);
+			DoRankBonus(records, DateMgr.Game.Now, rankDate);
+			await LogTARank(records.Count);
+		}
+
+		public virtual void DoRankBonus(IEnumerable<RankRecord> datas, long time, long rankDate = 0)
+		{
+			RankBonusConfigCategory config = Config.GetCategory2<RankBonusConfigCategory>();
+			foreach (RankRecord record in datas)
+			{
+				RankBonusConfig bonus = config?.GetRankBonus(Stage, record.Rank);
+				if (bonus != null)
+				{
+					MailComponentSystem.Post(Mail.Personal.Create(Name, Mail.Localize("Activity_Rank", record.Rank)).SetAttach(bonus.GetBonusList(), Name).SetSendTime(time), record.Guid);
+				}
+			}
+		}
+
+		protected virtual async ETTask LogTARank(int count)
+		{
+			Log.Info($"theme {Name}/{ID} rank {RankDate} balanced: {count} places");
+			await ETTask.CompletedTask;
+		}
+	}
+
+	/// <summary>A ranked theme with tasks.</summary>
+	public class Theme_RankTask : Theme_Rank
+	{
+	}
+
+	/// <summary>A ranked theme whose tasks go by day steps.</summary>
+	public class Theme_RankStepTask : Theme_RankTask
+	{
+		/// <summary>The tasks now count for the run's current day step.</summary>
+		protected void SetTaskStep(Theme theme)
+		{
+			theme.TaskStep = theme.Step;
 		}
 	}
 

@@ -4,24 +4,31 @@ using System.Linq;
 namespace ETModel
 {
 	/// <summary>
-	/// A chain of times (unix seconds, ascending): its state is how many of them have passed, 0
-	/// before the first. Started, it calls its handler at each time it reaches, on the main loop
-	/// (TimerComponent).
+	/// A chain of states, each from its time on (unix seconds, ascending): its state is the one
+	/// whose time has passed last, 0 before the first. States are numbered 1, 2, ... unless given.
+	/// Started, it calls its handler at each time it reaches, on the main loop (TimerComponent).
 	/// </summary>
 	public class ChainTimer : IDisposable
 	{
-		private readonly long[] m_Nodes;
+		private readonly int[] m_States;
+		private readonly long[] m_Times;
 		private Action<ChainTimer> m_Handler;
 		private bool m_Disposed;
+		private int m_Passed;
 
-		public ChainTimer(params long[] nodes)
+		public ChainTimer(params long[] times) : this(Enumerable.Range(1, times.Length).ToArray(), times)
 		{
-			m_Nodes = nodes;
 		}
 
-		public int State { get; private set; }
+		public ChainTimer(int[] states, long[] times)
+		{
+			m_States = states;
+			m_Times = times;
+		}
 
-		public int LastState => m_Nodes.Length;
+		public int State => m_Passed > 0 ? m_States[m_Passed - 1] : 0;
+
+		public int LastState => m_States[m_States.Length - 1];
 
 		public ChainTimer SetHandler(Action<ChainTimer> handler)
 		{
@@ -29,36 +36,44 @@ namespace ETModel
 			return this;
 		}
 
-		/// <summary>The time the state begins at; 0 for state 0 and past the last.</summary>
+		/// <summary>The time the state begins at; 0 for a state the chain has not.</summary>
 		public long GetStateTime(int state)
 		{
-			return state > 0 && state <= LastState ? m_Nodes[state - 1] : 0;
+			int index = Array.IndexOf(m_States, state);
+			return index < 0 ? 0 : m_Times[index];
 		}
 
-		/// <summary>The state at a time.</summary>
+		/// <summary>The state at a time; -1 before the first.</summary>
 		public int GetTimeState(long time)
 		{
-			return m_Nodes.Count(node => node <= time);
+			int passed = m_Times.Count(t => t <= time);
+			return passed > 0 ? m_States[passed - 1] : -1;
+		}
+
+		/// <summary>The state so many seconds after the first state's time.</summary>
+		public int FindState(int offsetSec)
+		{
+			return GetTimeState(m_Times[0] + offsetSec);
 		}
 
 		/// <summary>Takes the state of now, then waits for each later time; the handler is not called for the state it starts in.</summary>
 		public ChainTimer Start()
 		{
-			State = GetTimeState(DateMgr.Game.Now);
+			m_Passed = m_Times.Count(t => t <= DateMgr.Game.Now);
 			Wait().Coroutine();
 			return this;
 		}
 
 		private async ETVoid Wait()
 		{
-			while (!m_Disposed && State < LastState)
+			while (!m_Disposed && m_Passed < m_Times.Length)
 			{
-				await TimerComponent.Instance.WaitAsync(Math.Max(0, m_Nodes[State] - DateMgr.Game.Now) * 1000);
+				await TimerComponent.Instance.WaitAsync(Math.Max(0, m_Times[m_Passed] - DateMgr.Game.Now) * 1000);
 				if (m_Disposed)
 				{
 					return;
 				}
-				State = Math.Max(State + 1, GetTimeState(DateMgr.Game.Now));
+				m_Passed = Math.Max(m_Passed + 1, m_Times.Count(t => t <= DateMgr.Game.Now));
 				m_Handler?.Invoke(this);
 			}
 		}

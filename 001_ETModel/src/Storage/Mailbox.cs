@@ -21,7 +21,7 @@ namespace ETModel
 			m_Kind = kind;
 		}
 
-		private static IDatabase Db
+		internal static IDatabase Db
 		{
 			get
 			{

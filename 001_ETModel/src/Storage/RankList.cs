@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Linq;
+using StackExchange.Redis;
+
+namespace ETModel
+{
+	/// <summary>A place in a rank list: its rank from 1, the role and its score.</summary>
+	public class RankRecord
+	{
+		public int Rank { get; set; }
+
+		public long Guid { get; set; }
+
+		public long Score { get; set; }
+	}
+
+	/// <summary>
+	/// The rank lists, kept in Redis (Config/Redis.json): sorted set "rank:{rank}:{id}:{date}" of
+	/// the list kind, the theme and the date the list began, each role under its guid with its best
+	/// score.
+	/// </summary>
+	public static class RankList
+	{
+		private static string Key(int rank, int id, long date) => $"rank:{rank}:{id}:{date}";
+
+		/// <summary>Keeps the score when it beats the role's score in the list.</summary>
+		public static async ETTask TryInsertAsync(int rank, int id, long date, long guid, long score)
+		{
+			await Mailbox.Db.SortedSetAddAsync(Key(rank, id, date), guid, score, SortedSetWhen.GreaterThan);
+		}
+
+		/// <summary>The places from rank `from` on, best first.</summary>
+		public static async ETTask<List<RankRecord>> QueryMembersAsync(int rank, int id, int from, int count, long date)
+		{
+			SortedSetEntry[] entries = await Mailbox.Db.SortedSetRangeByRankWithScoresAsync(Key(rank, id, date), from - 1, from + count - 2, Order.Descending);
+			return entries.Select((e, i) => new RankRecord { Rank = from + i, Guid = (long)e.Element, Score = (long)e.Score }).ToList();
+		}
+	}
+}
