@@ -6,7 +6,10 @@ namespace ETModel
 	/// </summary>
 	public class BitFlagValue32 : SlotPacker
 	{
-		public BitFlagValue32(string fieldKey, int bitsPerSlot) : base(fieldKey, bitsPerSlot, 32)
+		/// <summary>
+		/// Flags numbered from firstNo: 0 makes flag 0 usable, and flags 0..31 then share word 0.
+		/// </summary>
+		public BitFlagValue32(string fieldKey, int bitsPerSlot, int firstNo = 1) : base(fieldKey, bitsPerSlot, 32, firstNo)
 		{
 		}
 
@@ -27,6 +30,35 @@ namespace ETModel
 		public void Reset(IRoleObject owner, int n)
 		{
 			ClearWordsTo(owner, n);
+		}
+
+		/// <summary>
+		/// Same as Reset: Clear(owner, 1) clears the whole first word.
+		/// </summary>
+		public void Clear(IRoleObject owner, int n)
+		{
+			ClearWordsTo(owner, n);
+		}
+
+		/// <summary>
+		/// How many of flags 1..n are on.
+		/// </summary>
+		public int TotalTrue(IRoleObject owner, int n)
+		{
+			return CountNonZero(owner, n);
+		}
+
+		/// <summary>
+		/// The first flag from min to max that is off, or max + 1 when all are on.
+		/// </summary>
+		public int FirstFalse(IRoleObject owner, int max, int min = 1)
+		{
+			int no = min;
+			while (no <= max && Check(owner, no))
+			{
+				no++;
+			}
+			return no;
 		}
 	}
 }

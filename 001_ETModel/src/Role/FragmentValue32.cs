@@ -45,5 +45,29 @@ namespace ETModel
 		{
 			ClearAll(owner);
 		}
+
+		/// <summary>
+		/// Sets slots 1..maxNo to 0; later slots keep their values.
+		/// </summary>
+		public void Clear(IRoleObject owner, int maxNo)
+		{
+			ClearTo(owner, maxNo);
+		}
+
+		/// <summary>
+		/// How many of slots 1..n are not 0.
+		/// </summary>
+		public int GetNonZeroCount(IRoleObject owner, int n)
+		{
+			return CountNonZero(owner, n);
+		}
+
+		/// <summary>
+		/// Whether slots 1..maxNo are all 0.
+		/// </summary>
+		public bool IsEmpty(IRoleObject owner, int maxNo)
+		{
+			return CountNonZero(owner, maxNo) == 0;
+		}
 	}
 }

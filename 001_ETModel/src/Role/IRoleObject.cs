@@ -60,7 +60,7 @@ namespace ETModel
 			}
 		}
 
-		public int GetInt(string key, int def)
+		public int GetInt(string key, int def = 0)
 		{
 			return DB.QueryInt(key, def);
 		}
@@ -82,7 +82,7 @@ namespace ETModel
 			Changed();
 		}
 
-		public bool GetBoolean(string key, bool def)
+		public bool GetBoolean(string key, bool def = false)
 		{
 			return DB.QueryBoolean(key, def);
 		}

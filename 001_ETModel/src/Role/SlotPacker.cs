@@ -6,10 +6,10 @@ namespace ETModel
 {
 	/// <summary>
 	/// Numbered slots of a fixed bit width, packed into words that a record keeps under one
-	/// field key as a DData of word index -> number. Slot 1 is the lowest bits of word 0, and
-	/// a slot never spans two words. Slots below 1 read 0 and ignore writes; unseen slots read
-	/// 0. A written value stays within the slot: below 0 it is 0, past the width the largest
-	/// value the slot holds.
+	/// field key as a DData of word index -> number. The first slot (1, or the firstNo given)
+	/// is the lowest bits of word 0, and a slot never spans two words. Slots below the first
+	/// read 0 and ignore writes; unseen slots read 0. A written value stays within the slot:
+	/// below 0 it is 0, past the width the largest value the slot holds.
 	/// </summary>
 	public abstract class SlotPacker
 	{
@@ -18,8 +18,9 @@ namespace ETModel
 		private readonly int m_WordBits;
 		private readonly int m_SlotsPerWord;
 		private readonly long m_SlotMask;
+		private readonly int m_FirstNo;
 
-		protected SlotPacker(string fieldKey, int bitsPerSlot, int wordBits)
+		protected SlotPacker(string fieldKey, int bitsPerSlot, int wordBits, int firstNo = 1)
 		{
 			if (bitsPerSlot < 1 || bitsPerSlot > wordBits)
 			{
@@ -30,6 +31,7 @@ namespace ETModel
 			m_WordBits = wordBits;
 			m_SlotsPerWord = wordBits / bitsPerSlot;
 			m_SlotMask = LowMask(bitsPerSlot);
+			m_FirstNo = firstNo;
 		}
 
 		private static long LowMask(int bits)
@@ -76,23 +78,23 @@ namespace ETModel
 		protected long Read(DData db, int no)
 		{
 			DData words = db.QueryData(m_FieldKey);
-			if (words == null || no < 1)
+			if (words == null || no < m_FirstNo)
 			{
 				return 0;
 			}
-			int shift = (no - 1) % m_SlotsPerWord * m_Bits;
-			return (words.QueryLong(WordKey((no - 1) / m_SlotsPerWord)) >> shift) & m_SlotMask;
+			int shift = (no - m_FirstNo) % m_SlotsPerWord * m_Bits;
+			return (words.QueryLong(WordKey((no - m_FirstNo) / m_SlotsPerWord)) >> shift) & m_SlotMask;
 		}
 
 		protected void Write(IRoleObject owner, int no, long value)
 		{
-			if (no < 1)
+			if (no < m_FirstNo)
 			{
 				return;
 			}
 			DData words = owner.GetData(m_FieldKey) ?? new DData();
-			long index = (no - 1) / m_SlotsPerWord;
-			int shift = (no - 1) % m_SlotsPerWord * m_Bits;
+			long index = (no - m_FirstNo) / m_SlotsPerWord;
+			int shift = (no - m_FirstNo) % m_SlotsPerWord * m_Bits;
 			long word = words.QueryLong(WordKey(index));
 			value = m_SlotMask < 0 ? value : Math.Clamp(value, 0, m_SlotMask);
 			word = (word & ~(m_SlotMask << shift)) | ((value & m_SlotMask) << shift);
@@ -111,17 +113,17 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// Sets slots 1..maxNo to 0.
+		/// Sets the slots from the first to maxNo to 0.
 		/// </summary>
 		protected void ClearTo(IRoleObject owner, long maxNo)
 		{
 			DData words = owner.GetData(m_FieldKey);
-			if (words == null || maxNo < 1)
+			if (words == null || maxNo < m_FirstNo)
 			{
 				return;
 			}
-			long lastIndex = (maxNo - 1) / m_SlotsPerWord;
-			int clearedInLast = (int)((maxNo - 1) % m_SlotsPerWord) + 1;
+			long lastIndex = (maxNo - m_FirstNo) / m_SlotsPerWord;
+			int clearedInLast = (int)((maxNo - m_FirstNo) % m_SlotsPerWord) + 1;
 			foreach (string key in words.Keys.ToList())
 			{
 				if (!long.TryParse(key, NumberStyles.Integer, CultureInfo.InvariantCulture, out long index) || index > lastIndex)
@@ -139,10 +141,26 @@ namespace ETModel
 		/// </summary>
 		protected void ClearWordsTo(IRoleObject owner, int n)
 		{
-			if (n >= 1)
+			if (n >= m_FirstNo)
 			{
-				ClearTo(owner, ((long)(n - 1) / m_SlotsPerWord + 1) * m_SlotsPerWord);
+				ClearTo(owner, ((long)(n - m_FirstNo) / m_SlotsPerWord + 1) * m_SlotsPerWord + m_FirstNo - 1);
 			}
+		}
+
+		/// <summary>
+		/// How many of slots 1..n are not 0.
+		/// </summary>
+		protected int CountNonZero(IRoleObject owner, int n)
+		{
+			int count = 0;
+			for (int no = 1; no <= n; no++)
+			{
+				if (Read(owner, no) != 0)
+				{
+					count++;
+				}
+			}
+			return count;
 		}
 
 		/// <summary>

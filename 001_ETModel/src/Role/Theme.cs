@@ -28,7 +28,17 @@ namespace ETModel
 	/// </summary>
 	public class Theme : IRoleObject
 	{
-		public static readonly BitFlagValue32 BonusFlag = new BitFlagValue32("bf", 1);
+		// The claim flags count from 0 (entry 0 is claimable); Clear(o, n) clears whole words.
+		public static readonly BitFlagValue32 BonusFlag = new BitFlagValue32("bf", 1, 0);
+		public static readonly BitFlagValue32 FreeBonusFlag = new BitFlagValue32("fbf", 1, 0);
+		public static readonly BitFlagValue32 VipBonusFlag = new BitFlagValue32("vbf", 1, 0);
+		public static readonly BitFlagValue32 TaskBonusFlag = new BitFlagValue32("tbf", 1, 0);
+		public static readonly BitFlagValue32 TaskVipBonusFlag = new BitFlagValue32("tvbf", 1, 0);
+
+		/// <summary>Task progress by task id, a whole int each (tasks whose pool names no DataKey).</summary>
+		public static readonly FragmentValue32 TaskProgValue = new FragmentValue32("tpv", 32);
+
+		private static readonly FragmentValue32 s_ProgFragValue = new FragmentValue32("pfv", 16);
 
 		public Theme(DDomain domain, DData db) : base(domain, db, false, true) { }
 
@@ -56,6 +66,44 @@ namespace ETModel
 
 		/// <summary>The progress the server's players share (a rush theme's).</summary>
 		public int ShareProgValue { get { return GetInt("spv", 0); } set { SetInt("spv", value); } }
+
+		public int ProgValue2 { get { return GetInt("pv2", 0); } set { SetInt("pv2", value); } }
+
+		public int ProgValue3 { get { return GetInt("pv3", 0); } set { SetInt("pv3", value); } }
+
+		public long ProgLong2 { get { return GetLong("pl2", 0); } set { SetLong("pl2", value); } }
+
+		public long ProgLong3 { get { return GetLong("pl3", 0); } set { SetLong("pl3", value); } }
+
+		/// <summary>
+		/// The progress of each entry from 1 (entry 0's is ProgValue), e.g. its purchases; up to
+		/// 65535 each.
+		/// </summary>
+		public FragmentValue32 ProgFragValue => s_ProgFragValue;
+
+		public bool IsVip { get { return GetBoolean("vip", false); } set { SetBoolean("vip", value); } }
+
+		public bool IsBuyVip { get { return GetBoolean("bvip", false); } set { SetBoolean("bvip", value); } }
+
+		/// <summary>The groups (bits by number) whose VIP the role has.</summary>
+		public int GroupVip { get { return GetInt("gv", 0); } set { SetInt("gv", value); } }
+
+		/// <summary>The groups (bits by number) whose VIP the role bought.</summary>
+		public int BuyGroupVip { get { return GetInt("bgv", 0); } set { SetInt("bgv", value); } }
+
+		/// <summary>
+		/// The stored list itself, which callers change in place and set again so it is saved; a
+		/// list read back from the document is stored as a List first.
+		/// </summary>
+		protected List<T> GetList<T>(string key)
+		{
+			List<T> list = DB.QueryList<T>(key);
+			if (list != null)
+			{
+				DB.Set(key, list);
+			}
+			return list;
+		}
 	}
 
 	/// <summary>A theme whose progress all the server's players make together.</summary>

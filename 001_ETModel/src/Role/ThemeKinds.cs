@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace ETModel
 {
 	// The kinds of theme run (ThemesConfig Type): each keeps its own fields beside Theme's.
@@ -34,11 +37,25 @@ namespace ETModel
 	public class CarnivalDungeon : Theme
 	{
 		public CarnivalDungeon(DDomain domain, DData db) : base(domain, db) { }
+
+		public int LastLevel { get { return GetInt("ll", 0); } set { SetInt("ll", value); } }
+
+		/// <summary>The most damage of the step, which moves the difficulty at the next step.</summary>
+		public long MaxDamage { get { return GetLong("md", 0); } set { SetLong("md", value); } }
 	}
 
 	public class RallyRush : Theme
 	{
 		public RallyRush(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The bet per round (1..30), 4 bits each (0..15).</summary>
+		public static readonly FragmentValue32 Bettings = new FragmentValue32("bet", 4);
+
+		public int BetCoin { get { return GetInt("bc", 0); } set { SetInt("bc", value); } }
+
+		public int SeniorBetCoin { get { return GetInt("sbc", 0); } set { SetInt("sbc", value); } }
+
+		public int DailyTimes { get { return GetInt("dt", 0); } set { SetInt("dt", value); } }
 	}
 
 	public class RallyPuzzle : Theme
@@ -49,6 +66,10 @@ namespace ETModel
 	public class BossRelayBattle : Theme
 	{
 		public BossRelayBattle(DDomain domain, DData db) : base(domain, db) { }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
 	}
 
 	public class BossRiseBattle : Theme
@@ -59,6 +80,9 @@ namespace ETModel
 	public class IceSnowHouse : Theme
 	{
 		public IceSnowHouse(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The task id in each of the 3 diamond task slots, up to 65535.</summary>
+		public static readonly FragmentValue32 DiamondTaskFlag = new FragmentValue32("dtf", 16);
 	}
 
 	public class IceSnowVip : Theme
@@ -74,11 +98,27 @@ namespace ETModel
 	public class ThemeLuckyCode : Theme
 	{
 		public ThemeLuckyCode(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>
+		/// Clears the codes the role drew today: the progress kept for each task up to maxTaskId.
+		/// </summary>
+		public void ClearCode(int maxTaskId)
+		{
+			TaskProgValue.Clear(this, maxTaskId);
+		}
 	}
 
 	public class ThemeNewSpringSign : Theme
 	{
 		public ThemeNewSpringSign(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The days signed, from day 0 (the run's first day).</summary>
+		public static readonly BitFlagValue32 DailyValue = new BitFlagValue32("dv", 1, 0);
+
+		/// <summary>The make-up signs left.</summary>
+		public int Retroactive { get { return GetInt("rt", 0); } set { SetInt("rt", value); } }
+
+		public bool IsAdd { get { return GetBoolean("ia", false); } set { SetBoolean("ia", value); } }
 	}
 
 	public class SpringAppointment : Theme
@@ -89,6 +129,36 @@ namespace ETModel
 	public class VoidClashBattle : Theme
 	{
 		public VoidClashBattle(DDomain domain, DData db) : base(domain, db) { }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		/// <summary>Each team's level reached, storey * 100 + wave.</summary>
+		public int NewLevel1 { get { return GetInt("nl1", 0); } set { SetInt("nl1", value); } }
+
+		public int NewLevel2 { get { return GetInt("nl2", 0); } set { SetInt("nl2", value); } }
+
+		public int NewLevel3 { get { return GetInt("nl3", 0); } set { SetInt("nl3", value); } }
+
+		public int NewScore1 { get { return GetInt("ns1", 0); } set { SetInt("ns1", value); } }
+
+		public int NewScore2 { get { return GetInt("ns2", 0); } set { SetInt("ns2", value); } }
+
+		public int NewScore3 { get { return GetInt("ns3", 0); } set { SetInt("ns3", value); } }
+
+		public int MaxScore { get { return GetInt("ms", 0); } set { SetInt("ms", value); } }
+
+		/// <summary>The best sum of the three levels.</summary>
+		public int MaxLevel { get { return GetInt("ml", 0); } set { SetInt("ml", value); } }
+
+		// One entry per boss (1..9); the getters answer the stored lists, so set a list again
+		// after changing it.
+		public List<int> Recommend { get { return GetList<int>("rc"); } set { Set("rc", value); } }
+
+		public List<int> RecommendEx { get { return GetList<int>("rce"); } set { Set("rce", value); } }
+
+		public List<int> Failure { get { return GetList<int>("fl"); } set { Set("fl", value); } }
+
+		public List<int> AutoLevel { get { return GetList<int>("al"); } set { Set("al", value); } }
 	}
 
 	public class ThemeMain : Theme
@@ -119,51 +189,201 @@ namespace ETModel
 	public class ThemeKuroshio : Theme
 	{
 		public ThemeKuroshio(DDomain domain, DData db) : base(domain, db) { }
+
+		public static readonly BitFlagValue32 DailyValue = new BitFlagValue32("dv", 1, 0);
 	}
 
 	public class ThemeKuroshioJoy : Theme
 	{
 		public ThemeKuroshioJoy(DDomain domain, DData db) : base(domain, db) { }
+
+		public static readonly BitFlagValue32 DailyValue = new BitFlagValue32("dv", 1, 0);
 	}
 
 	public class CarnivalCard : Theme
 	{
 		public CarnivalCard(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The finished cards of the board, from 1.</summary>
+		public static readonly BitFlagValue32 CardFlag = new BitFlagValue32("cf", 1);
+
+		/// <summary>The card id at each place of the board, from 1, up to 65535.</summary>
+		public static readonly FragmentValue32 CardValue = new FragmentValue32("cv", 16);
+
+		/// <summary>Pairs cleared today by card type + 1.</summary>
+		public static readonly FragmentValue32 DailyCardNum = new FragmentValue32("dcn", 16);
+
+		/// <summary>Pairs cleared in the run by card type + 1.</summary>
+		public static readonly FragmentValue32 TotalCardNum = new FragmentValue32("tcn", 16);
+
+		/// <summary>The level of the round being played, 0 when none is.</summary>
+		public int Level { get { return GetInt("lv", 0); } set { SetInt("lv", value); } }
+
+		public int Score { get { return GetInt("sc", 0); } set { SetInt("sc", value); } }
+
+		public int MaxScore { get { return GetInt("ms", 0); } set { SetInt("ms", value); } }
+
+		/// <summary>The pairs matched in a row.</summary>
+		public int SerialTimes { get { return GetInt("srt", 0); } set { SetInt("srt", value); } }
+
+		public int MaxSerialTimes { get { return GetInt("msrt", 0); } set { SetInt("msrt", value); } }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+
+		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
+
+		public int MaxLevelJoinTimes { get { return GetInt("mljt", 0); } set { SetInt("mljt", value); } }
+
+		/// <summary>When the round started and when it ends.</summary>
+		public long PlayTime { get { return GetLong("pt", 0); } set { SetLong("pt", value); } }
+
+		public long OverTime { get { return GetLong("ot", 0); } set { SetLong("ot", value); } }
+
+		/// <summary>
+		/// The ranked score of a level-3 round: the score first, then the fewer seconds used
+		/// (score * 10000 + 9999 - usedSec, the seconds held in 0..9999).
+		/// </summary>
+		public static int BuildScore(int score, int usedSec)
+		{
+			return score * 10000 + 9999 - Math.Clamp(usedSec, 0, 9999);
+		}
 	}
 
 	public class YummyFlappy : Theme
 	{
 		public YummyFlappy(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+
+		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
 	}
 
 	public class DodgeBall : Theme
 	{
 		public DodgeBall(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+
+		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
 	}
 
 	public class PaperKite : Theme
 	{
 		public PaperKite(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+
+		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
 	}
 
 	public class YummySynthesis : Theme
 	{
 		public YummySynthesis(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
+
+		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
+
+		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
+
+		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
+
+		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
+
+		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
+
+		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
+
+		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
+
+		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
 	public class BubbleDragon : Theme
 	{
 		public BubbleDragon(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
+
+		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
+
+		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
+
+		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
+
+		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
+
+		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
+
+		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
+
+		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
+
+		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
 	public class ThemeJumpMapGame : Theme
 	{
 		public ThemeJumpMapGame(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
+
+		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
+
+		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
+
+		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
+
+		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
+
+		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
+
+		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
+
+		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
+
+		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
 	public class RallyMatch : Theme
 	{
 		public RallyMatch(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The stars won in each arena, by round * 100 + rank, up to 15.</summary>
+		public static readonly FragmentValue32 Arena = new FragmentValue32("ar", 4);
+
+		/// <summary>The weakenings used in each arena, by round * 100 + rank, up to 255.</summary>
+		public static readonly FragmentValue32 Weaken = new FragmentValue32("wk", 8);
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
 	}
 
 	public class IceSnowDraw : Theme
@@ -184,11 +404,40 @@ namespace ETModel
 	public class ValentineQuestion : Theme
 	{
 		public ValentineQuestion(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The questions answered, by place from 1.</summary>
+		public static readonly BitFlagValue32 QuestionFlag = new BitFlagValue32("qf", 1);
+
+		/// <summary>The question id at each place, from 1, up to 65535.</summary>
+		public static readonly FragmentValue32 QuestionValue = new FragmentValue32("qv", 16);
+
+		/// <summary>The order of the 4 answers (1..4) of the current question.</summary>
+		public static readonly FragmentValue32 RandomList = new FragmentValue32("rl", 4);
+
+		public bool IsBalanced { get { return GetBoolean("ib", false); } set { SetBoolean("ib", value); } }
+
+		public int Score { get { return GetInt("sc", 0); } set { SetInt("sc", value); } }
+
+		public int MaxScore { get { return GetInt("ms", 0); } set { SetInt("ms", value); } }
+
+		public int QuestionIndex { get { return GetInt("qi", 0); } set { SetInt("qi", value); } }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+
+		public long PlayTime { get { return GetLong("pt", 0); } set { SetLong("pt", value); } }
+
+		public long OverTime { get { return GetLong("ot", 0); } set { SetLong("ot", value); } }
 	}
 
 	public class ThemeGroupTask : Theme
 	{
 		public ThemeGroupTask(DDomain domain, DData db) : base(domain, db) { }
+
+		public bool NoResetGroupTask { get { return GetBoolean("nrg", false); } set { SetBoolean("nrg", value); } }
 	}
 
 	public class RedPacketRain : Theme
@@ -209,11 +458,32 @@ namespace ETModel
 	public class ThemeHeroDraw : Theme
 	{
 		public ThemeHeroDraw(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The local day of the last daily update.</summary>
+		public int Days { get { return GetInt("dy", 0); } set { SetInt("dy", value); } }
+
+		public int VipDrawTimes { get { return GetInt("vdt", 0); } set { SetInt("vdt", value); } }
+
+		/// <summary>Draws made today of the 20 a day.</summary>
+		public int DailyDrawTimes { get { return GetInt("ddt", 0); } set { SetInt("ddt", value); } }
+
+		/// <summary>Daily draws carried over from past days.</summary>
+		public int LeftDrawTimes { get { return GetInt("ldt", 0); } set { SetInt("ldt", value); } }
+
+		public bool FreeDraw { get { return GetBoolean("fd", false); } set { SetBoolean("fd", value); } }
 	}
 
 	public class ThemeWheel : Theme
 	{
 		public ThemeWheel(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>Luck by draw type.</summary>
+		public DData LuckData { get { return GetData("lk"); } set { SetData("lk", value); } }
+
+		/// <summary>Big rewards drawn by draw id.</summary>
+		public DData BigRewardData { get { return GetData("brd"); } set { SetData("brd", value); } }
+
+		public int SelectedRewardId { get { return GetInt("sr", 0); } set { SetInt("sr", value); } }
 	}
 
 	public class ThemeShop : Theme
@@ -239,16 +509,32 @@ namespace ETModel
 	public class ThemeTohnoTower : Theme
 	{
 		public ThemeTohnoTower(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The stars won on each stage, as bits 0..2.</summary>
+		public static readonly FragmentValue32 StarFlagValue = new FragmentValue32("sfv", 4);
 	}
 
 	public class ThemeBoss : Theme
 	{
 		public ThemeBoss(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BattleUse { get { return GetInt("bu", 0); } set { SetInt("bu", value); } }
+
+		public int BattleBuy { get { return GetInt("bb", 0); } set { SetInt("bb", value); } }
+
+		public long BossDamage { get { return GetLong("bd", 0); } set { SetLong("bd", value); } }
+
+		public int BossStep { get { return GetInt("bs", 0); } set { SetInt("bs", value); } }
+
+		public long AccuDamage { get { return GetLong("ad", 0); } set { SetLong("ad", value); } }
 	}
 
 	public class MarketDraw : Theme
 	{
 		public MarketDraw(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The exchanges made today of each entry, up to 65535.</summary>
+		public static readonly FragmentValue32 ExchangeFlag = new FragmentValue32("ef", 16);
 	}
 
 	public class Rift : Theme
@@ -259,11 +545,17 @@ namespace ETModel
 	public class ThemePresent : Theme
 	{
 		public ThemePresent(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The item chosen for each entry, a whole int each.</summary>
+		public static readonly FragmentValue32 BonusItemValue = new FragmentValue32("biv", 32);
 	}
 
 	public class ThemeDisplay : Theme
 	{
 		public ThemeDisplay(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The chapters finished, by chapter Cond.</summary>
+		public static readonly BitFlagValue32 FinishFlag = new BitFlagValue32("ff", 1, 0);
 	}
 
 	public class ThemeLevelVip : Theme
@@ -314,11 +606,17 @@ namespace ETModel
 	public class IceSnowWish : Theme
 	{
 		public IceSnowWish(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The wishes chosen, as bits by config id.</summary>
+		public int SelectBonus { get { return GetInt("sb", 0); } set { SetInt("sb", value); } }
 	}
 
 	public class SpringOutingWish : Theme
 	{
 		public SpringOutingWish(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The wishes chosen, as bits by config id.</summary>
+		public int SelectBonus { get { return GetInt("sb", 0); } set { SetInt("sb", value); } }
 	}
 
 	public class IceSnowSurprise : Theme
@@ -339,11 +637,17 @@ namespace ETModel
 	public class ThemeHeroBoostGift : Theme
 	{
 		public ThemeHeroBoostGift(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The unit whose pieces the gift gives.</summary>
+		public int SelectUnit { get { return GetInt("su", 0); } set { SetInt("su", value); } }
 	}
 
 	public class ThemeCustomGift : Theme
 	{
 		public ThemeCustomGift(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The pool id chosen for each place, under "{no}_{index}".</summary>
+		public DData SelectCustom { get { return GetData("scu"); } set { SetData("scu", value); } }
 	}
 
 	public class ThemeLimitedPassShop : Theme
@@ -354,11 +658,28 @@ namespace ETModel
 	public abstract class ThemeWelcomeBackBase : Theme
 	{
 		public ThemeWelcomeBackBase(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The day start the return period began, 0 when none is running.</summary>
+		public long StartupTime { get { return GetLong("sut", 0); } set { SetLong("sut", value); } }
+
+		/// <summary>The logout that started the last return period.</summary>
+		public long DownTime { get { return GetLong("dnt", 0); } set { SetLong("dnt", value); } }
 	}
 
 	public abstract class ThemeAssign : Theme
 	{
 		public ThemeAssign(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>When the output was last counted, and the part of a tick carried over.</summary>
+		public int BalanceTime { get { return GetInt("blt", 0); } set { SetInt("blt", value); } }
+
+		public int BalanceValue { get { return GetInt("blv", 0); } set { SetInt("blv", value); } }
+
+		/// <summary>The units (IIDs) assigned to produce; set the list again after changing it.</summary>
+		public List<long> Normal { get { return GetList<long>("nm"); } set { Set("nm", value); } }
+
+		/// <summary>The thrones (ids) assigned to produce; set the list again after changing it.</summary>
+		public List<int> Thrones { get { return GetList<int>("th"); } set { Set("th", value); } }
 	}
 
 	public class ThemeWelcomeBack : ThemeWelcomeBackBase
@@ -384,6 +705,9 @@ namespace ETModel
 	public class ThemeWelcomeBackSign : ThemeWelcomeBackBase
 	{
 		public ThemeWelcomeBackSign(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The days of the return period the role logged in, from 1.</summary>
+		public static readonly BitFlagValue32 LogInFlag = new BitFlagValue32("lif", 1);
 	}
 
 	public class ThemeWelcomeBackCharged : ThemeWelcomeBackBase
@@ -394,6 +718,14 @@ namespace ETModel
 	public class ThemeWelcomeBackDaily : ThemeWelcomeBackBase
 	{
 		public ThemeWelcomeBackDaily(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>The days of the return period the role logged in, from 1.</summary>
+		public static readonly BitFlagValue32 LogInFlag = new BitFlagValue32("lif", 1);
+
+		/// <summary>The role's battle progress when the return period began.</summary>
+		public int BattleChapter { get { return GetInt("bch", 0); } set { SetInt("bch", value); } }
+
+		public int BattleLevel { get { return GetInt("blv", 0); } set { SetInt("blv", value); } }
 	}
 
 	public class RallySingleMatch : RallyMatch
@@ -404,6 +736,12 @@ namespace ETModel
 	public class ThemeWishDraw : ThemeHeroDraw
 	{
 		public ThemeWishDraw(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>Draw times by index, up to 65535.</summary>
+		public static readonly FragmentValue32 DrawTimesValue = new FragmentValue32("dtv", 16);
+
+		/// <summary>The indexes whose first-item guarantee was given.</summary>
+		public static readonly BitFlagValue32 FirstItemGuardValue = new BitFlagValue32("fig", 1, 0);
 	}
 
 	public class ThemeWishDraw3 : ThemeWishDraw
