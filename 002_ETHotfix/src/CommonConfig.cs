@@ -10,7 +10,11 @@ namespace ETHotfix
 	/// heroes a role may hold; the range of a wish draw's next guard; the crystal-core recruit's
 	/// outcome weights (index 1 an item, the others an orange hero) for the four and the dimming
 	/// races, and the crystal cores a race recruit adds a draw; the castle training camp's low and
-	/// high draw tickets.
+	/// high draw tickets. The themes: the carnival card game's cards and seconds by level 1-3
+	/// (index 0 unused) and its card-type weights below level 3 and at it; the rally match's
+	/// challenge costs and weaken-card costs by times used (the last repeats); the rift's start
+	/// level by day step; the Tohno tower's sweep costs in diamonds by sweeps done (10); the
+	/// limited pass shop's experience of each level.
 	/// </summary>
 	public static class CommonConfig
 	{
@@ -54,5 +58,14 @@ namespace ETHotfix
 		public static int[] RaceDrawAccuDimmingProp => Ints("RaceDrawAccuDimmingProp");
 		public static int RaceDrawAccuPoint => Ints("RaceDrawAccuPoint")[0];
 		public static int[] CastleTrainCampDrawItem => Ints("CastleTrainCampDrawItem");
+		public static int[] CarnivalCardLevelNum => Ints("CarnivalCardLevelNum");
+		public static int[] CarnivalCardPlayTime => Ints("CarnivalCardPlayTime");
+		public static int[] CarnivalCardNormalProp => Ints("CarnivalCardNormalProp");
+		public static int[] CarnivalCardFinalProp => Ints("CarnivalCardFinalProp");
+		public static int[] RallyMatchCost => Ints("RallyMatchCost");
+		public static int[] RallyMatchCard => Ints("RallyMatchCard");
+		public static int[] RiftStartLevel => Ints("RiftStartLevel");
+		public static int[] ThemeTohnoTowerCost => Ints("ThemeTohnoTowerCost");
+		public static int[] LimitedPassShopExp => Ints("LimitedPassShopExp");
 	}
 }

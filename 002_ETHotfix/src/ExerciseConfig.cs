@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using ETModel;
 
@@ -8,6 +9,11 @@ namespace ETHotfix
 	/// A theme (Id: its id): its name, kind (ThemeId), the times it runs between (0: unbounded),
 	/// whether it is off, its handler and role-state classes (Handler, Type), the loop variant of
 	/// its table (Loops), and the files of its own tables (Config, TaskConfig, Config2, Config3).
+	/// Also: its item (Item; what a role gains of it is credited to the run's progress), the item
+	/// its play costs (CostItem), the event items turned into compensation when it ends (Items),
+	/// the span handed to the gift pack it pushes (Duration), the hero it measures (RefConfig) or
+	/// its hero group (GroupId), whether its gift groups exclude each other (Mutex), the function a
+	/// role needs for it (UnlockKind) and whether it sells its upgrade (Upgrade).
 	/// </summary>
 	public class ThemesConfig : IConfig
 	{
@@ -21,6 +27,16 @@ namespace ETHotfix
 		public long EndTime { get { Initialize(); return m_EndTime; } protected set { m_EndTime = value; } }
 		protected bool m_Disable;
 		public bool Disable { get { Initialize(); return m_Disable; } protected set { m_Disable = value; } }
+		protected int[] m_Items;
+		public int[] Items { get { Initialize(); return m_Items; } protected set { m_Items = value; } }
+		protected int m_Duration;
+		public int Duration { get { Initialize(); return m_Duration; } protected set { m_Duration = value; } }
+		protected int m_RefConfig;
+		public int RefConfig { get { Initialize(); return m_RefConfig; } protected set { m_RefConfig = value; } }
+		protected int m_GroupId;
+		public int GroupId { get { Initialize(); return m_GroupId; } protected set { m_GroupId = value; } }
+		protected bool m_Mutex;
+		public bool Mutex { get { Initialize(); return m_Mutex; } protected set { m_Mutex = value; } }
 
 		public override bool Initialize()
 		{
@@ -34,8 +50,46 @@ namespace ETHotfix
 			StartTime = DB.QueryLong("StartTime");
 			EndTime = DB.QueryLong("EndTime");
 			Disable = QueryBoolean("Disable");
+			Items = QueryIntArrayS("Items");
+			Duration = QueryInt("Duration");
+			RefConfig = QueryInt("RefConfig");
+			GroupId = QueryInt("GroupId");
+			Mutex = QueryBoolean("Mutex");
 
 			return base.Initialize();
+		}
+
+		/// <summary>The theme's item (Item column; 0: none).</summary>
+		public int GetItem() => QueryInt("Item");
+
+		/// <summary>The item a play of the theme costs (CostItem column; 0: none).</summary>
+		public int GetCostItem() => QueryInt("CostItem");
+
+		/// <summary>Whether the role has the theme's function open (UnlockKind column; 0: always).</summary>
+		public bool IsUnlock(Role role)
+		{
+			return role.IsUnlock(QueryInt("UnlockKind"));
+		}
+
+		/// <summary>
+		/// When the run's current day step began: the run steps at each midnight after the day it
+		/// started on, so step n begins n days after that day's start.
+		/// </summary>
+		public long GetStepTime(Theme theme)
+		{
+			return DateMgr.Game.GetDayStartTime((int)theme.StartTime) + theme.Step * 86400L;
+		}
+
+		/// <summary>When the run's next day step begins.</summary>
+		public long GetNextStepTime(Theme theme)
+		{
+			return GetStepTime(theme) + 86400;
+		}
+
+		/// <summary>The text of a week card's daily mail: the card and the day of it.</summary>
+		public static string GetMailWeekCard(string name, int day)
+		{
+			return Mail.Localize("Mail_WeekCardContent", name, day);
 		}
 
 		/// <summary>The class of its server handler (Handler column); Theme_Expired when empty.</summary>
@@ -77,10 +131,30 @@ namespace ETHotfix
 		public override Type ConfigType => typeof(ThemesConfig);
 		public override string ConfigFile => "Theme/ThemesConfig";
 
+		private Dictionary<int, List<int>> m_ItemThemes = new Dictionary<int, List<int>>();
+
 		public override void EndInit()
 		{
 			base.EndInit();
 			Instance = this;
+		}
+
+		protected override void OnInitialized()
+		{
+			m_ItemThemes = Values.Where(c => c.GetItem() > 0).GroupBy(c => c.GetItem())
+				.ToDictionary(g => g.Key, g => g.Select(c => c.Id).ToList());
+		}
+
+		/// <summary>The themes whose item (Item column) is the item; null for none.</summary>
+		public IEnumerable<int> GetIDByItem(int classId)
+		{
+			return m_ItemThemes.GetValueOrDefault(classId);
+		}
+
+		/// <summary>Whether the theme sells its upgrade, every paid entry at once (Upgrade column).</summary>
+		public bool CanUpgrade(int id)
+		{
+			return Get(id)?.QueryBoolean("Upgrade") ?? false;
 		}
 	}
 
@@ -179,16 +253,6 @@ namespace ETHotfix
 		public static Theme GetThemeByType(this Role role, ThemeConstants.Type type)
 		{
 			return role.Themes.Values.FirstOrDefault(t => ThemesConfigCategory.Instance.Get(t.ID)?.ThemeId == (int)type);
-		}
-
-		/// <summary>
-		/// Whether the theme runs now: its row is on and now is within its times.
-		/// </summary>
-		public static bool IsOpening(this Theme self)
-		{
-			ThemesConfig config = ThemesConfigCategory.Instance.Get(self.ID);
-			int now = DateMgr.Game.Now;
-			return config != null && !config.Disable && (self.StartTime <= 0 || now >= self.StartTime) && (self.EndTime <= 0 || now < self.EndTime);
 		}
 
 		/// <summary>

@@ -8,7 +8,8 @@ namespace ETHotfix
 	/// <summary>
 	/// A row of a theme's table: the loop variant it belongs to (Loops), its entry number (No),
 	/// its conditions and shop columns; each theme table's row derives from it and reads its own
-	/// columns.
+	/// columns. The base reads the columns any theme table may have: Group, Custom, the purchase
+	/// costs (CostItems/CostNums) and a prize row's item (ItemId/Num).
 	/// </summary>
 	public abstract class ThemeConfig : IConfig
 	{
@@ -22,6 +23,77 @@ namespace ETHotfix
 		public virtual string Name { get; protected set; }
 		public virtual string Product { get; protected set; }
 		public virtual string Icon { get; protected set; }
+
+		protected int m_Group;
+		/// <summary>The group the entry belongs to (a present's choice group, ...).</summary>
+		public int Group { get { Initialize(); return m_Group; } protected set { m_Group = value; } }
+		protected int[] m_Custom;
+		/// <summary>The pool type of each slot the role fills in itself (ThemeGiftCustomPoolConfig Type).</summary>
+		public int[] Custom { get { Initialize(); return m_Custom; } protected set { m_Custom = value; } }
+		protected int[] m_CostItems;
+		/// <summary>The items a purchase costs, with the amount of each in CostNums.</summary>
+		public int[] CostItems { get { Initialize(); return m_CostItems; } protected set { m_CostItems = value; } }
+		protected int[] m_CostNums;
+		public int[] CostNums { get { Initialize(); return m_CostNums; } protected set { m_CostNums = value; } }
+		protected int m_ItemId;
+		/// <summary>The item of a prize row, so many (Num) a hit.</summary>
+		public int ItemId { get { Initialize(); return m_ItemId; } protected set { m_ItemId = value; } }
+		protected int m_Num;
+		public int Num { get { Initialize(); return m_Num; } protected set { m_Num = value; } }
+
+		/// <summary>
+		/// Reads the columns every theme table may have; a row's own Initialize reads its columns
+		/// first and then calls this one.
+		/// </summary>
+		public override bool Initialize()
+		{
+			if (m_Initialized)
+			{
+				return false;
+			}
+
+			Group = QueryInt("Group");
+			Custom = QueryIntArrayS("Custom");
+			CostItems = QueryIntArrayS("CostItems");
+			CostNums = QueryIntArrayS("CostNums");
+			ItemId = QueryInt("ItemId");
+			Num = QueryInt("Num");
+
+			return base.Initialize();
+		}
+
+		/// <summary>The entry's first reward, or null.</summary>
+		public BonusInfo GetFirstBonus()
+		{
+			return GetBonusInfos().FirstOrDefault();
+		}
+
+		/// <summary>What one purchase of the entry gives: its bonus columns.</summary>
+		public List<BonusInfo> GetFinalBonusInfos()
+		{
+			return GetBonusInfos();
+		}
+
+		/// <summary>An entry with no price is free; the others are paid.</summary>
+		public bool IsFree()
+		{
+			return Price <= 0;
+		}
+
+		/// <summary>An entry whose limit (Cond) is -1 sells without limit.</summary>
+		public bool IsNoLimit()
+		{
+			return Cond == -1;
+		}
+
+		/// <summary>
+		/// Whether the role has the entry's function open (UnlockKind column, 0: none) and the run
+		/// has reached the entry's day (UnlockDay column, from 1; 0: the first).
+		/// </summary>
+		public bool IsUnlock(Role role, Theme theme)
+		{
+			return role.IsUnlock(QueryInt("UnlockKind")) && theme.StepDays >= QueryInt("UnlockDay");
+		}
 	}
 
 	/// <summary>
@@ -62,6 +134,38 @@ namespace ETHotfix
 		{
 			return GetConfigs(loops).Values.FirstOrDefault();
 		}
+
+		/// <summary>The largest entry number of a loop variant; 0 for none.</summary>
+		public int GetMaxNo(int loops)
+		{
+			return GetConfigs(loops).Keys.DefaultIfEmpty().Max();
+		}
+
+		/// <summary>The entries of the run's loop variant (GetLoopsType) by number.</summary>
+		public Dictionary<int, ThemeConfig> GetConfigs(Theme theme)
+		{
+			return GetConfigs(theme.GetLoopsType());
+		}
+
+		public ThemeConfig GetConfig(Theme theme, int no)
+		{
+			return GetConfig(theme.GetLoopsType(), no);
+		}
+
+		public ThemeConfig GetFirst(Theme theme)
+		{
+			return GetFirst(theme.GetLoopsType());
+		}
+
+		public ThemeConfig GetLast(Theme theme)
+		{
+			return GetConfigs(theme).Values.LastOrDefault();
+		}
+
+		public int GetMaxNo(Theme theme)
+		{
+			return GetMaxNo(theme.GetLoopsType());
+		}
 	}
 
 	/// <summary>
@@ -76,6 +180,9 @@ namespace ETHotfix
 		public virtual int Cond { get; protected set; }
 		public virtual int TaskArg { get; protected set; }
 		public virtual int Reset { get; protected set; }
+
+		/// <summary>The task's kind, its row of ThemeTaskPoolConfig.</summary>
+		public ThemeTaskPoolConfig Task => ThemeTaskPoolConfigCategory.Instance.Get(TaskId);
 	}
 
 	/// <summary>
@@ -100,6 +207,12 @@ namespace ETHotfix
 		public List<ThemeTaskConfig> GetTasks(int group)
 		{
 			return m_Groups.GetValueOrDefault(group);
+		}
+
+		/// <summary>The tasks of each group by id, the groups ascending.</summary>
+		public Dictionary<int, List<ThemeTaskConfig>> GetGroupTasks()
+		{
+			return m_Groups.ToDictionary(p => p.Key, p => p.Value);
 		}
 
 		/// <summary>The groups, ascending.</summary>

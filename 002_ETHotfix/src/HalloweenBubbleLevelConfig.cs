@@ -1,0 +1,50 @@
+using System;
+using ETModel;
+
+namespace ETHotfix
+{
+	/// <summary>
+	/// A score reward of the bubble game (Id: the reward): paid once the best score of its mode (Group,
+	/// 1-3) reaches Score.
+	/// </summary>
+	public class HalloweenBubbleLevelConfig : IConfig
+	{
+		protected int m_Group;
+		public int Group { get { Initialize(); return m_Group; } protected set { m_Group = value; } }
+		protected int m_Score;
+		public int Score { get { Initialize(); return m_Score; } protected set { m_Score = value; } }
+
+		public HalloweenBubbleLevelConfig()
+		{
+			m_HasBonus = true;
+		}
+
+		public override bool Initialize()
+		{
+			if (m_Initialized)
+			{
+				return false;
+			}
+
+			Group = QueryInt("Group");
+			Score = QueryInt("Score");
+
+			return base.Initialize();
+		}
+	}
+
+	[Config(-1073741568)]
+	public class HalloweenBubbleLevelConfigCategory : ACategory<HalloweenBubbleLevelConfig>
+	{
+		public static HalloweenBubbleLevelConfigCategory Instance;
+
+		public override Type ConfigType => typeof(HalloweenBubbleLevelConfig);
+		public override string ConfigFile => "Theme/HalloweenBubbleLevelConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+}
