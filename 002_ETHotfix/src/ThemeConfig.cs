@@ -183,6 +183,9 @@ namespace ETHotfix
 
 		/// <summary>The task's kind, its row of ThemeTaskPoolConfig.</summary>
 		public ThemeTaskPoolConfig Task => ThemeTaskPoolConfigCategory.Instance.Get(TaskId);
+
+		/// <summary>A task of the free line (IsFree column), which the group claims leave to itself.</summary>
+		public bool IsFree => QueryBoolean("IsFree");
 	}
 
 	/// <summary>

@@ -67,6 +67,9 @@ namespace ETModel
 		/// <summary>The progress the server's players share (a rush theme's).</summary>
 		public int ShareProgValue { get { return GetInt("spv", 0); } set { SetInt("spv", value); } }
 
+		/// <summary>The day step the run's tasks count for.</summary>
+		public int TaskStep { get { return GetInt("tsp", 0); } set { SetInt("tsp", value); } }
+
 		public int ProgValue2 { get { return GetInt("pv2", 0); } set { SetInt("pv2", value); } }
 
 		public int ProgValue3 { get { return GetInt("pv3", 0); } set { SetInt("pv3", value); } }
