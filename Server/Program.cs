@@ -74,6 +74,7 @@ namespace ETServer
 			{
 				scene.AddComponent<GlobalAttrHelper>();
 				scene.AddComponent<ItemHelper>();
+				scene.AddComponent<GiftPackComponent>();
 				scene.AddComponent<CollectionUtil>();
 				scene.AddComponent<DrawHelper>();
 				scene.AddComponent<LoginKeyComponent>();

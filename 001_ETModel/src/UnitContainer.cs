@@ -38,7 +38,8 @@ namespace ETModel
 	}
 
 	/// <summary>
-	/// A unit: its class, its quality ("q") and the emblem worn in each slot ("em", 0 for none).
+	/// A unit: its class, its quality ("q"), its level ("lv"), its special kind ("t", a
+	/// UnitEnsType; 0 for an ordinary unit) and the emblem worn in each slot ("em", 0 for none).
 	/// Its attributes by source are worked out again on each change.
 	/// </summary>
 	public class UnitEns : IRoleObject
@@ -50,6 +51,15 @@ namespace ETModel
 		public int ClassId => GetInt("ClassId", 0);
 
 		public int Quality => GetInt("q", 0);
+
+		public int Level
+		{
+			get { return GetInt("lv", 1); }
+			set { SetInt("lv", value); }
+		}
+
+		/// <summary>The special kind (UnitEnsType), 0 for an ordinary unit.</summary>
+		public int Type => GetInt("t", 0);
 
 		public BattleData BattleData { get; } = new BattleData();
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -10,6 +11,12 @@ namespace ETHotfix
 		public string GetItemName(int classId)
 		{
 			return ItemConfigCategory.Instance?.Get(classId)?.Name ?? classId.ToString();
+		}
+
+		/// <summary>The item of the unit's pieces (kind UnitPiece, ChildType the unit), or 0.</summary>
+		public int GetUnitPieceID(int unitId)
+		{
+			return ItemConfigCategory.Instance.Values.FirstOrDefault(c => c.ItemType == ItemType.UnitPiece && c.ChildType == unitId)?.Id ?? 0;
 		}
 	}
 }

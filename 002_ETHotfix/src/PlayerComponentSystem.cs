@@ -74,6 +74,7 @@ namespace ETHotfix
 			player.Session = null;
 			self.Players.Remove(player.Account);
 			player.Role.Player = null;
+			player.Role.Figure.LastOfflineTime = DateMgr.Game.Now;
 			await self.Save(player);
 		}
 	}

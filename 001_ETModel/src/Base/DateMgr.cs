@@ -13,15 +13,34 @@ namespace ETModel
 
 		public long GetMillisecond() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
-		private static DateTime ToLocal(int time) => DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
+		/// <summary>Now as local "yyyy-MM-dd HH:mm:ss".</summary>
+		public string NowFormat => ToLocal(Now).ToString("yyyy-MM-dd HH:mm:ss");
+
+		private static DateTime ToLocal(long time) => DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
 
 		/// <summary>The unix time of the local midnight that starts the day of the time.</summary>
-		public int GetDayStartTime(int time)
+		public int GetDayStartTime(long time)
 		{
 			return (int)new DateTimeOffset(ToLocal(time).Date).ToUnixTimeSeconds();
 		}
 
+		public int GetDayStartTime(int time) => GetDayStartTime((long)time);
+
 		public int GetDayStartTime() => GetDayStartTime(Now);
+
+		/// <summary>The local day number of the time: local days since 1970-01-01.</summary>
+		public int GetLocalDay(long time)
+		{
+			return (int)(ToLocal(time).Date - DateTime.UnixEpoch).TotalDays;
+		}
+
+		public int GetLocalDay() => GetLocalDay(Now);
+
+		/// <summary>The local days from the day of start to the day of now (0 on the same day).</summary>
+		public int GetDaySpan(long start, int now)
+		{
+			return GetLocalDay(now) - GetLocalDay(start);
+		}
 
 		public int GetHourOfDay() => ToLocal(Now).Hour;
 	}

@@ -94,7 +94,7 @@ namespace ETModel
 		}
 
 		/// <summary>n different items (all when there are fewer), in picked order.</summary>
-		public IEnumerable<T> SelectItems<T>(T[] items, int n)
+		public IEnumerable<T> SelectItems<T>(IList<T> items, int n)
 		{
 			List<T> left = new List<T>(items);
 			for (int i = 0; i < n && left.Count > 0; i++)
@@ -105,8 +105,35 @@ namespace ETModel
 			}
 		}
 
+		/// <summary>Adds n different items (all when there are fewer) to dst, in picked order.</summary>
+		public void SelectItems<T>(IList<T> items, int n, List<T> dst)
+		{
+			dst.AddRange(SelectItems(items, n));
+		}
+
+		/// <summary>n different numbers of 0 to m - 1, in picked order.</summary>
+		public int[] SelectNFromM(int n, int m)
+		{
+			int[] all = new int[m];
+			for (int i = 0; i < m; i++)
+			{
+				all[i] = i;
+			}
+			return new List<int>(SelectItems(all, n)).ToArray();
+		}
+
+		/// <summary>Puts the list in a random order.</summary>
+		public void Disorder<T>(List<T> list)
+		{
+			for (int i = list.Count - 1; i > 0; i--)
+			{
+				int j = Next(i + 1);
+				(list[i], list[j]) = (list[j], list[i]);
+			}
+		}
+
 		/// <summary>n picks with the weights (index -> times picked); null when no weight is positive.</summary>
-		public Dictionary<int, int> SelectMulti(List<int> weights, int n)
+		public Dictionary<int, int> SelectMulti(IList<int> weights, int n)
 		{
 			Dictionary<int, int> picked = new Dictionary<int, int>();
 			for (int i = 0; i < n; i++)

@@ -86,7 +86,8 @@ namespace ETModel
 	}
 
 	/// <summary>
-	/// The role's charges, under "charge": the money it has paid (cents).
+	/// The role's charges, under "charge": the money it has paid (cents), its charge level and
+	/// the ends of its cards.
 	/// </summary>
 	public class ChargeData : IRoleObject
 	{
@@ -96,6 +97,49 @@ namespace ETModel
 		{
 			get { return GetLong("rc", 0); }
 			set { SetLong("rc", value); }
+		}
+
+		/// <summary>The charge (VIP) level.</summary>
+		public int Level
+		{
+			get { return GetInt("lv", 0); }
+			set { SetInt("lv", value); }
+		}
+
+		/// <summary>When the month card ends (unix seconds; 0: never bought).</summary>
+		public long MonthCardDeadLine
+		{
+			get { return GetLong("mcd", 0); }
+			set { SetLong("mcd", value); }
+		}
+
+		/// <summary>When the season card ends (unix seconds; 0: never bought).</summary>
+		public long SeasonCardDeadLine
+		{
+			get { return GetLong("scd", 0); }
+			set { SetLong("scd", value); }
+		}
+
+		/// <summary>
+		/// When a week card ends, under the key its ThemeWeekCardConfig row names (DeadLine).
+		/// </summary>
+		public long GetWeekCardDeadLine(string key)
+		{
+			return GetLong(key, 0);
+		}
+
+		/// <summary>
+		/// The time up to which a week card's daily rewards were mailed, under the key its row
+		/// names (Balance).
+		/// </summary>
+		public long GetWeekCardBalance(string key)
+		{
+			return GetLong(key, 0);
+		}
+
+		public void SetWeekCardBalance(string key, long time)
+		{
+			SetLong(key, time);
 		}
 
 		public ChargeData(DDomain domain, DData db) : base(domain, db, true, true) { }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ETModel
 {
 	/// <summary>
-	/// One reward: so many of an item.
+	/// One reward: so many of an item, and the magic type it is given with (see RewardList).
 	/// </summary>
 	public class BonusInfo
 	{
@@ -12,6 +12,19 @@ namespace ETModel
 		public int ClassId { get; set; }
 
 		public int Amount { get; set; }
+
+		public int MagicType { get; set; }
+
+		/// <summary>A reward of a counted item (Material, as the bonus columns default to).</summary>
+		public static BonusInfo Build(int classId, int amount, int magic = 0)
+		{
+			return new BonusInfo { Type = ItemType.Material, ClassId = classId, Amount = amount, MagicType = magic };
+		}
+
+		public BonusInfo Clone()
+		{
+			return new BonusInfo { Type = Type, ClassId = ClassId, Amount = Amount, MagicType = MagicType };
+		}
 	}
 
 	/// <summary>
@@ -37,13 +50,24 @@ namespace ETModel
 			}
 			else
 			{
-				m_Infos.Add(new BonusInfo { Type = info.Type, ClassId = info.ClassId, Amount = info.Amount });
+				m_Infos.Add(info.Clone());
 			}
 		}
 
 		public void Add(List<BonusInfo> infos)
 		{
 			infos?.ForEach(Add);
+		}
+
+		/// <summary>Adds so many of a counted item.</summary>
+		public void AddToClass(int classId, int amount)
+		{
+			Add(BonusInfo.Build(classId, amount));
+		}
+
+		public BonusInfo[] ToArray()
+		{
+			return m_Infos.ToArray();
 		}
 
 		public List<BonusInfo> Export()

@@ -11,5 +11,7 @@ namespace ETModel
 		StarMaterial = 5,
 		/// <summary>Chips of a hero of a race (ChildType) and quality.</summary>
 		HeroChip = 6,
+		/// <summary>Pieces of one unit (ChildType: the unit's id).</summary>
+		UnitPiece = 7,
 	}
 }

@@ -10,10 +10,20 @@ namespace ETModel
 	{
 		public static class Personal
 		{
-			public static Mail Create(string title, string content)
+			/// <summary>A mail whose content is a text key with its arguments (see Localize).</summary>
+			public static Mail Create(string title, string content, params object[] args)
 			{
-				return new Mail { Title = title, Content = content, SendTime = DateMgr.Game.Now };
+				return new Mail { Title = title, Content = Localize(content, args), SendTime = DateMgr.Game.Now };
 			}
+		}
+
+		/// <summary>
+		/// A text for the client to show: the server has no text table, so it is the key with the
+		/// arguments appended ("key|arg1|arg2"), which the client formats.
+		/// </summary>
+		public static string Localize(string key, params object[] args)
+		{
+			return args == null || args.Length == 0 ? key : key + "|" + string.Join("|", args);
 		}
 
 		public string Title { get; private set; }
@@ -31,6 +41,28 @@ namespace ETModel
 			Attach = attach;
 			From = from;
 			return this;
+		}
+
+		/// <summary>With merge, the amounts of one item are added up into one reward.</summary>
+		public Mail SetAttach(List<BonusInfo> attach, string from, bool merge)
+		{
+			if (merge)
+			{
+				BonusInfos infos = BonusInfos.Create();
+				infos.Add(attach);
+				attach = infos.Export();
+			}
+			return SetAttach(attach, from);
+		}
+
+		public Mail SetAttach(BonusInfo[] attach, string from, bool merge)
+		{
+			return SetAttach(new List<BonusInfo>(attach), from, merge);
+		}
+
+		public Mail SetAttach(BonusInfo attach, string from, bool merge)
+		{
+			return SetAttach(new List<BonusInfo> { attach }, from, merge);
 		}
 
 		public Mail SetSendTime(long time)

@@ -69,6 +69,14 @@ namespace ETModel
 			return PlayerProfile.ExerciseReward.Check(Profile, id);
 		}
 
+		/// <summary>
+		/// The role joins the area god fall.
+		/// </summary>
+		public void JoinAreaGodFall()
+		{
+			Role.GodFallInfo.Join();
+		}
+
 		public bool IsUnlockResonance()
 		{
 			return Level >= ResonanceUnlockLevel;

@@ -18,7 +18,8 @@ namespace ETModel
 	}
 
 	/// <summary>
-	/// The role's task counts, under "task": how often each counted deed was done.
+	/// The role's task counts, under "task": how often each counted deed was done; a deed kept
+	/// for one key (a hero, a boss, ...) is under "type_key".
 	/// </summary>
 	public class TaskRecord : IRoleObject
 	{
@@ -27,6 +28,11 @@ namespace ETModel
 		public int Get(int type)
 		{
 			return GetInt(type.ToString(), 0);
+		}
+
+		public int Get(int type, int key)
+		{
+			return GetInt($"{type}_{key}", 0);
 		}
 
 		public void Add(int type, int count)

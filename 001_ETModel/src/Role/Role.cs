@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ETModel
 {
@@ -32,6 +33,14 @@ namespace ETModel
 		public UnitContainer UnitContainer { get; }
 		public EquipContainer Equips { get; }
 		public ThemeContainer Themes { get; }
+		public FigureInfo Figure { get; }
+		public GodFallInfo GodFallInfo { get; }
+		public LegionInfo Legion { get; }
+		public PowerChipInfo PowerChip { get; }
+		public SecretMapInfo SecretMapInfo { get; }
+		public ItemContainer Items { get; }
+		public TeamContainer Teams { get; }
+		public SpecialUnitContainer SpecialUnit { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -61,6 +70,18 @@ namespace ETModel
 			UnitContainer = new UnitContainer(this, Record("units"));
 			Equips = new EquipContainer(this, Record("equips"));
 			Themes = new ThemeContainer(this, Record("themes"));
+			Figure = new FigureInfo(this, Record("figure"));
+			GodFallInfo = new GodFallInfo(this, Record("godfall"));
+			Legion = new LegionInfo(this, Record("legion"));
+			PowerChip = new PowerChipInfo(this, Record("powerchip"));
+			SecretMapInfo = new SecretMapInfo(this, Record("secretmap"));
+			Items = new ItemContainer(this, Record("items"));
+			Teams = new TeamContainer(this, Record("teams"));
+			SpecialUnit = new SpecialUnitContainer(this, Record("sunits"));
+			if (Profile.CreateTime == 0)
+			{
+				Profile.CreateTime = DateMgr.Game.Now;
+			}
 			CultivateData = new CultivateData { Role = this };
 			ClearDirty();
 		}
@@ -75,9 +96,68 @@ namespace ETModel
 			Log.Error($"role {Guid}: {message}");
 		}
 
+		public int Level => Profile.Level;
+
+		/// <summary>The VIP level: the role's charge level.</summary>
+		public int VipLevel => Charge.Level;
+
+		public int TotalPassLevel => Profile.TotalPassLevel;
+
+		public int MaxPower => Profile.MaxPower;
+
+		/// <summary>When the role was made (unix seconds).</summary>
+		public long CreateTime => Profile.CreateTime;
+
+		/// <summary>A new id for an instance the role gets.</summary>
+		public long BuildGUID()
+		{
+			return IdGenerater.GenerateId();
+		}
+
+		/// <summary>A unit of the role, an ordinary or a special one.</summary>
 		public UnitEns GetUnit(long iid)
 		{
-			return UnitContainer.Get(iid);
+			return UnitContainer.Get(iid) ?? SpecialUnit.Get(iid);
+		}
+
+		/// <summary>
+		/// Gives num special units of the class (theme heroes) at the quality; iid: in, the id of
+		/// the first (0 for a new one), out, the id it got.
+		/// </summary>
+		public void AddSpecialUnit(ref long iid, int unitId, int num, string from, int quality)
+		{
+			for (int i = 0; i < num; i++)
+			{
+				long id = i == 0 && iid > 0 ? iid : IdGenerater.GenerateId();
+				if (i == 0)
+				{
+					iid = id;
+				}
+				SpecialUnit.Add(id, unitId, quality, UnitEnsType.ThemeHero);
+			}
+			LogUtil.LogItem(this, unitId, 1, num, from);
+		}
+
+		/// <summary>
+		/// Takes a special unit away, and down from the team slots it held.
+		/// </summary>
+		public void RemoveSpecialUnit(long iid, string from)
+		{
+			UnitEns unit = SpecialUnit.Get(iid);
+			foreach (TeamEns team in Teams.Values)
+			{
+				if (team.IID2Slot.TryGetValue(iid, out int slot))
+				{
+					team.UnitDown(slot);
+				}
+			}
+			SpecialUnit.Remove(iid.UID());
+			LogUtil.LogItem(this, unit.ClassId, -1, 1, from);
+		}
+
+		public bool ExistTeam(int no)
+		{
+			return Teams.Get(no) != null;
 		}
 
 		public Theme GetTheme(int id)
@@ -88,6 +168,18 @@ namespace ETModel
 		public T GetTheme<T>(int id) where T : Theme
 		{
 			return Themes.Get(id) as T;
+		}
+
+		/// <summary>The role's main welcome-back theme (ThemeWelcomeBack), or null.</summary>
+		public Theme GetThemeWelcomeBackMain()
+		{
+			return Themes.Values.OfType<ThemeWelcomeBack>().FirstOrDefault();
+		}
+
+		/// <summary>The role's void clash theme, or null.</summary>
+		public VoidClashBattle GetVoidClash()
+		{
+			return Themes.Values.OfType<VoidClashBattle>().FirstOrDefault();
 		}
 
 		public int GetItemNum(int classId)
@@ -101,6 +193,100 @@ namespace ETModel
 		public bool CheckCost(int classId, int amount)
 		{
 			return Bag.GetNum(classId) >= amount;
+		}
+
+		public bool CheckDiamond(int amount)
+		{
+			return CheckCost(Player.Diamond, amount);
+		}
+
+		/// <summary>
+		/// Null when the role has so many of the item, else the error key: NotEnough_Gold,
+		/// NotEnough_Diamond or NotEnough_Item.
+		/// </summary>
+		public string CheckCostX(int classId, int amount)
+		{
+			if (CheckCost(classId, amount))
+			{
+				return null;
+			}
+			switch (classId)
+			{
+				case Player.Gold:
+					return "NotEnough_Gold";
+				case Player.Diamond:
+					return "NotEnough_Diamond";
+				default:
+					return "NotEnough_Item";
+			}
+		}
+
+		/// <summary>
+		/// Takes all the role holds of an item (a theme's leftovers); the drop is logged.
+		/// </summary>
+		public void DropItem(int classId, string from)
+		{
+			int num = Bag.GetNum(classId);
+			if (num > 0)
+			{
+				Bag.Add(classId, -num);
+				LogItem(classId, -1, num, from);
+			}
+		}
+
+		/// <summary>The role's record of a counted deed (TaskRecord).</summary>
+		public int GetRecord(int type)
+		{
+			return TaskRecord.Get(type);
+		}
+
+		/// <summary>The role's record of a deed for one key (a hero, a boss, ...).</summary>
+		public int GetRecord(int type, int key)
+		{
+			return TaskRecord.Get(type, key);
+		}
+
+		/// <summary>Today's record of a counted deed, kept in DailyRecord under its number.</summary>
+		public int GetDailyRecord(int type)
+		{
+			return DailyRecord.GetInt(type.ToString(), 0);
+		}
+
+		/// <summary>Today's progress of a daily task, kept in DailyRecord under "t" and its id.</summary>
+		public int GetDailyTaskProg(int id)
+		{
+			return DailyRecord.GetInt("t" + id, 0);
+		}
+
+		/// <summary>Whether the month card runs at the time (0: now).</summary>
+		public bool IsInMonthCard(int time = 0)
+		{
+			return Charge.MonthCardDeadLine > (time == 0 ? DateMgr.Game.Now : time);
+		}
+
+		/// <summary>Whether the season card runs at the time (0: now).</summary>
+		public bool IsInSeasonCard(int time = 0)
+		{
+			return Charge.SeasonCardDeadLine > (time == 0 ? DateMgr.Game.Now : time);
+		}
+
+		/// <summary>
+		/// The gold of one explore tick whose output is value: the role has no explore bonus, so
+		/// it is the value itself; the same holds for the exp and the unit exp below.
+		/// </summary>
+		public int GetExploreOnceGold(int value)
+		{
+			return value;
+		}
+
+		public int GetExploreOnceExp(int value)
+		{
+			return value;
+		}
+
+		public int GetExploreOnceUnitExp(int value)
+		{
+			return value;
 		}
 
 		/// <summary>

@@ -9,5 +9,11 @@ namespace ETModel
 		Main = 1,
 		/// <summary>The team a client means when it names none.</summary>
 		CURRENTTEAM = Main,
+		/// <summary>The team of a theme's lent heroes (ThemeHeroPlay).</summary>
+		ThemeHero = 33,
+		/// <summary>The void clash's three teams: up, middle and down, in this order.</summary>
+		VoidClashUp = 53,
+		VoidClashMiddle = 54,
+		VoidClashDown = 55,
 	}
 }

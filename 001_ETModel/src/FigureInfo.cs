@@ -1,0 +1,19 @@
+namespace ETModel
+{
+	/// <summary>
+	/// The role's presence, under "figure": when it last went offline ("lot", unix seconds; 0
+	/// before its first logout).
+	/// </summary>
+	public class FigureInfo : IRoleObject
+	{
+		public override string DataKey => "figure";
+
+		public FigureInfo(DDomain domain, DData db) : base(domain, db, true, true) { }
+
+		public long LastOfflineTime
+		{
+			get { return GetLong("lot", 0); }
+			set { SetLong("lot", value); }
+		}
+	}
+}
