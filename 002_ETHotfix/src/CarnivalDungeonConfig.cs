@@ -62,7 +62,7 @@ namespace ETHotfix
 		/// How far the degree moves after a day whose best damage is maxDamage: the Degree of the
 		/// entry with the highest Damage reached; 0 when none is reached.
 		/// </summary>
-		public int GetNextDegree(int maxDamage)
+		public int GetNextDegree(long maxDamage)
 		{
 			return Values.Cast<CarnivalDungeonConfig>().Where(c => c.Damage <= maxDamage).OrderBy(c => c.Damage)
 				.LastOrDefault()?.Degree ?? 0;

@@ -8,8 +8,8 @@ namespace ETHotfix
 	/// </summary>
 	public class UnitDressConfig : IConfig
 	{
-		protected string m_SaveKey;
-		public string SaveKey { get { Initialize(); return m_SaveKey; } protected set { m_SaveKey = value; } }
+		protected int m_SaveKey;
+		public int SaveKey { get { Initialize(); return m_SaveKey; } protected set { m_SaveKey = value; } }
 
 		public override bool Initialize()
 		{
@@ -18,7 +18,7 @@ namespace ETHotfix
 				return false;
 			}
 
-			SaveKey = QueryString("SaveKey");
+			SaveKey = QueryInt("SaveKey");
 
 			return base.Initialize();
 		}

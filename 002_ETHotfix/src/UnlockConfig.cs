@@ -49,6 +49,11 @@ namespace ETHotfix
 			return role.Profile.Level >= (UnlockConfigCategory.Instance?.Get(function)?.Level ?? 0);
 		}
 
+		public static bool IsUnlock(this Player player, int function)
+		{
+			return player.Role.IsUnlock(function);
+		}
+
 		public static bool IsUnlock(this Player player, UnlockType function)
 		{
 			return player.Role.IsUnlock((int)function);

@@ -16,6 +16,11 @@ namespace ETModel
 		/// <summary>Now as local "yyyy-MM-dd HH:mm:ss".</summary>
 		public string NowFormat => ToLocal(Now).ToString("yyyy-MM-dd HH:mm:ss");
 
+		public string NowStdFormat => NowFormat;
+
+		/// <summary>A time in the local format given.</summary>
+		public string GetTimeDesc(long time, string format) => ToLocal(time).ToString(format);
+
 		private static DateTime ToLocal(long time) => DateTimeOffset.FromUnixTimeSeconds(time).LocalDateTime;
 
 		/// <summary>The unix time of the local midnight that starts the day of the time.</summary>
