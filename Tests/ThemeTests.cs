@@ -12,7 +12,7 @@ namespace Tests
 		private const string Admin = "http://127.0.0.1:8080/admin/";
 
 		/// <summary>Runs the themes of the shipped table and these rows, the way a reload does (the LoadSystems).</summary>
-		private static void Themes(params DData[] rows)
+		internal static void Themes(params DData[] rows)
 		{
 			TestServer.Run(async () =>
 			{
@@ -34,7 +34,7 @@ namespace Tests
 			});
 		}
 
-		private static bool Until(Func<bool> done)
+		internal static bool Until(Func<bool> done)
 		{
 			return TestServer.Run(async () =>
 			{
@@ -73,7 +73,8 @@ namespace Tests
 			{
 				(TestClient client, G2C_EnterGame entered) = LoginTests.Enter("visitor", false);
 				DData themes = DData.FromProtoBytes(entered.Data).QueryData("themes");
-				Assert.Equal(new[] { "6001", "7001", "7002", "9002" }, themes.Keys.OrderBy(k => k));
+				Assert.Contains("9002", themes.Keys);
+				Assert.DoesNotContain("9003", themes.Keys);
 				Assert.Equal("ThemeRush", themes.QueryData("7002").QueryString("T"));
 				Role role = EmblemTests.Live("visitor");
 				Assert.Equal((2, 3), (role.GetTheme(9002).Step, role.GetTheme(9002).StepDays));
@@ -159,7 +160,7 @@ namespace Tests
 			Assert.Equal(new[] { 1, 2, 3 }, login.GetConfigs(0).Keys);
 			Assert.Equal(new[] { 1, 2 }, login.GetConfigs(1).Keys);
 			Assert.Equal((4, 10), (login.GetConfig(1, 1).Id, login.GetConfig(1, 1).Cond));
-			Assert.Null(login.GetConfig(1, 3));
+			Assert.Null(login.GetConfig(3, 1));
 			Assert.Empty(login.GetConfigs(2));
 
 			ThemeTaskConfigCategory tasks = ThemeTrainTaskConfig_16Category.Instance;

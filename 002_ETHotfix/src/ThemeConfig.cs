@@ -119,15 +119,10 @@ namespace ETHotfix
 			return m_Loops.GetValueOrDefault(loops) ?? new Dictionary<int, ThemeConfig>();
 		}
 
-		public ThemeConfig GetConfig(int loops, int no)
+		/// <summary>The entry of the number in a loop variant (the first by default).</summary>
+		public ThemeConfig GetConfig(int no, int loops = 0)
 		{
 			return GetConfigs(loops).GetValueOrDefault(no);
-		}
-
-		/// <summary>The entry of the number in the first loop variant.</summary>
-		public ThemeConfig GetConfig(int no)
-		{
-			return GetConfig(0, no);
 		}
 
 		public ThemeConfig GetFirst(int loops)
@@ -149,7 +144,7 @@ namespace ETHotfix
 
 		public ThemeConfig GetConfig(Theme theme, int no)
 		{
-			return GetConfig(theme.GetLoopsType(), no);
+			return GetConfig(no, theme.GetLoopsType());
 		}
 
 		public ThemeConfig GetFirst(Theme theme)
