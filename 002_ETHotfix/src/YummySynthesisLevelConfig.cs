@@ -4,8 +4,9 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A score reward of the synthesis game (Id: the reward): paid once the best score of its mode (Group,
-	/// 1-3) reaches Score.
+	/// A score reward of a three-mode game (Id: the reward): paid once the best score of its mode
+	/// (Group, 1-3) reaches Score. The synthesis, bubble and step-jump games each have a table of
+	/// these rows.
 	/// </summary>
 	public class YummySynthesisLevelConfig : IConfig
 	{
@@ -40,6 +41,36 @@ namespace ETHotfix
 
 		public override Type ConfigType => typeof(YummySynthesisLevelConfig);
 		public override string ConfigFile => "Theme/YummySynthesisLevelConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+
+	[Config(-1073741568)]
+	public class HalloweenBubbleLevelConfigCategory : ACategory<YummySynthesisLevelConfig>
+	{
+		public static HalloweenBubbleLevelConfigCategory Instance;
+
+		public override Type ConfigType => typeof(YummySynthesisLevelConfig);
+		public override string ConfigFile => "Theme/HalloweenBubbleLevelConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+	}
+
+	[Config(-1073741568)]
+	public class JumpMapGameLevelConfigCategory : ACategory<YummySynthesisLevelConfig>
+	{
+		public static JumpMapGameLevelConfigCategory Instance;
+
+		public override Type ConfigType => typeof(YummySynthesisLevelConfig);
+		public override string ConfigFile => "Theme/JumpMapGameLevelConfig";
 
 		public override void EndInit()
 		{

@@ -253,124 +253,76 @@ namespace ETModel
 		}
 	}
 
-	public class YummyFlappy : Theme
+	/// <summary>A mini-game theme: its plays bought and made today and its scores.</summary>
+	public abstract class ThemeMiniGame : Theme
+	{
+		protected ThemeMiniGame(DDomain domain, DData db) : base(domain, db) { }
+
+		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
+
+		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
+
+		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+
+		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
+	}
+
+	public class YummyFlappy : ThemeMiniGame
 	{
 		public YummyFlappy(DDomain domain, DData db) : base(domain, db) { }
-
-		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
-
-		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
-
-		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
-
-		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
 	}
 
-	public class DodgeBall : Theme
+	public class DodgeBall : ThemeMiniGame
 	{
 		public DodgeBall(DDomain domain, DData db) : base(domain, db) { }
-
-		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
-
-		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
-
-		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
-
-		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
 	}
 
-	public class PaperKite : Theme
+	public class PaperKite : ThemeMiniGame
 	{
 		public PaperKite(DDomain domain, DData db) : base(domain, db) { }
+	}
+
+	/// <summary>A mini-game theme of three level groups: its plays and each group's scores.</summary>
+	public abstract class ThemeLevelGame : Theme
+	{
+		protected ThemeLevelGame(DDomain domain, DData db) : base(domain, db) { }
 
 		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
 
 		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
 
-		public int DailyScore { get { return GetInt("ds", 0); } set { SetInt("ds", value); } }
+		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
 
-		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
+		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
+
+		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
+
+		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
+
+		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
+
+		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
+
+		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
+
+		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
+
+		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
-	public class YummySynthesis : Theme
+	public class YummySynthesis : ThemeLevelGame
 	{
 		public YummySynthesis(DDomain domain, DData db) : base(domain, db) { }
-
-		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
-
-		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
-
-		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
-
-		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
-
-		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
-
-		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
-
-		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
-
-		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
-
-		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
-
-		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
-
-		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
-	public class BubbleDragon : Theme
+	public class BubbleDragon : ThemeLevelGame
 	{
 		public BubbleDragon(DDomain domain, DData db) : base(domain, db) { }
-
-		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
-
-		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
-
-		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
-
-		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
-
-		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
-
-		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
-
-		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
-
-		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
-
-		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
-
-		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
-
-		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
-	public class ThemeJumpMapGame : Theme
+	public class ThemeJumpMapGame : ThemeLevelGame
 	{
 		public ThemeJumpMapGame(DDomain domain, DData db) : base(domain, db) { }
-
-		public int BuyTimes { get { return GetInt("bt", 0); } set { SetInt("bt", value); } }
-
-		public int JoinTimes { get { return GetInt("jt", 0); } set { SetInt("jt", value); } }
-
-		public int DailyScore1 { get { return GetInt("ds1", 0); } set { SetInt("ds1", value); } }
-
-		public int DailyScore2 { get { return GetInt("ds2", 0); } set { SetInt("ds2", value); } }
-
-		public int DailyScore3 { get { return GetInt("ds3", 0); } set { SetInt("ds3", value); } }
-
-		public int TotalScore1 { get { return GetInt("ts1", 0); } set { SetInt("ts1", value); } }
-
-		public int TotalScore2 { get { return GetInt("ts2", 0); } set { SetInt("ts2", value); } }
-
-		public int TotalScore3 { get { return GetInt("ts3", 0); } set { SetInt("ts3", value); } }
-
-		public int MaxScore1 { get { return GetInt("ms1", 0); } set { SetInt("ms1", value); } }
-
-		public int MaxScore2 { get { return GetInt("ms2", 0); } set { SetInt("ms2", value); } }
-
-		public int MaxScore3 { get { return GetInt("ms3", 0); } set { SetInt("ms3", value); } }
 	}
 
 	public class RallyMatch : Theme

@@ -4,10 +4,11 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A wish of the ice and snow wish theme (Id and No: its number): its loop variant, condition and
-	/// bonus, and whether it stays locked until the role selects it (HasLock).
+	/// A wish of a wish theme (Id and No: its number): its loop variant, condition and bonus, and
+	/// whether it stays locked until the role selects it (HasLock). Each wish theme has its own
+	/// row class and table.
 	/// </summary>
-	public class IceSnowWishConfig : ThemeConfig
+	public abstract class WishConfig : ThemeConfig
 	{
 		protected int m_Loops;
 		public override int Loops { get { Initialize(); return m_Loops; } protected set { m_Loops = value; } }
@@ -18,7 +19,7 @@ namespace ETHotfix
 		protected bool m_HasLock;
 		public bool HasLock { get { Initialize(); return m_HasLock; } protected set { m_HasLock = value; } }
 
-		public IceSnowWishConfig()
+		protected WishConfig()
 		{
 			m_HasBonus = true;
 		}
@@ -39,18 +40,36 @@ namespace ETHotfix
 		}
 	}
 
+	public class IceSnowWishConfig : WishConfig
+	{
+	}
+
+	public class HalloweenWishConfig : WishConfig
+	{
+	}
+
+	public class SpringOutingWishConfig : WishConfig
+	{
+	}
+
 	[Config(-1073741568)]
 	public class IceSnowWishConfigCategory : ThemeConfigCategory
 	{
-		public static IceSnowWishConfigCategory Instance;
-
 		public override Type ConfigType => typeof(IceSnowWishConfig);
 		public override string ConfigFile => "Theme/IceSnowWishConfig";
+	}
 
-		public override void EndInit()
-		{
-			base.EndInit();
-			Instance = this;
-		}
+	[Config(-1073741568)]
+	public class HalloweenWishConfigCategory : ThemeConfigCategory
+	{
+		public override Type ConfigType => typeof(HalloweenWishConfig);
+		public override string ConfigFile => "Theme/HalloweenWishConfig";
+	}
+
+	[Config(-1073741568)]
+	public class SpringOutingWishConfigCategory : ThemeConfigCategory
+	{
+		public override Type ConfigType => typeof(SpringOutingWishConfig);
+		public override string ConfigFile => "Theme/SpringOutingWishConfig";
 	}
 }
