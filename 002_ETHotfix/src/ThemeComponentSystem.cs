@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ETModel;
-using Random = ETModel.Random;
 
 namespace ETHotfix
 {
