@@ -10,5 +10,8 @@ namespace ETModel
 		public LegionInfo(DDomain domain, DData db) : base(domain, db, true, true) { }
 
 		public bool IsJoin => GetLong("g", 0) != 0;
+
+		/// <summary>The legion's id; empty for none.</summary>
+		public string Guid => IsJoin ? GetLong("g", 0).ToString() : "";
 	}
 }

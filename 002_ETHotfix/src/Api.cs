@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The services of the other servers as a game server calls them.
 	/// </summary>
-	public static class Api
+	public static partial class Api
 	{
 		public static class Zone
 		{

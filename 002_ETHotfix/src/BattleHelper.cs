@@ -162,6 +162,22 @@ namespace ETHotfix
 		}
 
 		/// <summary>
+		/// A battle the client skips: the battle server checks it at once, its log becomes the
+		/// battle's result (GetBattleDb) and its outcome is set in response; answers the error, or null.
+		/// </summary>
+		public static async ETTask<DData> StartJumpBattle(BattleType type, Player player, DData args, DData response)
+		{
+			DData log = await QueryBattle(type, player, args);
+			if (!ErrType.IsSuccess(log))
+			{
+				return log;
+			}
+			player.Battles[type] = log;
+			response.Set("iswin", log.QueryBoolean("iswin"));
+			return null;
+		}
+
+		/// <summary>
 		/// The check of an automatic (idle) battle, which the queue puts behind the others.
 		/// </summary>
 		public static ETTask<DData> QueryBattleAuto(BattleType type, Player player, DData args)

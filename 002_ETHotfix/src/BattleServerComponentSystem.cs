@@ -63,5 +63,43 @@ namespace ETHotfix
 		{
 			return player.Battles.GetValueOrDefault(type);
 		}
+
+		/// <summary>Starts a battle of the kind: its seed and the team it is fought with (the units of the team type).</summary>
+		public static void AddBattle(this Player player, BattleType type, long seed, TeamType teamType, bool replace)
+		{
+			if (replace || !player.BattleStarts.ContainsKey(type))
+			{
+				player.Battles.Remove(type);
+				player.BattleStarts[type] = new DData("seed", seed, "team", new DData("type", (int)teamType, "units", BattleHelper.BuildTeam(player.Role)));
+			}
+		}
+
+		public static long GetBattleSeed(this Player player, BattleType type)
+		{
+			return player.BattleStarts.GetValueOrDefault(type)?.QueryLong("seed") ?? 0;
+		}
+
+		public static DData GetBattleTeam(this Player player, BattleType type)
+		{
+			return player.BattleStarts.GetValueOrDefault(type)?.QueryData("team");
+		}
+
+		public static void RemoveBattle(this Player player, BattleType type)
+		{
+			player.Battles.Remove(type);
+			player.BattleStarts.Remove(type);
+		}
+
+		/// <summary>Ends the battle of the kind with an error: the key's, or the error answer given.</summary>
+		public static DData CommonError(this Player player, BattleType type, string key)
+		{
+			return player.CommonError(type, ResponseUtil.CommonError(key));
+		}
+
+		public static DData CommonError(this Player player, BattleType type, DData error)
+		{
+			player.RemoveBattle(type);
+			return error;
+		}
 	}
 }

@@ -42,6 +42,11 @@ namespace ETHotfix
 			infos.ForEach(info => role.GiveBonus(info.ClassId, info.Amount, from, magicType));
 		}
 
+		public static void GiveBonus(this Player player, ItemType type, int classId, int amount, string from)
+		{
+			player.Role.GiveBonus(classId, amount, from);
+		}
+
 		public static void GiveBonus(this Player player, int classId, int amount, string from, int magicType = 0, long seed = 0)
 		{
 			player.Role.GiveBonus(classId, amount, from, magicType, seed);

@@ -16,10 +16,17 @@ namespace ETHotfix
 	}
 
 	/// <summary>What a draw announces to the server.</summary>
+	/// <summary>The keys of theme command arguments.</summary>
+	public enum ThemeProp
+	{
+		day,
+	}
+
 	public enum HornType
 	{
 		None = 0,
 		DrawPurple = 1,
+		ThemeWheelDraw = 2,
 	}
 
 	/// <summary>

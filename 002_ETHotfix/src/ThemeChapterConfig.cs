@@ -6,7 +6,8 @@ namespace ETHotfix
 {
 	/// <summary>
 	/// A chapter of a theme's battles (No: its number, from 1) and how long after the run's start
-	/// it opens (UnlockDelay, seconds; 0: at once). A theme names the table in its Config2 column.
+	/// it opens (UnlockDelay, seconds; 0: at once), and whether its battle may be fought again once
+	/// won (Repeat). A theme names the table in its Config2 column.
 	/// </summary>
 	public class ThemeChapterConfig : IConfig
 	{
@@ -14,6 +15,11 @@ namespace ETHotfix
 		public int No { get { Initialize(); return m_No; } protected set { m_No = value; } }
 		protected int m_UnlockDelay;
 		public int UnlockDelay { get { Initialize(); return m_UnlockDelay; } protected set { m_UnlockDelay = value; } }
+		protected bool m_Repeat;
+		public bool Repeat { get { Initialize(); return m_Repeat; } protected set { m_Repeat = value; } }
+
+		/// <summary>The chapter the row's battle belongs to: its number.</summary>
+		public int Chapter => No;
 
 		public override bool Initialize()
 		{
@@ -24,6 +30,7 @@ namespace ETHotfix
 
 			No = QueryInt("No");
 			UnlockDelay = QueryInt("UnlockDelay");
+			Repeat = QueryBoolean("Repeat");
 
 			return base.Initialize();
 		}
@@ -41,6 +48,12 @@ namespace ETHotfix
 		{
 			base.EndInit();
 			Instance = this;
+		}
+
+		/// <summary>The row of a battle (its id), or null.</summary>
+		public ThemeChapterConfig GetConfig(int cond)
+		{
+			return Get(cond);
 		}
 
 		/// <summary>The seconds after the run's start the chapter opens; 0 for an unknown chapter.</summary>

@@ -24,6 +24,7 @@ namespace ETHotfix
 		public override void Awake(ThemeComponent self)
 		{
 			self.Modules["ThemeRush"] = new ThemeRushModule();
+			self.Modules["RallyRush"] = new RallyRushModule();
 			self.Load(false);
 		}
 	}

@@ -68,6 +68,18 @@ namespace ETHotfix
 			return GetBonusInfos().FirstOrDefault();
 		}
 
+		/// <summary>The part of the entry everyone gets: its first reward.</summary>
+		public List<BonusInfo> GetBasicBonusInfo()
+		{
+			return GetBonusInfos().Take(1).ToList();
+		}
+
+		/// <summary>The part of the entry only a VIP gets: its rewards after the first.</summary>
+		public List<BonusInfo> GetVipBonusInfos()
+		{
+			return GetBonusInfos().Skip(1).ToList();
+		}
+
 		/// <summary>What one purchase of the entry gives: its bonus columns.</summary>
 		public List<BonusInfo> GetFinalBonusInfos()
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -236,6 +237,21 @@ namespace ETHotfix
 			}
 		}
 
+		/// <summary>The extra rewards an entry gives beside its own (none by default).</summary>
+		protected virtual BonusInfos BuildExtraBonus(Role role, Theme theme, ThemeConfig config)
+		{
+			return null;
+		}
+
+		/// <summary>Gives the extra rewards, when there are any.</summary>
+		protected virtual void DoExtraBonus(Role role, Theme theme, BonusInfos infos)
+		{
+			if (infos != null && !infos.IsEmpty)
+			{
+				role.GiveBonus(infos.Export(), Name);
+			}
+		}
+
 		protected void SendBonus(Role role, Theme theme, List<BonusInfo> infos, bool expired)
 		{
 			MailComponentSystem.Post(Mail.Personal.Create(Name, expired ? "Activity_Expired" : "Activity_Step").SetAttach(infos, Name), role.Guid);
@@ -250,6 +266,51 @@ namespace ETHotfix
 		{
 			Log.Info($"role {role.Guid} theme {Name}/{ID} task {taskId}{(vip ? " vip" : "")}{(expired ? " expired" : "")}");
 		}
+	}
+
+	/// <summary>
+	/// A theme with a shop: an entry sells num at a time for its costs (CostItems, CostNums)
+	/// until its limit (Cond; -1 none) is bought.
+	/// </summary>
+	public class Theme_HomoTask : Theme_Expired
+	{
+		/// <summary>Buys num of an entry; null when done, else the error key.</summary>
+		public virtual string DoShop(Role role, int no, int num = 1)
+		{
+			Theme theme = role.GetTheme(Index);
+			ThemeConfig config = theme?.GetConfig(no);
+			if (config == null || num <= 0)
+			{
+				return "Data_Error";
+			}
+			int limit = theme.GetShopLimit(no);
+			if (theme.IsSellout(no) || (limit != -1 && theme.GetQuantity(no) + num > limit))
+			{
+				return "Activity_Sellout";
+			}
+			string error = theme.CheckShopLimitExt(no);
+			for (int i = 0; error == null && i < config.CostItems.Length; i++)
+			{
+				error = role.CheckCostX(config.CostItems[i], config.CostNums[i] * num);
+			}
+			if (error != null)
+			{
+				return error;
+			}
+			for (int i = 0; i < config.CostItems.Length; i++)
+			{
+				role.Cost(config.CostItems[i], config.CostNums[i] * num, Name);
+			}
+			theme.AddProgress(no, num);
+			config.GetBonusInfos().ForEach(info => role.GiveBonus(info.ClassId, info.Amount * num, Name));
+			LogToDB(role, no, false, false);
+			return null;
+		}
+	}
+
+	/// <summary>A theme whose tasks come in groups that open one a day.</summary>
+	public class Theme_TaskGroup : Theme_Expired
+	{
 	}
 
 	/// <summary>
@@ -303,6 +364,36 @@ namespace ETHotfix
 	/// <summary>A ranked theme with tasks.</summary>
 	public class Theme_RankTask : Theme_Rank
 	{
+	}
+
+	/// <summary>A ranked theme with a shop's tasks.</summary>
+	public class Theme_RankHomoTask : Theme_RankTask
+	{
+	}
+
+	/// <summary>
+	/// The rally rush: its rounds, one a day from its start (Timer: state n is round n), are bet
+	/// on before they begin.
+	/// </summary>
+	public class Theme_RallyRush : Theme_Rank
+	{
+		/// <summary>How many rounds a rally runs.</summary>
+		public const int Rounds = 7;
+
+		public ChainTimer Timer;
+
+		protected override void StartTimer()
+		{
+			base.StartTimer();
+			Timer?.Dispose();
+			Timer = new ChainTimer(Enumerable.Range(0, Rounds).Select(day => StartTime + day * 86400L).ToArray()).Start();
+		}
+
+		protected override void OnDispose()
+		{
+			Timer?.Dispose();
+			Timer = null;
+		}
 	}
 
 	/// <summary>A ranked theme whose tasks go by day steps.</summary>

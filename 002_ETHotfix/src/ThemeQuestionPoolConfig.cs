@@ -6,12 +6,15 @@ using ETModel;
 namespace ETHotfix
 {
 	/// <summary>
-	/// A question of a quiz theme (Id: the question; ThemeId: the theme that asks it).
+	/// A question of a quiz theme (Id: the question; ThemeId: the theme that asks it) and its right
+	/// answer (Answer, 1-4: which of the four options).
 	/// </summary>
 	public class ThemeQuestionPoolConfig : IConfig
 	{
 		protected int m_ThemeId;
 		public int ThemeId { get { Initialize(); return m_ThemeId; } protected set { m_ThemeId = value; } }
+		protected int m_Answer;
+		public int Answer { get { Initialize(); return m_Answer; } protected set { m_Answer = value; } }
 
 		public override bool Initialize()
 		{
@@ -21,6 +24,7 @@ namespace ETHotfix
 			}
 
 			ThemeId = QueryInt("ThemeId");
+			Answer = QueryInt("Answer");
 
 			return base.Initialize();
 		}
@@ -51,6 +55,13 @@ namespace ETHotfix
 		public int GetMaxIndex(int themeId)
 		{
 			return m_Themes.GetValueOrDefault(themeId)?.Count ?? 0;
+		}
+
+		/// <summary>The theme's question of the id, or null.</summary>
+		public ThemeQuestionPoolConfig GetConfig(int themeId, int id)
+		{
+			ThemeQuestionPoolConfig config = Get(id);
+			return config?.ThemeId == themeId ? config : null;
 		}
 
 		/// <summary>The theme's questions, a new list the caller may reorder.</summary>

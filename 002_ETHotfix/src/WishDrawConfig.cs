@@ -163,4 +163,51 @@ namespace ETHotfix
 			return GetConfig(group, hero) != null;
 		}
 	}
+
+	/// <summary>
+	/// A reward of a wish-draw theme (Group: the theme) for reaching so many draws (Times).
+	/// </summary>
+	public class WishDrawTimesConfig : IConfig
+	{
+		protected int m_Group;
+		public int Group { get { Initialize(); return m_Group; } protected set { m_Group = value; } }
+		protected int m_Times;
+		public int Times { get { Initialize(); return m_Times; } protected set { m_Times = value; } }
+
+		public WishDrawTimesConfig()
+		{
+			m_HasBonus = true;
+		}
+
+		public override bool Initialize()
+		{
+			if (m_Initialized)
+			{
+				return false;
+			}
+			Group = QueryInt("Group");
+			Times = QueryInt("Times");
+			return base.Initialize();
+		}
+	}
+
+	[Config(-1073741568)]
+	public class WishDrawTimesConfigCategory : ACategory<WishDrawTimesConfig>
+	{
+		public static WishDrawTimesConfigCategory Instance;
+
+		public override Type ConfigType => typeof(WishDrawTimesConfig);
+		public override string ConfigFile => "Theme/WishDrawTimesConfig";
+
+		public override void EndInit()
+		{
+			base.EndInit();
+			Instance = this;
+		}
+
+		public bool Exists(int group, int times)
+		{
+			return Values.Any(c => c.Group == group && c.Times == times);
+		}
+	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ETModel;
 
 namespace ETHotfix
@@ -46,6 +48,12 @@ namespace ETHotfix
 		{
 			base.EndInit();
 			Instance = this;
+		}
+
+		/// <summary>The rewards of a mode (Group).</summary>
+		public List<YummySynthesisLevelConfig> GetConfigs(int group)
+		{
+			return Values.Where(c => c.Group == group).ToList();
 		}
 	}
 

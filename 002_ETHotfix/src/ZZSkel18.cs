@@ -2,9 +2,6 @@ using ETModel;
 // Placeholders while issue 18's pieces are written.
 namespace ETHotfix
 {
-	public class Theme_HomoTask : Theme_Expired { public virtual string DoShop(Role role, int no, int num = 1) => null; }
-	public class Theme_TaskGroup : Theme_Expired { }
-	public class Theme_RankHomoTask : Theme_RankTask { }
 	public class Activity { }
 	public abstract class AActivityHandler
 	{

@@ -48,6 +48,9 @@ namespace ETModel
 	{
 		/// <summary>Whether this is the editor's build; a server never is.</summary>
 		public static bool IsEditorMode => false;
+
+		/// <summary>Whether a battle's answer carries the team it was fought with, for the client to check.</summary>
+		public static bool CheckTeam => true;
 	}
 
 	public static class GlobalConstant

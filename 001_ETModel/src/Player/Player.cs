@@ -41,6 +41,9 @@ namespace ETModel
 		/// <summary>The checked battles of this session, by kind.</summary>
 		public System.Collections.Generic.Dictionary<BattleType, DData> Battles { get; } = new System.Collections.Generic.Dictionary<BattleType, DData>();
 
+		/// <summary>The battles this session started, by kind: their seed and team.</summary>
+		public System.Collections.Generic.Dictionary<BattleType, DData> BattleStarts { get; } = new System.Collections.Generic.Dictionary<BattleType, DData>();
+
 		public UnitEns GetUnit(long iid)
 		{
 			return Role.GetUnit(iid);
@@ -121,12 +124,11 @@ namespace ETModel
 		/// </summary>
 		public void CostItem(int classId, int amount, string from, bool export = false)
 		{
-			Role.Bag.Add(classId, -amount);
+			Role.CostItem(classId, amount, from);
 			if (export)
 			{
 				Role.Rewards.Add(0, classId, -amount, 0);
 			}
-			Log.Info($"role {Role.Guid} spends {amount} x {classId} on {from}");
 		}
 
 		/// <summary>

@@ -69,5 +69,33 @@ namespace ETModel
 		{
 			return CountNonZero(owner, maxNo) == 0;
 		}
+	
+		/// <summary>Sets slots 1, 2, ... to the array's values.</summary>
+		public void Copy(IRoleObject owner, ref FragmentArray32 array)
+		{
+			for (int i = 0; i < array.Values.Length; i++)
+			{
+				Set(owner, i + 1, array.Values[i]);
+			}
+		}
+	}
+
+	/// <summary>Values of bits bits each that a client sends to be packed into a FragmentValue32.</summary>
+	public struct FragmentArray32
+	{
+		public int[] Values { get; }
+
+		public int Bits { get; }
+
+		public FragmentArray32(int[] values, int bits)
+		{
+			Values = values ?? new int[0];
+			Bits = bits;
+		}
+
+		public int GetNonZeroCount()
+		{
+			return System.Linq.Enumerable.Count(Values, v => v != 0);
+		}
 	}
 }

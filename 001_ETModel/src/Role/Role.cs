@@ -96,6 +96,9 @@ namespace ETModel
 			Log.Error($"role {Guid}: {message}");
 		}
 
+		/// <summary>The name the role shows: its account.</summary>
+		public string Name => Account;
+
 		public int Level => Profile.Level;
 
 		/// <summary>The VIP level: the role's charge level.</summary>
@@ -193,6 +196,32 @@ namespace ETModel
 		public bool CheckCost(int classId, int amount)
 		{
 			return Bag.GetNum(classId) >= amount;
+		}
+
+		/// <summary>Takes so many of an item; the use is logged.</summary>
+		public void CostItem(int classId, int amount, string from)
+		{
+			Bag.Add(classId, -amount);
+			Log.Info($"role {Guid} spends {amount} x {classId} on {from}");
+		}
+
+		public void Cost(int classId, int amount, string from)
+		{
+			CostItem(classId, amount, from);
+		}
+
+		/// <summary>Takes each item of the list its amount.</summary>
+		public void Cost(int[] classIds, int[] amounts, string from)
+		{
+			for (int i = 0; i < classIds.Length; i++)
+			{
+				CostItem(classIds[i], amounts[i], from);
+			}
+		}
+
+		public void UseDiamond(int amount, string from)
+		{
+			CostItem(Player.Diamond, amount, from);
 		}
 
 		public bool CheckDiamond(int amount)

@@ -15,5 +15,9 @@ namespace ETModel
 		VoidClashUp = 53,
 		VoidClashMiddle = 54,
 		VoidClashDown = 55,
+		/// <summary>The void clash teams as its battles name them.</summary>
+		VoidClash1 = VoidClashUp,
+		VoidClash2 = VoidClashMiddle,
+		VoidClash3 = VoidClashDown,
 	}
 }

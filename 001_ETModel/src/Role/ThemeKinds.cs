@@ -357,6 +357,9 @@ namespace ETModel
 	{
 		public ValentineQuestion(DDomain domain, DData db) : base(domain, db) { }
 
+		public int TotalScore { get { return GetInt("ts", 0); } set { SetInt("ts", value); } }
+
+
 		/// <summary>The questions answered, by place from 1.</summary>
 		public static readonly BitFlagValue32 QuestionFlag = new BitFlagValue32("qf", 1);
 
@@ -428,6 +431,14 @@ namespace ETModel
 	public class ThemeWheel : Theme
 	{
 		public ThemeWheel(DDomain domain, DData db) : base(domain, db) { }
+
+		public int TotalDrawTimes { get { return GetInt("tdt", 0); } set { SetInt("tdt", value); } }
+
+		public int TotalBigRewardTimes { get { return GetInt("tbt", 0); } set { SetInt("tbt", value); } }
+
+		/// <summary>Whether the last big reward came without the guarantee.</summary>
+		public bool LastNotTriggeredGuarantee { get { return GetBoolean("lng", false); } set { SetBoolean("lng", value); } }
+
 
 		/// <summary>Luck by draw type.</summary>
 		public DData LuckData { get { return GetData("lk"); } set { SetData("lk", value); } }
@@ -553,6 +564,10 @@ namespace ETModel
 	public class ThemeFavorPass : Theme
 	{
 		public ThemeFavorPass(DDomain domain, DData db) : base(domain, db) { }
+
+		/// <summary>Whether the role has chosen its pass (an unchosen pass pays nothing at its end).</summary>
+		public bool NewFlag { get { return GetBoolean("nf", false); } set { SetBoolean("nf", value); } }
+
 	}
 
 	public class IceSnowWish : Theme

@@ -5,7 +5,7 @@ namespace ETModel
 	/// <summary>
 	/// The bits of a number: bit n is 1 &lt;&lt; n.
 	/// </summary>
-	public static class BitCountHelper
+	public static class BitsHelper
 	{
 		public static bool CheckBit(this int value, int bit)
 		{
@@ -18,7 +18,7 @@ namespace ETModel
 		}
 
 		/// <summary>How many of the 32 bits are set (true) or clear (false).</summary>
-		public static int GetBitsCount(this int value, bool set)
+		public static int GetBitsCount(this int value, bool set = true)
 		{
 			int count = BitOperations.PopCount((uint)value);
 			return set ? count : 32 - count;
