@@ -10,7 +10,7 @@ namespace Tests
 	/// <summary>The theme kinds' own hooks (ThemeExtension), on the shipped theme table.</summary>
 	public class ThemeKindTests
 	{
-		private static T OnLoop<T>(Func<T> action)
+		internal static T OnLoop<T>(Func<T> action)
 		{
 			return TestServer.Run(async () =>
 			{
@@ -19,7 +19,7 @@ namespace Tests
 			});
 		}
 
-		private static List<DData> Mails(Role role)
+		internal static List<DData> Mails(Role role)
 		{
 			return OnLoop(() => SingleComponent<MailComponent>.Instance.Mails.GetValueOrDefault(role.Guid)?.ToList() ?? new List<DData>());
 		}
@@ -28,7 +28,7 @@ namespace Tests
 		/// Enters the online role again, as on a later day of its runs (each run's step one back)
 		/// when nextDay; answers the role online.
 		/// </summary>
-		private static Role Again(string account, ref TestClient client, bool nextDay = false)
+		internal static Role Again(string account, ref TestClient client, bool nextDay = false)
 		{
 			if (nextDay)
 			{
@@ -136,7 +136,7 @@ namespace Tests
 			Assert.Equal((1001, 200), (item.QueryInt("ID"), item.QueryInt("Num")));
 		}
 
-		private static (TestClient, Role) Newcomer(string account)
+		internal static (TestClient, Role) Newcomer(string account)
 		{
 			TestServer.Start();
 			TestClient client = LoginTests.Enter(account, false).client;

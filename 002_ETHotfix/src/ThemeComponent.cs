@@ -96,7 +96,7 @@ namespace ETHotfix
 			}
 		}
 
-		/// <summary>Why the role cannot claim the entry of the theme now, or null.</summary>
+		/// <summary>Why the role cannot claim the entry of the theme now, or null; whether it was claimed is the handler's to check.</summary>
 		public static string CheckBonus(this ThemeComponent self, Role role, int id, int no)
 		{
 			Theme theme = role.GetTheme(id);
@@ -104,7 +104,7 @@ namespace ETHotfix
 			{
 				return "Activity_Expired";
 			}
-			if (theme.GetConfig(no) == null || theme.IsBonused(no))
+			if (theme.GetConfig(no) == null)
 			{
 				return "Data_Error";
 			}

@@ -179,10 +179,14 @@ namespace ETHotfix
 			return true;
 		}
 
-		/// <summary>Pays an entry ThemeComponent.CheckBonus found finished and not claimed; null when done.</summary>
+		/// <summary>Pays an entry ThemeComponent.CheckBonus found finished, once; null when done.</summary>
 		public virtual string DoBonus(Role role, int no)
 		{
 			Theme theme = role.GetTheme(Index);
+			if (theme.IsBonused(no))
+			{
+				return "Data_Error";
+			}
 			theme.SetBonused(no);
 			role.GiveBonus(theme.GetBonusInfos(no), Name);
 			LogToDB(role, no, false, false);

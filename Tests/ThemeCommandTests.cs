@@ -1,0 +1,197 @@
+using System.Collections.Generic;
+using System.Linq;
+using ETHotfix;
+using ETModel;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The theme commands (ThemeComponent.System.cs) and the server-side theme handlers.</summary>
+	public class ThemeCommandTests
+	{
+		private static string Error(TestClient client, int msgId, params object[] args)
+		{
+			return EmblemTests.Error(client, msgId, new DData(args));
+		}
+
+		private static DData Command(TestClient client, int msgId, params object[] args)
+		{
+			return LoginTests.Command(client, msgId, new DData(args));
+		}
+
+		private static (TestClient, Role) Fighter(long guid, string account, int level = 1)
+		{
+			Role seed = new Role(guid, account, new DData());
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.Profile.Level = level;
+			return EmblemTests.Enter(seed);
+		}
+
+		[Fact]
+		public void WheelDraw_SpendsATokenADraw_PaysEachDraw_AndNeedsASelectedReward()
+		{
+			(TestClient client, Role role) = ThemeKindTests.Newcomer("spinner");
+			using (client)
+			{
+				ThemeWheel wheel = role.GetTheme<ThemeWheel>(7109);
+				Assert.Equal("Data_Error", Error(client, 1410, "id", 7109, "num", 1));
+				wheel.SelectedRewardId = 1;
+				role.Bag.Add(1204, 10);
+				Assert.Equal("Data_Error", Error(client, 1410, "id", 7109, "num", 3));
+				DData drawn = Command(client, 1410, "id", 7109, "num", 10);
+				Assert.Equal(10, drawn.QueryList<int>("cards").Count);
+				Assert.Equal((0, 10), (role.Bag.GetNum(1204), wheel.TotalDrawTimes));
+				Assert.Equal("NotEnough_Item", Error(client, 1410, "id", 7109, "num", 1));
+			}
+		}
+
+		[Fact]
+		public void Quiz_StartsOncePerPlay_ScoresARightAnswer_Settles_AndSellsPlays()
+		{
+			(TestClient client, Role role) = ThemeKindTests.Newcomer("answerer");
+			using (client)
+			{
+				ValentineQuestion quiz = role.GetTheme<ValentineQuestion>(7202);
+				Assert.Null(Error(client, 1411, "id", 7202));
+				Assert.Equal("Activity_NoTimes", Error(client, 1411, "id", 7202));
+				int slot = ThemeKindTests.OnLoop(() =>
+				{
+					int answer = ThemeQuestionPoolConfigCategory.Instance.Get(quiz.GetQuestionValue(quiz.QuestionIndex)).Answer;
+					return Enumerable.Range(1, 4).First(i => quiz.GetRandomList(i) == answer);
+				});
+				DData right = Command(client, 1412, "id", 7202, "p1", slot);
+				Assert.Equal((true, slot, true), (right.QueryBoolean("p1"), right.QueryInt("p2"), right.QueryBoolean("continue")));
+				Assert.InRange(quiz.Score, 5, 15);
+				Assert.True(Command(client, 1413, "id", 7202).QueryBoolean("finish"));
+				Assert.Equal("Data_Error", Error(client, 1413, "id", 7202));
+
+				Assert.Equal("NotEnough_Diamond", Error(client, 1414, "id", 7202, "num", 1));
+				role.Bag.Add(1002, 60);
+				Assert.Null(Error(client, 1414, "id", 7202, "num", 1));
+				Assert.Equal((1, 10), (quiz.BuyTimes, role.Bag.GetNum(1002)));
+				Assert.Null(Error(client, 1411, "id", 7202));
+			}
+		}
+
+		[Fact]
+		public void VoidClash_FightsOnTheBattleServer_SettlesTheScore_AndResetsShopsAndClaims()
+		{
+			ThemeTests.Themes(new DData("Id", 7203, "Name", "VoidClash", "StartTime", DateMgr.Game.Now - 100, "Type", "VoidClashBattle", "Handler", "Theme_VoidClashBattle",
+				"Config", "Theme/ThemeWheelGiftConfig", "Config2", "Theme/RankBonusConfig", "TaskConfig", "Theme/ThemeTrainTaskConfig_15", "Item", 1603));
+			try
+			{
+				(TestClient client, Role role) = Fighter(983, "voider");
+				using (client)
+				{
+					VoidClashBattle clash = role.GetTheme<VoidClashBattle>(7203);
+					Assert.Equal("Data_Error", Error(client, 1420, "id", 7203, "index", 4));
+					long seed = Command(client, 1420, "id", 7203, "index", 1).QueryLong("seed");
+					Assert.Equal("Battle_NotMatch", Error(client, 1421, "id", 7203, "seed", seed + 1));
+
+					DData over = Command(client, 1422, "id", 7203, "index", 1);
+					Assert.Equal((15000, 1, 5), (over.QueryInt("ns"), over.QueryInt("s"), over.QueryInt("w")));
+					Assert.Equal((200, 15000, 1), (clash.NewLevel1, clash.MaxScore, clash.JoinTimes));
+
+					Assert.Null(Error(client, 1424, "id", 7203, "i", 1));
+					Assert.Equal((100, 0, 15000), (clash.NewLevel1, clash.NewScore1, clash.MaxScore));
+
+					Assert.Equal("NotEnough_Diamond", Error(client, 1426, "id", 7203, "no", 1, "num", 1));
+					role.Bag.Add(1002, 10);
+					Assert.Null(Error(client, 1426, "id", 7203, "no", 1, "num", 1));
+					Assert.Equal((0, 100), (role.Bag.GetNum(1002), role.Bag.GetNum(1001)));
+					Assert.Equal("Data_Error", Error(client, 1427, "id", 7203, "no", 3));
+
+					DData auto = Command(client, 1423, "id", 7203, "index", 2);
+					Assert.True(auto.QueryBoolean("iswin"));
+					Assert.Equal(2, clash.JoinTimes);
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes();
+			}
+		}
+
+		[Fact]
+		public void WelcomeBack_PaysItsFirstReward_ASignedDay_AndTheDailyRewardsOnce()
+		{
+			Role seed = new Role(984, "homecomer", new DData());
+			seed.Profile.Level = 60;
+			seed.Figure.LastOfflineTime = DateMgr.Game.Now - 11 * 86400;
+			(TestClient client, Role role) = EmblemTests.Enter(seed);
+			using (client)
+			{
+				Assert.Equal(1001, Command(client, 1430).QueryData("bonus").QueryDataList("items").Single().QueryInt("ID"));
+				Assert.False(Command(client, 1430).ContainsKey("bonus"));
+				Assert.Null(Error(client, 1431, "id", 7105, "day", 1));
+				Assert.Equal("Data_Error", Error(client, 1431, "id", 7105, "day", 1));
+				int gold = role.Bag.GetNum(1001);
+				Assert.Null(Error(client, 1432, "id", 7114));
+				Assert.True(role.Bag.GetNum(1001) > gold);
+				gold = role.Bag.GetNum(1001);
+				Assert.Null(Error(client, 1432, "id", 7114));
+				Assert.Equal(gold, role.Bag.GetNum(1001));
+			}
+		}
+
+		[Fact]
+		public void RallyBets_TakeTheRoundsNotBegun_AndTohnoTowerPaysATierAStarWon()
+		{
+			ThemeTests.Themes(new DData("Id", 7107, "Name", "RallyRush", "StartTime", DateMgr.Game.Now + 3600, "Type", "RallyRush", "Handler", "Theme_RallyRush", "TaskConfig", "Theme/ThemeTrainTaskConfig_15"));
+			try
+			{
+				(TestClient client, Role role) = Fighter(985, "bettor");
+				using (client)
+				{
+					Assert.Equal("Activity_Over", Error(client, 1440, "id", 7107, "list", new List<int> { 1 }));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes();
+			}
+			ThemeTests.Themes(new DData("Id", 7107, "Name", "RallyRush", "StartTime", DateMgr.Game.Now - 10, "Type", "RallyRush", "Handler", "Theme_RallyRush", "TaskConfig", "Theme/ThemeTrainTaskConfig_15"));
+			try
+			{
+				(TestClient client, Role role) = Fighter(986, "bettor2");
+				using (client)
+				{
+					RallyRush rush = role.GetTheme<RallyRush>(7107);
+					Assert.Equal("RallyRush_RoundBegun", Error(client, 1440, "id", 7107, "list", new List<int> { 2, 1 }));
+					Assert.Equal("Data_Error", Error(client, 1440, "id", 7107, "list", new List<int> { 0, 16 }));
+					Assert.Null(Error(client, 1440, "id", 7107, "list", new List<int> { 0, 1, 3 }));
+					Assert.Equal((2, 4, 0, 3), (rush.DailyTimes, rush.BetCoin, rush.SeniorBetCoin, rush.GetBetting(3)));
+
+					Assert.Equal("Activity_Locked", Error(client, 1441, "id", 7115, "no", 9, "isWin", true));
+					DData won = Command(client, 1441, "id", 7115, "no", 1, "isWin", true, "B", 1, "seed", 5, "chapter", 1, "lv", 1);
+					Assert.Equal(1001, won.QueryData("bonus").QueryDataList("items").Single().QueryInt("ID"));
+					Assert.Equal("Battle_NotMatch", Error(client, 1441, "id", 7115, "no", 1, "isWin", false, "seed", 5, "chapter", 1, "lv", 1));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes();
+			}
+		}
+
+		[Fact]
+		public void Handlers_PayTheirOwnWay_BasicOrVip_ATasksGroup_AShopsProgress()
+		{
+			(TestClient client, Role role) = ThemeKindTests.Newcomer("handled");
+			using (client)
+			{
+				role.GetTheme(7117).ProgValue = 50;
+				Assert.Single(Command(client, 1401, "id", 7117, "no", 1).QueryDataList("items"));
+				role.GetTheme(7118).ProgValue = 50;
+				role.GetTheme(7118).IsVip = true;
+				Assert.Equal(new[] { 1001, 1002 }, Command(client, 1401, "id", 7118, "no", 1).QueryDataList("items").Select(i => i.QueryInt("ID")));
+				Assert.Equal(new[] { 100, 200 }, Command(client, 1402, "id", 7119, "task", 1).QueryDataList("items").Select(i => i.QueryInt("Num")).OrderBy(n => n));
+				Assert.Equal("Data_Error", Error(client, 1402, "id", 7119, "task", 2));
+				role.Bag.Add(1002, 20);
+				Assert.Null(Error(client, 1403, "id", 7116, "no", 1, "num", 2));
+				Assert.Equal(2, role.GetTheme(7116).ProgValue);
+				Assert.Null(role.GetTheme(7124));
+			}
+		}
+	}
+}
