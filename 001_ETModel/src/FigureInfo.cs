@@ -2,7 +2,7 @@ namespace ETModel
 {
 	/// <summary>
 	/// The role's presence, under "figure": when it last went offline ("lot", unix seconds; 0
-	/// before its first logout).
+	/// before its first logout), and the head frame it shows.
 	/// </summary>
 	public class FigureInfo : IRoleObject
 	{
@@ -14,6 +14,13 @@ namespace ETModel
 		{
 			get { return GetLong("lot", 0); }
 			set { SetLong("lot", value); }
+		}
+
+		/// <summary>The head frame the role shows: its profile's "frame", which others see (FigureComponent).</summary>
+		public int Frame
+		{
+			get { return Domain.Profile.GetInt("frame", 0); }
+			set { Domain.Profile.SetInt("frame", value); }
 		}
 	}
 }

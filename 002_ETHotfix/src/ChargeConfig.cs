@@ -57,6 +57,18 @@ namespace ETHotfix
 		{
 			return remoteProduct;
 		}
+
+		/// <summary>The text of the mail that pays a daily charge tier reached: the tier's charge in cents.</summary>
+		public static string GetYMDailyMailContent(int cond)
+		{
+			return Mail.Localize("Mail_YMDailyCharge", cond);
+		}
+
+		/// <summary>The text of the mail that pays a total charge tier reached: the tier's charge in cents.</summary>
+		public static string GetYMTotalMailContent(int cond)
+		{
+			return Mail.Localize("Mail_YMTotalCharge", cond);
+		}
 	}
 
 	[Config(AppType.Charge | AppType.GameServer)]

@@ -13,6 +13,9 @@ namespace ETHotfix
 	{
 		public Dictionary<int, Theme_Expired> Handlers { get; } = new Dictionary<int, Theme_Expired>();
 
+		/// <summary>The handlers of the rows whose Handler is an activity's (an AActivityHandler).</summary>
+		public Dictionary<int, AActivityHandler> Activities { get; } = new Dictionary<int, AActivityHandler>();
+
 		public Dictionary<string, object> Modules { get; } = new Dictionary<string, object>();
 
 		public TimeScheduler Scheduler { get; } = new TimeScheduler();
@@ -42,7 +45,8 @@ namespace ETHotfix
 	{
 		/// <summary>
 		/// Builds a handler for each theme that is on, of the class its Handler column names, and
-		/// schedules it; a reload first disposes of the handlers it had.
+		/// schedules it (an activity's handler goes to Activities); a reload first disposes of the
+		/// handlers it had.
 		/// </summary>
 		public static void Load(this ThemeComponent self, bool reload)
 		{
@@ -51,6 +55,11 @@ namespace ETHotfix
 				handler.Dispose();
 			}
 			self.Handlers.Clear();
+			foreach (AActivityHandler activity in self.Activities.Values)
+			{
+				activity.Dispose();
+			}
+			self.Activities.Clear();
 			self.Scheduler.Clear();
 			foreach (ThemesConfig config in ThemesConfigCategory.Instance.Values.Where(c => !c.Disable))
 			{
@@ -59,6 +68,13 @@ namespace ETHotfix
 				if (type == null)
 				{
 					Log.Error($"theme {config.Id}: no handler {name}");
+					continue;
+				}
+				if (typeof(AActivityHandler).IsAssignableFrom(type))
+				{
+					AActivityHandler activity = (AActivityHandler)Activator.CreateInstance(type);
+					self.Activities.Add(config.Id, activity);
+					activity.Init(config);
 					continue;
 				}
 				Theme_Expired handler = (Theme_Expired)Activator.CreateInstance(type);
@@ -153,7 +169,7 @@ namespace ETHotfix
 		/// <summary>
 		/// A role enters: on the first entry of a day its runs get their daily update; its runs of
 		/// themes no longer configured are dropped, then each theme opens, steps or closes the
-		/// role's run.
+		/// role's run, and so does each activity.
 		/// </summary>
 		public static void OnEnterWorld(this ThemeComponent self, Role role)
 		{
@@ -170,6 +186,10 @@ namespace ETHotfix
 			foreach (Theme_Expired handler in self.Handlers.Values)
 			{
 				handler.EnterWorld(role);
+			}
+			foreach (AActivityHandler activity in self.Activities.Values)
+			{
+				activity.EnterWorld(role);
 			}
 		}
 	}

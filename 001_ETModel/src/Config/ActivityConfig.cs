@@ -1,7 +1,10 @@
+using System.Linq;
+
 namespace ETModel
 {
 	/// <summary>
-	/// A row of an activity table: its number, name, reset rule, unlock condition and product.
+	/// A row of an activity table: its number, name, reset rule, unlock condition and product,
+	/// and the group of a task row (0: not a task).
 	/// </summary>
 	public abstract class ActivityConfig : IConfig
 	{
@@ -18,5 +21,13 @@ namespace ETModel
 		public virtual int Price { get; protected set; }
 
 		public virtual string Icon { get; protected set; }
+
+		public virtual int Group { get; protected set; }
+
+		/// <summary>The row's first reward, or null.</summary>
+		public BonusInfo GetFirstBonus()
+		{
+			return GetBonusInfos().FirstOrDefault();
+		}
 	}
 }

@@ -59,6 +59,12 @@ namespace ETModel
 			infos?.ForEach(Add);
 		}
 
+		/// <summary>Adds so many of an item of the type.</summary>
+		public void Add(ItemType type, int amount, int classId)
+		{
+			Add(new BonusInfo { Type = type, ClassId = classId, Amount = amount });
+		}
+
 		/// <summary>Adds so many of a counted item.</summary>
 		public void AddToClass(int classId, int amount)
 		{

@@ -3,7 +3,7 @@ namespace ETModel
 	/// <summary>
 	/// The role's profile: its level, its emblem luck, its engine level and the engine crystals taken,
 	/// the exercises won and their rewards taken, how far it has come (campaign, tower, power),
-	/// the dresses it owns and its void clash lineups.
+	/// the dresses it owns, its frames and its void clash lineups.
 	/// </summary>
 	public class PlayerProfile : IRoleObject
 	{
@@ -21,6 +21,10 @@ namespace ETModel
 
 		/// <summary>The dresses owned ("dr"), by their save key.</summary>
 		private static readonly BitFlagValue32 s_Dress = new BitFlagValue32("dr", 1);
+
+		/// <summary>The head frames ("hff") and chat frames ("cff") unlocked, by number.</summary>
+		public static readonly BitFlagValue32 HeadFrameFlags = new BitFlagValue32("hff", 1);
+		public static readonly BitFlagValue32 ChatFrameFlags = new BitFlagValue32("cff", 1);
 
 		public override string DataKey => "profile";
 
@@ -116,6 +120,13 @@ namespace ETModel
 		{
 			get { return GetData("vct"); }
 			set { SetData("vct", value); }
+		}
+
+		/// <summary>The chat frame the role shows ("cf"; 0: none chosen).</summary>
+		public int ChatFrame
+		{
+			get { return GetInt("cf", 0); }
+			set { SetInt("cf", value); }
 		}
 
 		public bool GetHaveDress(int saveKey)

@@ -1,0 +1,10 @@
+namespace ETModel
+{
+	/// <summary>
+	/// Something a role owns, which knows its role.
+	/// </summary>
+	public interface IRoleEntity
+	{
+		Role Domain { get; }
+	}
+}
