@@ -88,6 +88,20 @@ namespace ETServer
 				scene.AddComponent<BattleLogDataComponent>();
 				scene.AddComponent<BattleRecordComponent>().Init().Coroutine();
 				InnerCommand.Register(BattleHelper.G2G_QUERY_BATTLE_LOG, SingleComponent<BattleRecordComponent>.Instance.CMD_G2G_QUERY_BATTLE_LOG);
+				InnerCommand.Register(ZoneThemeCommands.G2G_BOSS_DATA, ZoneThemeCommands.ImportBoss);
+			}
+			if (AppTypeHelper.Is(App.AppType, AppType.Cross))
+			{
+				if (!AppTypeHelper.Is(App.AppType, AppType.GameServer))
+				{
+					scene.AddComponent<ThemeComponent>();
+					scene.AddComponent<FigureComponent>();
+				}
+				InnerCommand.Register(ZoneThemeCommands.Z_BOSS_SYNC, ZoneThemeCommands.SyncBoss);
+				InnerCommand.Register(ZoneThemeCommands.Z_BOSS_DAMAGE, ZoneThemeCommands.AddBossDamage);
+				InnerCommand.Register(ZoneThemeCommands.Z_VOIDCLASH_SCORE, ZoneThemeCommands.VoidClashScore);
+				InnerCommand.Register(ZoneThemeCommands.Z_VOIDCLASH_RANK, ZoneThemeCommands.VoidClashRank);
+				InnerCommand.Register(ZoneThemeCommands.Z_VOIDCLASH_SHOW, ZoneThemeCommands.VoidClashShow);
 			}
 			if (AppTypeHelper.Is(App.AppType, AppType.Battle))
 			{

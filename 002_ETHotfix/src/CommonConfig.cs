@@ -14,7 +14,8 @@ namespace ETHotfix
 	/// (index 0 unused) and its card-type weights below level 3 and at it; the rally match's
 	/// challenge costs and weaken-card costs by times used (the last repeats); the rift's start
 	/// level by day step; the Tohno tower's sweep costs in diamonds by sweeps done (10); the
-	/// limited pass shop's experience of each level.
+	/// limited pass shop's experience of each level; the shared boss's share tiers, each the percent
+	/// of its stage's target damage the zone's damage must reach.
 	/// </summary>
 	public static class CommonConfig
 	{
@@ -67,5 +68,6 @@ namespace ETHotfix
 		public static int[] RiftStartLevel => Ints("RiftStartLevel");
 		public static int[] ThemeTohnoTowerCost => Ints("ThemeTohnoTowerCost");
 		public static int[] LimitedPassShopExp => Ints("LimitedPassShopExp");
+		public static int[] ThemeBossFills => Ints("ThemeBossFills");
 	}
 }

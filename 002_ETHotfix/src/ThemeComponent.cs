@@ -15,6 +15,9 @@ namespace ETHotfix
 
 		public Dictionary<string, object> Modules { get; } = new Dictionary<string, object>();
 
+		/// <summary>The zone handlers of a Cross process, by theme id.</summary>
+		public Dictionary<int, AZoneThemeHandler> ZoneHandlers { get; } = new Dictionary<int, AZoneThemeHandler>();
+
 		public TimeScheduler Scheduler { get; } = new TimeScheduler();
 	}
 
@@ -24,6 +27,9 @@ namespace ETHotfix
 		public override void Awake(ThemeComponent self)
 		{
 			self.Modules["ThemeRush"] = new ThemeRushModule();
+			self.Modules["ThemeBoss"] = new ThemeBossGameModule();
+			self.Modules["VoidClashBattle"] = new VoidClashBattleModule();
+			self.Modules["ZoneThemeBoss"] = new ThemeModule<ThemeBossData>();
 			self.Load(false);
 		}
 	}
@@ -52,7 +58,7 @@ namespace ETHotfix
 			}
 			self.Handlers.Clear();
 			self.Scheduler.Clear();
-			foreach (ThemesConfig config in ThemesConfigCategory.Instance.Values.Where(c => !c.Disable))
+			foreach (ThemesConfig config in ThemesConfigCategory.Instance.Values.Where(c => !c.Disable && AppTypeHelper.Is(App.AppType, AppType.GameServer)))
 			{
 				string name = string.IsNullOrEmpty(config.Handler) ? nameof(Theme_Expired) : config.Handler;
 				Type type = typeof(ThemeComponent).Assembly.GetType($"{nameof(ETHotfix)}.{name}");
@@ -65,6 +71,7 @@ namespace ETHotfix
 				self.Handlers.Add(config.Id, handler);
 				handler.Init(config, self.Scheduler);
 			}
+			self.LoadZone();
 			Log.Info($"themes {(reload ? "reloaded" : "loaded")}: {self.Handlers.Count}");
 		}
 

@@ -59,6 +59,9 @@ namespace ETHotfix
 		/// <summary>Whether the theme has started and not stopped.</summary>
 		public bool IsOpening() => m_Started;
 
+		/// <summary>Whether the role's run is this handler's run of the theme (it began at the handler's start).</summary>
+		protected bool IsServerActivated(Theme theme) => theme.StartTime == StartTime;
+
 		internal void Init(ThemesConfig config, TimeScheduler scheduler)
 		{
 			Config = config;

@@ -18,17 +18,4 @@ namespace ETHotfix
 		protected virtual BonusInfos BuildExtraBonus(Role role, Activity activity, ActivityConfig config, BonusInfos bonus = null, bool msg = false) => bonus;
 		protected void LogToDB(Role role, Activity activity, int no, bool expired) { }
 	}
-	public abstract class AZoneThemeModuleHandler<T>
-	{
-		public T Module; public bool IsWorking; public int ID; public string Name; public long StartTime;
-		protected abstract string ModuleName { get; }
-		protected virtual void OnInitialized() { }
-		protected virtual void OnDispose() { }
-		protected virtual void OnScheduled(bool runInitEvent) { }
-		protected virtual void OnStartModule() { }
-		public virtual void Reset() { }
-	}
-	public class VoidClashBattleModule { }
-	public class VoidClashBattleData { }
-	public class ThemeBossGameModule { }
 }

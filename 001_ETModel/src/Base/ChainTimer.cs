@@ -43,6 +43,12 @@ namespace ETModel
 			return index < 0 ? 0 : m_Times[index];
 		}
 
+		/// <summary>The time the current state began at; 0 before the first.</summary>
+		public long GetNodeTime()
+		{
+			return m_Passed > 0 ? m_Times[m_Passed - 1] : 0;
+		}
+
 		/// <summary>The state at a time; -1 before the first.</summary>
 		public int GetTimeState(long time)
 		{

@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace ETModel
 {
 	/// <summary>
@@ -20,6 +24,21 @@ namespace ETModel
 		public static void SetSortValueBits(ref long sortValue, int bit, bool value)
 		{
 			SetSortValueBits(ref sortValue, bit, 1, value ? 1 : 0);
+		}
+
+		/// <summary>Puts the value in the bits from start on (length of them); bits past 63 are lost.</summary>
+		public static void SetSortValueBits(ref ulong sortValue, int start, int length, long value)
+		{
+			ulong mask = length >= 64 ? ulong.MaxValue : (1UL << length) - 1;
+			sortValue = (sortValue & ~(mask << start)) | (((ulong)value & mask) << start);
+		}
+
+		/// <summary>Sorts the list in place by the key of each item, the highest first (equal keys keep their order).</summary>
+		public static void SortQ(List<string> list, Func<string, ulong> key)
+		{
+			List<string> sorted = list.OrderByDescending(key).ToList();
+			list.Clear();
+			list.AddRange(sorted);
 		}
 	}
 }

@@ -330,5 +330,14 @@ namespace ETModel
 		{
 			Player?.Session?.Send(new G2C_Push { MsgId = msgId, Data = data.ToProtoBytes() });
 		}
+
+		/// <summary>
+		/// Pushes a message of a type naming what changed (e.g. a theme id) while the role is online,
+		/// in the form Player.AddExtraMessage sends.
+		/// </summary>
+		public void AddExtraMessage(int type, int id)
+		{
+			SendMessage(type, new DData("value", id));
+		}
 	}
 }

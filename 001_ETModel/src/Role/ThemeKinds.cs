@@ -479,6 +479,18 @@ namespace ETModel
 		public int BossStep { get { return GetInt("bs", 0); } set { SetInt("bs", value); } }
 
 		public long AccuDamage { get { return GetLong("ad", 0); } set { SetLong("ad", value); } }
+
+		/// <summary>The stages balanced before the run opened, whose share rewards it may claim in full; 0 for none.</summary>
+		public int ReceiveStep { get { return GetInt("rs", 0); } set { SetInt("rs", value); } }
+
+		/// <summary>The shared damage of the zone's stage going on, as last synced.</summary>
+		public long ServerDamage { get { return GetLong("sd", 0); } set { SetLong("sd", value); } }
+
+		/// <summary>When the zone began the run: its days count the stages' targets.</summary>
+		public long ServerTime { get { return GetLong("svt", 0); } set { SetLong("svt", value); } }
+
+		/// <summary>The shared damage the stage going on aims at.</summary>
+		public long TargetDamage { get { return GetLong("td", 0); } set { SetLong("td", value); } }
 	}
 
 	public class MarketDraw : Theme

@@ -35,5 +35,39 @@ namespace ETModel
 			SortedSetEntry[] entries = await Mailbox.Db.SortedSetRangeByRankWithScoresAsync(Key(rank, id, date), from - 1, from + count - 2, Order.Descending);
 			return entries.Select((e, i) => new RankRecord { Rank = from + i, Guid = (long)e.Element, Score = (long)e.Score }).ToList();
 		}
+
+		/// <summary>Puts the member in the list with the score, whatever it had.</summary>
+		public static async ETTask SetAsync(int rank, int id, long date, string member, double score)
+		{
+			await Mailbox.Db.SortedSetAddAsync(Key(rank, id, date), member, score);
+		}
+
+		/// <summary>The member's score in the list; null when it is not there.</summary>
+		public static async ETTask<double?> QueryScoreAsync(int rank, int id, long date, string member)
+		{
+			return await Mailbox.Db.SortedSetScoreAsync(Key(rank, id, date), member);
+		}
+
+		/// <summary>The member's rank from 1, best first; 0 when it is not in the list.</summary>
+		public static async ETTask<int> QueryIndexAsync(int rank, int id, long date, string member)
+		{
+			long? index = await Mailbox.Db.SortedSetRankAsync(Key(rank, id, date), member, Order.Descending);
+			return index.HasValue ? (int)index.Value + 1 : 0;
+		}
+
+		/// <summary>Copies the first count places (0: all) of the list of a date to the list of another.</summary>
+		public static async ETTask CopyAsync(int rank, int id, long date, long toDate, int count)
+		{
+			SortedSetEntry[] entries = await Mailbox.Db.SortedSetRangeByRankWithScoresAsync(Key(rank, id, date), 0, count - 1, Order.Descending);
+			if (entries.Length > 0)
+			{
+				await Mailbox.Db.SortedSetAddAsync(Key(rank, id, toDate), entries);
+			}
+		}
+
+		public static async ETTask DropAsync(int rank, int id, long date)
+		{
+			await Mailbox.Db.KeyDeleteAsync(Key(rank, id, date));
+		}
 	}
 }

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ETHotfix;
+using ETModel;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The theme zone (the Cross role, in the All process) and its rank lists, reached through the inner network.</summary>
+	public class ZoneTests
+	{
+		public ZoneTests()
+		{
+			TestServer.Start();
+		}
+
+		private static T OnLoop<T>(Func<T> action)
+		{
+			return TestServer.Run(async () =>
+			{
+				await ETTask.CompletedTask;
+				return action();
+			});
+		}
+
+		private static DData Zone(long start, int msg, DData args)
+		{
+			return TestServer.Run(() => Api.Zone.SendZone(start, msg, args));
+		}
+
+		/// <summary>The shipped row of the theme, and a copy of it that starts at the time.</summary>
+		private static (DData shipped, DData row) Rows(int id, long start)
+		{
+			DData shipped = OnLoop(() => ThemesConfigCategory.Instance.Get(id).DB);
+			DData row = new DData(shipped.ToString());
+			row["StartTime"] = start;
+			return (shipped, row);
+		}
+
+		private static bool Eventually(Func<bool> done)
+		{
+			for (int i = 0; i < 50 && !done(); i++)
+			{
+				Thread.Sleep(100);
+			}
+			return done();
+		}
+
+		[Fact]
+		public void VoidClashScores_ReachTheZone_AreRankedAndShown_AndTheBalanceRollsThemIntoOld()
+		{
+			long start = DateMgr.Game.Now - 100;
+			(DData shipped, DData row) = Rows(7203, start);
+			ThemeTests.Themes(row);
+			try
+			{
+				// The zone's timer: the first stage fights now and balances in three seconds.
+				ZTheme_VoidClashBattle zone = OnLoop(() =>
+				{
+					ZTheme_VoidClashBattle handler = (ZTheme_VoidClashBattle)SingleComponent<ThemeComponent>.Instance.ZoneHandlers[7203];
+					Action<ChainTimer> onTimer = typeof(ZTheme_VoidClashBattle).GetMethod("OnTimer", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate<Action<ChainTimer>>(handler);
+					handler.Timer.Dispose();
+					handler.Timer = new ChainTimer(new[] { 11, 17 }, new[] { start, DateMgr.Game.Now + 3L }).SetHandler(onTimer).Start();
+					return handler;
+				});
+				Assert.True(ErrType.IsSuccess(Zone(start, 12020, new DData("guid", "9101", "v", 1500, "id", 7203))));
+				Assert.True(ErrType.IsSuccess(Zone(start, 12020, new DData("guid", "9102", "v", 500, "id", 7203))));
+				Assert.Equal("Activity_Expired", Zone(start + 1, 12020, new DData("guid", "9103", "v", 500, "id", 7203)).QueryString("msg"));
+
+				// Points: the rank's (100 first, 50 next) and the first dan reached (10 from 1000).
+				Assert.Equal(110, Zone(start, 12022, new DData("guid", "9101", "id", 7203)).QueryInt("show"));
+				Assert.Empty(Zone(start, 12022, new DData("guid", "9103", "id", 7203)));
+				DData page = Zone(start, 12021, new DData("id", 7203, "from", 0, "count", 10, "me", "9102"));
+				Assert.Equal(new[] { ("9101", 1, 110), ("9102", 2, 50) }, page.QueryDataList("list").Select(m => (m.QueryString("Guid"), m.QueryInt("Rank"), m.QueryInt("Score"))));
+				Assert.Equal(2, page.QueryData("mine").QueryInt("Rank"));
+
+				Assert.True(ThemeTests.Until(() => zone.Module.GetWorking(7203).GetPlayers().All(p => zone.Module.GetWorking(7203).GetPlayerData(p).QueryInt("v", -1) == 0)));
+				DData rolled = OnLoop(() => zone.Module.GetWorking(7203).GetPlayerData("9101"));
+				Assert.Equal((110, 110, 1), (rolled.QueryInt("old"), rolled.QueryInt("show"), rolled.QueryInt("stage")));
+				Assert.True(Eventually(() => TestServer.Run(() => Api.Rank.QueryIndexAsync(1997, 7203, 9102, start)) == 2));
+				Assert.Equal(1, TestServer.Run(() => Api.Rank.QueryIndexAsync(1997, 7203, 9101, start)));
+			}
+			finally
+			{
+				ThemeTests.Themes(shipped);
+				OnLoop(() => { Api.Rank.Drop(1997, 7203, start); return 0; });
+			}
+		}
+
+		[Fact]
+		public void BossDamage_ReachesTheZone_AndComesBackAsTheSharedDamageOfTheRuns()
+		{
+			(DData shipped, DData row) = Rows(7401, DateMgr.Game.Now - 100);
+			ThemeTests.Themes(row);
+			try
+			{
+				(TestClient client, G2C_EnterGame _) = LoginTests.Enter("bosser", false);
+				using (client)
+				{
+					Role role = EmblemTests.Live("bosser");
+					Theme_ThemeBoss boss = OnLoop(() => SingleComponent<ThemeComponent>.Instance.GetHandler<Theme_ThemeBoss>(7401));
+					Assert.True(ErrType.IsSuccess(TestServer.Run(() => boss.AddDamageAsync(role, 500))));
+					Assert.True(ErrType.IsSuccess(TestServer.Run(() => boss.AddDamageAsync(role, 300))));
+					ThemeBoss run = role.GetTheme<ThemeBoss>(7401);
+					Assert.Equal((800L, 10000L), (run.ServerDamage, run.TargetDamage));
+					Assert.Equal(1, OnLoop(() => boss.Module.GetWorking(7401).Stage));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes(shipped);
+			}
+		}
+
+		[Fact]
+		public void RankApi_RanksByScore_TheEarlierFirstOnATie_AndDrops()
+		{
+			long start = DateMgr.Game.Now;
+			List<RankRecord> members = TestServer.Run(async () =>
+			{
+				await Api.Rank.TryInsertAsync(1998, 9301, "1001", 50, start, start + 5);
+				await Api.Rank.TryInsertAsync(1998, 9301, "1002", 50, start, start + 3);
+				await Api.Rank.TryInsertAsync(1998, 9301, "1003", 80, start, start + 9);
+				await Api.Rank.TryInsertAsync(1998, 9301, "1003", 60, start, start + 10);
+				return await Api.Rank.QueryMembersAsync(1998, 9301, 1, 10, start);
+			});
+			Assert.Equal(new[] { (1, 1003L, 80L), (2, 1002L, 50L), (3, 1001L, 50L) }, members.Select(m => (m.Rank, m.Guid, m.Score)));
+			Assert.Equal((3, 0), TestServer.Run(async () => (await Api.Rank.QueryIndexAsync(1998, 9301, 1001, start), await Api.Rank.QueryIndexAsync(1998, 9301, 1004, start))));
+
+			OnLoop(() => { Api.Rank.Drop(1998, 9301, start); return 0; });
+			Assert.True(Eventually(() => TestServer.Run(() => Api.Rank.QueryMembersAsync(1998, 9301, 1, 10, start)).Count == 0));
+		}
+	}
+}
