@@ -162,7 +162,7 @@ namespace Tests
 					Assert.Null(Error(client, 1440, "id", 7107, "list", new List<int> { 0, 1, 3 }));
 					Assert.Equal((2, 4, 0, 3), (rush.DailyTimes, rush.BetCoin, rush.SeniorBetCoin, rush.GetBetting(3)));
 
-					Assert.Equal("Activity_Locked", Error(client, 1441, "id", 7115, "no", 9, "isWin", true));
+					Assert.Equal("Data_Error", Error(client, 1441, "id", 7115, "no", 9, "isWin", true));
 					DData won = Command(client, 1441, "id", 7115, "no", 1, "isWin", true, "B", 1, "seed", 5, "chapter", 1, "lv", 1);
 					Assert.Equal(1001, won.QueryData("bonus").QueryDataList("items").Single().QueryInt("ID"));
 					Assert.Equal("Battle_NotMatch", Error(client, 1441, "id", 7115, "no", 1, "isWin", false, "seed", 5, "chapter", 1, "lv", 1));
@@ -185,7 +185,7 @@ namespace Tests
 				role.GetTheme(7118).ProgValue = 50;
 				role.GetTheme(7118).IsVip = true;
 				Assert.Equal(new[] { 1001, 1002 }, Command(client, 1401, "id", 7118, "no", 1).QueryDataList("items").Select(i => i.QueryInt("ID")));
-				Assert.Equal(new[] { 100, 200 }, Command(client, 1402, "id", 7119, "task", 1).QueryDataList("items").Select(i => i.QueryInt("Num")).OrderBy(n => n));
+				Assert.Equal(300, Command(client, 1402, "id", 7119, "task", 1).QueryDataList("items").Single().QueryInt("Num"));
 				Assert.Equal("Data_Error", Error(client, 1402, "id", 7119, "task", 2));
 				role.Bag.Add(1002, 20);
 				Assert.Null(Error(client, 1403, "id", 7116, "no", 1, "num", 2));
