@@ -104,6 +104,17 @@ namespace Tests
 					DData auto = Command(client, 1423, "id", 7203, "index", 2);
 					Assert.True(auto.QueryBoolean("iswin"));
 					Assert.Equal(2, clash.JoinTimes);
+					Assert.True(Command(client, 1425, "id", 7203).ContainsKey("show"));
+
+					Theme_VoidClashBattle handler = ThemeKindTests.OnLoop(() => SingleComponent<ThemeComponent>.Instance.GetHandler<Theme_VoidClashBattle>(7203));
+					int mails = ThemeKindTests.Mails(role).Count;
+					ThemeKindTests.OnLoop(() =>
+					{
+						handler.DoRankBonus(new[] { new RankRecord { Rank = 1, Guid = role.Guid, Score = 15000 } }, DateMgr.Game.Now, handler.RankDate);
+						return 0;
+					});
+					List<DData> sent = ThemeKindTests.Mails(role).Skip(mails).ToList();
+					Assert.Equal(new[] { 200, 100 }, sent.Select(m => m.QueryDataList("items").Single().QueryInt("Num")));
 				}
 			}
 			finally
@@ -191,6 +202,36 @@ namespace Tests
 				Assert.Null(Error(client, 1403, "id", 7116, "no", 1, "num", 2));
 				Assert.Equal(2, role.GetTheme(7116).ProgValue);
 				Assert.Null(role.GetTheme(7124));
+			}
+		}
+
+		[Fact]
+		public void YummySynthesis_MailsTheLevelsReachedAtItsClose_AndAChargeRaisesTheWelcomeBackProgress()
+		{
+			Role seed = new Role(987, "cook", new DData());
+			seed.Profile.Level = 60;
+			seed.Figure.LastOfflineTime = DateMgr.Game.Now - 11 * 86400;
+			(TestClient client, Role role) = EmblemTests.Enter(seed);
+			role.GetTheme<YummySynthesis>(7121).MaxScore1 = 1000;
+			role.GetTheme<YummySynthesis>(7121).MaxScore2 = 2500;
+			ThemeKindTests.OnLoop(() =>
+			{
+				Game.EventSystem.Run(10002, role, 300);
+				return 0;
+			});
+			Assert.Equal(300, role.GetTheme(7122).ProgValue);
+
+			ThemeTests.Themes(new DData("Id", 7121, "Name", "YummySynthesis", "StartTime", 1767225600, "EndTime", DateMgr.Game.Now - 1, "Handler", "Theme_YummySynthesis", "Type", "YummySynthesis"));
+			try
+			{
+				role = ThemeKindTests.Again("cook", ref client);
+				client.Dispose();
+				DData item = Assert.Single(ThemeKindTests.Mails(role).Last().QueryDataList("items"));
+				Assert.Equal((1001, 600), (item.QueryInt("ID"), item.QueryInt("Num")));
+			}
+			finally
+			{
+				ThemeTests.Themes();
 			}
 		}
 	}
