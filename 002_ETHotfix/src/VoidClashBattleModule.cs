@@ -95,49 +95,20 @@ namespace ETHotfix
 	}
 
 	/// <summary>
-	/// The points a void clash stage's rank RankMin to RankMax adds to a player's (MRankScore).
+	/// The points a void clash stage's rank RankMin to RankMax adds to a player's (MRankScore): rows
+	/// of the rank-bonus kind.
 	/// </summary>
-	public class VoidClashBattleRankConfig : IConfig
-	{
-		protected int m_Stage;
-		public int Stage { get { Initialize(); return m_Stage; } protected set { m_Stage = value; } }
-		protected int m_RankMin;
-		public int RankMin { get { Initialize(); return m_RankMin; } protected set { m_RankMin = value; } }
-		protected int m_RankMax;
-		public int RankMax { get { Initialize(); return m_RankMax; } protected set { m_RankMax = value; } }
-
-		public override bool Initialize()
-		{
-			if (m_Initialized)
-			{
-				return false;
-			}
-
-			Stage = QueryInt("Stage");
-			RankMin = QueryInt("RankMin");
-			RankMax = QueryInt("RankMax");
-
-			return base.Initialize();
-		}
-	}
-
 	[Config(-1073741568)]
-	public class VoidClashBattleRankConfigCategory : ACategory<VoidClashBattleRankConfig>
+	public class VoidClashBattleRankConfigCategory : RankBonusConfigCategory
 	{
 		public static VoidClashBattleRankConfigCategory Instance;
 
-		public override Type ConfigType => typeof(VoidClashBattleRankConfig);
 		public override string ConfigFile => "Theme/VoidClashBattleRankConfig";
 
 		public override void EndInit()
 		{
 			base.EndInit();
 			Instance = this;
-		}
-
-		public VoidClashBattleRankConfig GetRankBonus(int stage, int rank)
-		{
-			return Values.FirstOrDefault(c => c.Stage == stage && c.RankMin <= rank && rank <= c.RankMax);
 		}
 	}
 }
