@@ -41,6 +41,7 @@ namespace ETModel
 		public ItemContainer Items { get; }
 		public TeamContainer Teams { get; }
 		public SpecialUnitContainer SpecialUnit { get; }
+		public SerProfile SerProfile { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -78,6 +79,7 @@ namespace ETModel
 			Items = new ItemContainer(this, Record("items"));
 			Teams = new TeamContainer(this, Record("teams"));
 			SpecialUnit = new SpecialUnitContainer(this, Record("sunits"));
+			SerProfile = new SerProfile(this, Record("serprofile"));
 			if (Profile.CreateTime == 0)
 			{
 				Profile.CreateTime = DateMgr.Game.Now;
