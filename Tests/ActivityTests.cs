@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The shipped activities: the cards (7301) and the daily charge tiers (7302).</summary>
+	/// <summary>The shipped activities: the cards (7301) and the daily charge tiers (55).</summary>
 	public class ActivityTests
 	{
 		public ActivityTests()
@@ -45,7 +45,7 @@ namespace Tests
 		{
 			Role seed = new Role(985, "cardholder", new DData());
 			seed.Charge.MonthCardDeadLine = DateMgr.Game.Now + 10 * 86400;
-			new PlayerProfit(seed, null).MonthCardDiamond = 50;
+			seed.ProfitData.MonthCardDiamond = 50;
 			(TestClient client, Role role) = EmblemTests.Enter(seed);
 			int today = DateMgr.Game.GetDayStartTime();
 			role.GetActivity(7301).BalanceTime = today - 3 * 86400;
@@ -68,7 +68,7 @@ namespace Tests
 			{
 				Assert.Equal((0, 0), (Charge(client, "zs_30", 3000, "Y1"), Charge(client, "zs_30", 3000, "Y2")));
 				Role role = EmblemTests.Live("ymbuyer");
-				Assert.True(ThemeTests.Until(() => role.GetActivity(7302).ProgValue == 6000));
+				Assert.True(ThemeTests.Until(() => role.GetActivity(55).ProgValue == 6000));
 				Assert.Equal(new[] { "Mail_YMDailyCharge|600", "Mail_YMDailyCharge|3000", "Mail_YMTotalCharge|6000" }, Mails(role, "YMDailyCharge").Select(m => m.QueryString("content")));
 			}
 		}
@@ -78,13 +78,13 @@ namespace Tests
 		{
 			(TestClient client, G2C_EnterGame _) = LoginTests.Enter("ymdaily", false);
 			Role role = EmblemTests.Live("ymdaily");
-			Activity run = role.GetActivity(7302);
+			Activity run = role.GetActivity(55);
 			run.ProgValue = 3000;
 			run.BalanceTime -= 86400;
 			client.Dispose();
 			using (LoginTests.Enter("ymdaily", true).client)
 			{
-				run = EmblemTests.Live("ymdaily").GetActivity(7302);
+				run = EmblemTests.Live("ymdaily").GetActivity(55);
 				Assert.Equal((0, 3000), (run.ProgValue, run.TotalValue));
 			}
 			List<DData> mails = Mails(role, "YMDailyCharge");

@@ -44,7 +44,7 @@ namespace Tests
 			return answer.QueryInt("code") == 0 ? null : answer.QueryString("msg");
 		}
 
-		private static void Emblem(Role role, long iid, int classId, int amount, params int[] skills)
+		internal static void Emblem(Role role, long iid, int classId, int amount, params int[] skills)
 		{
 			role.Emblems.New(iid.UID(), new DData("ClassId", classId, "n", amount, "s", skills.ToList()));
 		}

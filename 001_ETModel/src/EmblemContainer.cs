@@ -71,8 +71,12 @@ namespace ETModel
 
 		public bool IsEquip => Equipers?.Count > 0;
 
-		/// <summary>The first unit wearing a copy, or 0.</summary>
-		public long Equiper => IsEquip ? Equipers[0] : 0;
+		/// <summary>The first unit wearing a copy, or 0; set, the one unit wearing it (0: none).</summary>
+		public long Equiper
+		{
+			get { return IsEquip ? Equipers[0] : 0; }
+			set { Equipers = value > 0 ? new List<long> { value } : new List<long>(); }
+		}
 
 		public bool Lock
 		{

@@ -51,6 +51,19 @@ namespace ETModel
 
 		public int Shape => GetInt("sp", 0);
 
+		/// <summary>The team's number.</summary>
+		public int No => int.Parse(m_Index);
+
+		/// <summary>The power of the team: its units' together.</summary>
+		public long Power => IID2Slot.Keys.Select(Domain.GetUnit).Where(u => u != null).Sum(u => u.Power);
+
+		/// <summary>The unit in the slot, or null.</summary>
+		public UnitEns GetUnit(int slot)
+		{
+			long iid = IID2Slot.FirstOrDefault(kv => kv.Value == slot).Key;
+			return iid == 0 ? null : Domain.GetUnit(iid);
+		}
+
 		public TeamEns(DDomain domain, DData db, string index) : base(domain, db, false, true)
 		{
 			m_Index = index;

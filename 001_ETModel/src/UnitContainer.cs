@@ -29,6 +29,12 @@ namespace ETModel
 			return Values.Count(unit => UnitConfigCategory.Instance.TryGet(unit.ClassId)?.IsHero == true);
 		}
 
+		/// <summary>The index-th unit (from 1) of the class, or null.</summary>
+		public UnitEns GetUnitByClassId(int classId, int index)
+		{
+			return Values.Where(unit => unit.ClassId == classId).Skip(index - 1).FirstOrDefault();
+		}
+
 		/// <summary>A new unit of the class, at its configured quality.</summary>
 		public UnitEns Add(int classId)
 		{
@@ -49,6 +55,16 @@ namespace ETModel
 		public long IID { get; }
 
 		public int ClassId => GetInt("ClassId", 0);
+
+		public int UnitId => ClassId;
+
+		/// <summary>The unit's power: the Hp, Atk and Defend of its attribute groups together.</summary>
+		public long Power => BattleData.Attrs.Groups.Values.Sum(g => (long)(g.Get("Hp") + g.Get("Atk") + g.Get("Defend")).int_value);
+
+		public UnitConfig Config()
+		{
+			return UnitConfigCategory.Instance.Get(ClassId);
+		}
 
 		public int Quality => GetInt("q", 0);
 

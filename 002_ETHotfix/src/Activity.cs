@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ETModel;
 
@@ -116,24 +117,30 @@ namespace ETHotfix
 	{
 		private const string Key = "activities";
 
-		/// <summary>The role's run of the activity, or null.</summary>
+		/// <summary>The role's run of the activity, of the class its run keeps under "T" (an Activity subclass), or null.</summary>
 		public static Activity GetActivity(this Role role, int id)
 		{
 			DData data = role.DB.QueryData(Key)?.QueryData(id.ToString());
-			return data == null ? null : new Activity(role, data);
+			Type type = data == null ? null : typeof(Activity).Assembly.GetType($"{nameof(ETHotfix)}.{data.QueryString("T")}") ?? typeof(Activity);
+			return data == null ? null : (Activity)Activator.CreateInstance(type, role, data);
 		}
 
-		internal static Activity AddActivity(this Role role, int id)
+		public static T GetActivity<T>(this Role role, int id) where T : Activity
+		{
+			return role.GetActivity(id) as T;
+		}
+
+		/// <summary>A new run of the activity, of the class its row's Type names (empty: Activity).</summary>
+		internal static Activity AddActivity(this Role role, int id, string type)
 		{
 			DData runs = role.DB.QueryData(Key);
 			if (runs == null)
 			{
 				role.DB.SetData(Key, runs = new DData());
 			}
-			DData data = new DData("ID", id);
-			runs.SetData(id.ToString(), data);
+			runs.SetData(id.ToString(), new DData("ID", id, "T", type ?? ""));
 			role.SetDirty();
-			return new Activity(role, data);
+			return role.GetActivity(id);
 		}
 
 		internal static void RemoveActivity(this Role role, int id)
@@ -141,5 +148,11 @@ namespace ETHotfix
 			role.DB.QueryData(Key)?.Remove(id.ToString());
 			role.SetDirty();
 		}
+	}
+
+	/// <summary>The run of the cumulative charge activity.</summary>
+	public class ActivityYMCharge : Activity
+	{
+		public ActivityYMCharge(Role role, DData db) : base(role, db) { }
 	}
 }

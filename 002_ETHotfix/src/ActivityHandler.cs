@@ -70,7 +70,7 @@ namespace ETHotfix
 			int today = DateMgr.Game.GetDayStartTime();
 			if (activity == null)
 			{
-				activity = role.AddActivity(ID);
+				activity = role.AddActivity(ID, Config.Type);
 				activity.StartTime = StartTime;
 				activity.EndTime = EndTime;
 				activity.BalanceTime = today;

@@ -23,6 +23,9 @@ namespace ETHotfix
 			return base.Initialize();
 		}
 
+		/// <summary>Every attribute of the level, the battle ones and the perks.</summary>
+		public List<AttrInfo> GetAttrs() => GetBattleAttrs();
+
 		public List<AttrInfo> GetBattleAttrs()
 		{
 			return EquipHelper.BuildMulti(this, "Attr", "AttrValue").Select(p => AttrInfo.New(p.Key, p.Value)).ToList();

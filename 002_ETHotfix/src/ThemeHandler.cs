@@ -403,6 +403,11 @@ namespace ETHotfix
 		}
 	}
 
+	/// <summary>The kuroshio theme: ranked by the progress of its tasks.</summary>
+	public class Theme_Kuroshio : Theme_RankTask
+	{
+	}
+
 	/// <summary>A ranked theme whose tasks go by day steps.</summary>
 	public class Theme_RankStepTask : Theme_RankTask
 	{

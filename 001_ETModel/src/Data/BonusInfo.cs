@@ -16,6 +16,17 @@ namespace ETModel
 		public int MagicType { get; set; }
 
 		/// <summary>A reward of a counted item (Material, as the bonus columns default to).</summary>
+		/// <summary>The rewards of pairs of class and amount; each its magic type of magics (null: 0).</summary>
+		public static List<BonusInfo> Export(int[] pairs, int[] magics)
+		{
+			List<BonusInfo> infos = new List<BonusInfo>();
+			for (int i = 0; i + 1 < pairs.Length; i += 2)
+			{
+				infos.Add(Build(pairs[i], pairs[i + 1], magics?[i / 2] ?? 0));
+			}
+			return infos;
+		}
+
 		public static BonusInfo Build(int classId, int amount, int magic = 0)
 		{
 			return new BonusInfo { Type = ItemType.Material, ClassId = classId, Amount = amount, MagicType = magic };

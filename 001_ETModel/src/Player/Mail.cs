@@ -36,6 +36,15 @@ namespace ETModel
 
 		public long SendTime { get; private set; }
 
+		/// <summary>The kind of mail (0 a game mail, 1 a notice from the operators).</summary>
+		public int Type { get; private set; }
+
+		public Mail SetType(int type)
+		{
+			Type = type;
+			return this;
+		}
+
 		public Mail SetAttach(List<BonusInfo> attach, string from)
 		{
 			Attach = attach;
@@ -74,7 +83,7 @@ namespace ETModel
 		/// <summary>The mail as the role's mail list keeps it; each reward {"ID", "Num"} under "items".</summary>
 		public DData Export()
 		{
-			return new DData("title", Title, "content", Content, "from", From, "time", SendTime,
+			return new DData("title", Title, "content", Content, "from", From, "time", SendTime, "type", Type,
 				"items", Attach.ConvertAll(info => new DData("ID", info.ClassId, "Num", info.Amount)));
 		}
 	}

@@ -2,10 +2,20 @@ namespace ETModel
 {
 	/// <summary>
 	/// The role's profits, under "profit": each a percentage that an amount the role gets is
-	/// raised by, kept under the name of its member.
+	/// raised by, or a number of a perk (its VIP level's attribute), kept under its name.
 	/// </summary>
 	public class PlayerProfit : IRoleObject
 	{
+		public void SetAttr(string attr, Fix64 value)
+		{
+			SetInt(attr, value.int_value);
+		}
+
+		public void AddAttr(string attr, Fix64 value)
+		{
+			SetInt(attr, GetInt(attr) + value.int_value);
+		}
+
 		public override string DataKey => "profit";
 
 		public PlayerProfit(DDomain domain, DData db) : base(domain, db, true, true) { }
@@ -33,7 +43,7 @@ namespace ETModel
 		/// </summary>
 		public static int GetProfit(this Role role, int amount, string profitName)
 		{
-			return (int)((long)amount * new PlayerProfit(role, role.DB.QueryData("profit")).GetInt(profitName) / 100);
+			return (int)((long)amount * role.ProfitData.GetInt(profitName) / 100);
 		}
 	}
 }

@@ -42,6 +42,8 @@ namespace ETModel
 		public TeamContainer Teams { get; }
 		public SpecialUnitContainer SpecialUnit { get; }
 		public SerProfile SerProfile { get; }
+		public PlayerProfit ProfitData { get; }
+		public ShopContainer Shops { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -80,6 +82,8 @@ namespace ETModel
 			Teams = new TeamContainer(this, Record("teams"));
 			SpecialUnit = new SpecialUnitContainer(this, Record("sunits"));
 			SerProfile = new SerProfile(this, Record("serprofile"));
+			ProfitData = new PlayerProfit(this, Record("profit"));
+			Shops = new ShopContainer(this, Record("shops"));
 			if (Profile.CreateTime == 0)
 			{
 				Profile.CreateTime = DateMgr.Game.Now;

@@ -9,6 +9,9 @@ namespace ETModel
 		Main = 1,
 		/// <summary>The team a client means when it names none.</summary>
 		CURRENTTEAM = Main,
+		/// <summary>The arena team and the rank team of the other realm.</summary>
+		PVP = 2,
+		YijieRank = 3,
 		/// <summary>The team of a theme's lent heroes (ThemeHeroPlay).</summary>
 		ThemeHero = 33,
 		/// <summary>The void clash's three teams: up, middle and down, in this order.</summary>
@@ -19,5 +22,13 @@ namespace ETModel
 		VoidClash1 = VoidClashUp,
 		VoidClash2 = VoidClashMiddle,
 		VoidClash3 = VoidClashDown,
+	}
+
+	/// <summary>The team's slots of its special units (beside the hero slots 1 and up).</summary>
+	public enum EquipSlotType
+	{
+		Guard = 11,
+		Armor = 12,
+		Turret = 13,
 	}
 }
