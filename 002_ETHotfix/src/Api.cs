@@ -73,6 +73,15 @@ namespace ETHotfix
 				}
 			}
 
+			/// <summary>
+			/// Puts the role in a list kept outside the themes (id 0) with the score at the time,
+			/// whatever it had there: its callers keep the role's best themselves and may lower it.
+			/// </summary>
+			public static ETTask TryInsertAsync(int rank, long guid, int score, long start, long time)
+			{
+				return RankList.SetAsync(rank, 0, start, guid.ToString(), Value(score, start, time));
+			}
+
 			/// <summary>The role's place in the list of the start from 1; 0 when it has none.</summary>
 			public static ETTask<int> QueryIndexAsync(int rank, int id, long guid, long start)
 			{

@@ -5,12 +5,14 @@ namespace ETHotfix
 {
 	/// <summary>
 	/// Works out the role's attribute groups from its records (ExtTeamAttrHelper): 27 the engine
-	/// level, 40 the engine talents, 50 the engram forge battle level, 51 the engram items worn, 52
-	/// the engram custom tree.
+	/// level, 40 the engine talents, 47 the hero spirits, 50 the engram forge battle level, 51 the
+	/// engram items worn, 52 the engram custom tree.
 	/// </summary>
 	public static class CultivateDataSystem
 	{
 		public const long EngineTalentAttrType = 40;
+
+		public const long HeroSpiritAttrType = 47;
 
 		/// <summary>
 		/// Every group, as when the role enters.
@@ -19,6 +21,7 @@ namespace ETHotfix
 		{
 			self.RefreshEngineAttr();
 			self.RefreshEngineTalent();
+			self.RefreshHeroSpirit();
 			self.RefreshEngramForgeAttr();
 			self.RefreshEngramForgeItemAttr();
 			self.RefreshEngramForgeCustomAttr();
@@ -51,6 +54,31 @@ namespace ETHotfix
 				}
 			}
 			ExtTeamAttrHelper.RefreshEngineTalent(self.Groups, EngineTalentAttrType, attrs);
+		}
+
+		/// <summary>
+		/// What the active attribute spirits of the plan in use grant, each value times 1 + the
+		/// spirit's stars.
+		/// </summary>
+		public static void RefreshHeroSpirit(this CultivateData self)
+		{
+			Role role = self.Role;
+			int plan = role.HeroSpiritInfo.Plan;
+			self.Groups.Refresh(HeroSpiritAttrType, group =>
+			{
+				foreach (HeroSpiritConfig config in HeroSpiritConfigCategory.Instance.Values)
+				{
+					HeroSpiritEns ens = role.HeroSpiritContainer.Get(HeroSpiritEns.GetEnsId(plan, config.Id));
+					if (config.IsSkill() || ens == null || !ens.IsActive)
+					{
+						continue;
+					}
+					for (int i = 0; i < config.Attrs.Length; i++)
+					{
+						group.AddAttr(config.Attrs[i], config.AttrValues[i] * (1 + ens.Star));
+					}
+				}
+			});
 		}
 
 		public static void RefreshEngramForgeAttr(this CultivateData self)

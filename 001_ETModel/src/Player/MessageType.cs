@@ -26,6 +26,20 @@ namespace ETModel
 		EngramForgeCustomAttr = MessageCalBaseProp.ENGRAM_FORGE_CUSTOM,
 	}
 
+	/// <summary>Pushes by their kind (Role.AddExtraMessage).</summary>
+	public enum ExtraMessageCode
+	{
+		/// <summary>The progress of a charge level reward's condition changed; the value is its ChargeLevelCondition.</summary>
+		ChargeLevelReward = 560,
+	}
+
+	/// <summary>What a charge level reward's condition counts.</summary>
+	public enum ChargeLevelCondition
+	{
+		/// <summary>The achieve of the hero spirits.</summary>
+		HeroSpirit = 1,
+	}
+
 	/// <summary>The functions a role unlocks, by their number (UnlockConfig).</summary>
 	public enum UnlockType
 	{

@@ -42,6 +42,8 @@ namespace ETModel
 		public TeamContainer Teams { get; }
 		public SpecialUnitContainer SpecialUnit { get; }
 		public SerProfile SerProfile { get; }
+		public HeroSpiritContainer HeroSpiritContainer { get; }
+		public HeroSpiritInfo HeroSpiritInfo { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -80,6 +82,8 @@ namespace ETModel
 			Teams = new TeamContainer(this, Record("teams"));
 			SpecialUnit = new SpecialUnitContainer(this, Record("sunits"));
 			SerProfile = new SerProfile(this, Record("serprofile"));
+			HeroSpiritContainer = new HeroSpiritContainer(this, Record("herospirits"));
+			HeroSpiritInfo = new HeroSpiritInfo(this, Record("herospiritinfo"));
 			if (Profile.CreateTime == 0)
 			{
 				Profile.CreateTime = DateMgr.Game.Now;
@@ -96,6 +100,11 @@ namespace ETModel
 		public void LogError(string message)
 		{
 			Log.Error($"role {Guid}: {message}");
+		}
+
+		public void LogInfo(string message)
+		{
+			Log.Info($"role {Guid}: {message}");
 		}
 
 		/// <summary>The name the role shows: its account.</summary>
