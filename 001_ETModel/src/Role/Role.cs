@@ -44,6 +44,8 @@ namespace ETModel
 		public SerProfile SerProfile { get; }
 		public PlayerProfit ProfitData { get; }
 		public ShopContainer Shops { get; }
+		public HeroSpiritContainer HeroSpiritContainer { get; }
+		public HeroSpiritInfo HeroSpiritInfo { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -84,6 +86,8 @@ namespace ETModel
 			SerProfile = new SerProfile(this, Record("serprofile"));
 			ProfitData = new PlayerProfit(this, Record("profit"));
 			Shops = new ShopContainer(this, Record("shops"));
+			HeroSpiritContainer = new HeroSpiritContainer(this, Record("herospirits"));
+			HeroSpiritInfo = new HeroSpiritInfo(this, Record("herospiritinfo"));
 			if (Profile.CreateTime == 0)
 			{
 				Profile.CreateTime = DateMgr.Game.Now;
@@ -100,6 +104,11 @@ namespace ETModel
 		public void LogError(string message)
 		{
 			Log.Error($"role {Guid}: {message}");
+		}
+
+		public void LogInfo(string message)
+		{
+			Log.Info($"role {Guid}: {message}");
 		}
 
 		/// <summary>The name the role shows: its account.</summary>
