@@ -1,3 +1,4 @@
+using System.Linq;
 using ETHotfix;
 using ETModel;
 using Xunit;
@@ -76,6 +77,40 @@ namespace Tests
 				double? score = TestServer.Run(() => RankList.QueryScoreAsync(1019, 0, 0L, seed.Guid.ToString()));
 				Assert.Equal(0L, (long)score.Value >> 32);
 			}
+		}
+
+		[Fact]
+		public void Repairs_RunEachStepOnceAtEntry_FixingEmblemsShopsProfitsAndTheChargeTiers()
+		{
+			Role seed = new Role(988, "repaired", new DData());
+			UnitEns unit = (UnitEns)seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			EmblemTests.Emblem(seed, 21, 11462, 1);
+			EmblemTests.Emblem(seed, 22, 11462, 1);
+			EmblemTests.Emblem(seed, 23, 11462, 1);
+			unit.SetEmblem(0, 21);
+			seed.Emblems.Get(22).Equiper = 7;
+			seed.Emblems.Get(23).Equiper = 99;
+			seed.Shops.New("9", new DData("c", "Shop/EmblemShopConfig", "g", new System.Collections.Generic.List<int> { 2 }, "b", new DData("2", 3)));
+			seed.ProfitData.SetInt("RewardBoardMaxPoints", 99);
+			seed.Teams.Create(2).UnitUp(1, unit);
+			seed.Charge.RealCharged = 10000;
+			seed.DB.SetData("activities", new DData("55", new DData("ID", 55, "T", "ActivityYMCharge", "st", 1767225600L, "bt", (long)DateMgr.Game.GetDayStartTime())));
+			(TestClient client, Role role) = EmblemTests.Enter(seed);
+			using (client)
+			{
+				Assert.Equal((7L, 0L, 0L), (role.Emblems.Get(21).Equiper, role.Emblems.Get(22).Equiper, role.Emblems.Get(23).Equiper));
+				Assert.Empty(role.Shops.Get(9).Bought);
+				Assert.Single(role.Shops.Get(9).Goods);
+				Assert.Equal(0, role.ProfitData.GetInt("RewardBoardMaxPoints"));
+				DData mail = ThemeKindTests.Mails(role).Last();
+				Assert.Equal((1002, 980), (mail.QueryDataList("items").Single().QueryInt("ID"), mail.QueryDataList("items").Single().QueryInt("Num")));
+
+				role.Emblems.Get(22).Equiper = 7;
+				role.ProfitData.SetInt("RewardBoardMaxPoints", 5);
+				role = ThemeKindTests.Again("repaired", ref client);
+			}
+			client.Dispose();
+			Assert.Equal((7L, 5), (role.Emblems.Get(22).Equiper, role.ProfitData.GetInt("RewardBoardMaxPoints")));
 		}
 	}
 }
