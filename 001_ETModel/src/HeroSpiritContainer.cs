@@ -55,8 +55,6 @@ namespace ETModel
 
 		public int Plan => EnsId % 10;
 
-		public int ConfigId => EnsId / 10;
-
 		public bool IsActive
 		{
 			get { return GetBoolean("a", false); }

@@ -85,12 +85,10 @@ namespace ETModel
 	{
 		public int[] Values { get; }
 
-		public int Bits { get; }
-
+		/// <summary>The values, each to fit in bits bits (the packer's slots).</summary>
 		public FragmentArray32(int[] values, int bits)
 		{
 			Values = values ?? new int[0];
-			Bits = bits;
 		}
 
 		public int GetNonZeroCount()
