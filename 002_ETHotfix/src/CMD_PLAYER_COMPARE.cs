@@ -45,14 +45,14 @@ namespace ETHotfix
 
 		/// <summary>
 		/// The snapshot the scores read: the role's units as the team's slots, and the records it
-		/// holds (resonance, the profile's shape fetters, equipment, emblems); what the role does
+		/// holds (resonance, the profile's shape fetters, equipment, emblems, thrones); what the role does
 		/// not hold is absent.
 		/// </summary>
 		private static DData Export(Role role)
 		{
 			List<DData> slots = role.UnitContainer.Values.Select(u => new DData("UnitId", u.ClassId, "IID", u.IID, "Quality", u.Quality)).ToList();
 			return new DData("team", new DData("SlotInfos", slots), "resonance", role.ResonanceInfo.DB, "ShapeFetter", role.Profile.DB,
-				"Equips", role.Equips.DB, "Emblems", role.Emblems.DB);
+				"Equips", role.Equips.DB, "Emblems", role.Emblems.DB, "Thrones", role.Thrones.DB);
 		}
 
 		private static DData Score(DData export)

@@ -38,6 +38,8 @@ namespace ETModel
 
 		public EmblemContainer Emblems => Role.Emblems;
 
+		public ThroneContainer Thrones => Role.Thrones;
+
 		/// <summary>The checked battles of this session, by kind.</summary>
 		public System.Collections.Generic.Dictionary<BattleType, DData> Battles { get; } = new System.Collections.Generic.Dictionary<BattleType, DData>();
 

@@ -46,6 +46,7 @@ namespace ETModel
 		public ShopContainer Shops { get; }
 		public HeroSpiritContainer HeroSpiritContainer { get; }
 		public HeroSpiritInfo HeroSpiritInfo { get; }
+		public ThroneContainer Thrones { get; }
 
 		/// <summary>What this request has given the role.</summary>
 		public RewardList Rewards { get; } = new RewardList();
@@ -88,6 +89,7 @@ namespace ETModel
 			Shops = new ShopContainer(this, Record("shops"));
 			HeroSpiritContainer = new HeroSpiritContainer(this, Record("herospirits"));
 			HeroSpiritInfo = new HeroSpiritInfo(this, Record("herospiritinfo"));
+			Thrones = new ThroneContainer(this, Record("thrones"));
 			if (Profile.CreateTime == 0)
 			{
 				Profile.CreateTime = DateMgr.Game.Now;
