@@ -18,11 +18,7 @@ namespace Tests
 		/// <summary>The role's mails from the activity of that name.</summary>
 		private static List<DData> Mails(Role role, string from)
 		{
-			return TestServer.Run(async () =>
-			{
-				await ETTask.CompletedTask;
-				return SingleComponent<MailComponent>.Instance.Mails.GetValueOrDefault(role.Guid)?.Where(m => m.QueryString("from") == from).ToList() ?? new List<DData>();
-			});
+			return ThemeKindTests.Mails(role).Where(m => m.QueryString("from") == from).ToList();
 		}
 
 		/// <summary>Orders the product at the hive_web store and pays it through its callback; answers the callback's result.</summary>

@@ -155,7 +155,7 @@ namespace Tests
 			Assert.NotNull(TestServer.Run(async () =>
 			{
 				await ETTask.CompletedTask;
-				return Game.Scene.GetComponent<MailComponent>().Mails;
+				return Game.Scene.GetComponent<MailComponent>();
 			}));
 		}
 	}

@@ -93,6 +93,41 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AnotherStoresBill_IsRefusedAsABadBill_AndNothingIsDelivered()
+		{
+			(TestClient client, G2C_EnterGame _) = LoginTests.Enter("p25cross", false);
+			using (client)
+			{
+				string billNo = Order(client, "zk", "zs_6").QueryString("billNo");
+				Assert.Equal(1007, new DData(Callback("hive_web", $"billNo={billNo}&pay=600&currency=CNY&orderId=X1")).QueryInt("result"));
+				Assert.Equal((0, 0L), Wallet("p25cross"));
+			}
+		}
+
+		[Fact]
+		public void ACallbackWithoutCurrency_IsInTheOrdersCurrency_AndDeliversOnce()
+		{
+			(TestClient client, G2C_EnterGame _) = LoginTests.Enter("p25nocur", false);
+			using (client)
+			{
+				string bill = $"billNo={Order(client, "hive", "zs_6").QueryString("billNo")}&price=600&product=zs_6&hiveiap_market_id=1&hiveiap_market_pid=zs_6&hiveiap_transaction_id=H2";
+				Assert.Equal(0, new DData(Callback("hive", bill)).QueryInt("result_code"));
+				Assert.Equal(0, new DData(Callback("hive", bill)).QueryInt("result_code"));
+				Assert.Equal((60, 600L), Wallet("p25nocur"));
+			}
+		}
+
+		[Fact]
+		public void AZkOrder_AnswersTheDealPriceItsCallbackMustCarry()
+		{
+			(TestClient client, G2C_EnterGame _) = LoginTests.Enter("p25deal", false);
+			using (client)
+			{
+				Assert.Equal(500, Order(client, "zk", "zs_6").QueryInt("price"));
+			}
+		}
+
+		[Fact]
 		public void SignedStores_RefuseABadSignature_InTheirOwnWords()
 		{
 			Assert.Equal("error", Callback("ym", "gameorderid=1&orderid=2&amount=6&sign=bad"));

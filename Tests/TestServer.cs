@@ -20,6 +20,9 @@ namespace Tests
 		private static readonly object s_Lock = new object();
 		private static bool s_Started;
 
+		/// <summary>The folder the in-process server keeps its databases in.</summary>
+		internal static string DataFolder { get; private set; }
+
 		public static void Start()
 		{
 			lock (s_Lock)
@@ -28,7 +31,7 @@ namespace Tests
 				{
 					return;
 				}
-				Mongo.Open(Directory.CreateTempSubdirectory().FullName);
+				Mongo.Open(DataFolder = Directory.CreateTempSubdirectory().FullName);
 				ETServer.Program.Start(new Options { AppId = 1 });
 				new Thread(ETServer.Program.Loop) { IsBackground = true }.Start();
 				s_Started = true;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ETHotfix;
 using ETModel;
+using MongoDB.Bson;
+using MongoDB.Bson.IO;
 using Xunit;
 
 namespace Tests
@@ -19,9 +21,11 @@ namespace Tests
 			});
 		}
 
+		/// <summary>The mails kept for the role (Role database, RoleMail), oldest first.</summary>
 		internal static List<DData> Mails(Role role)
 		{
-			return OnLoop(() => SingleComponent<MailComponent>.Instance.Mails.GetValueOrDefault(role.Guid)?.ToList() ?? new List<DData>());
+			return TestServer.Run(async () => (await Mongo.Role.FindManyAsync(Mongo.Filter<RoleMail>().Eq(m => m.RoleGuid, role.Guid)))
+					.ConvertAll(m => new DData(m.Mail.ToJson(new JsonWriterSettings { OutputMode = JsonOutputMode.RelaxedExtendedJson }))));
 		}
 
 		/// <summary>

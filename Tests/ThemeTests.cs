@@ -115,7 +115,7 @@ namespace Tests
 						Assert.Null(EmblemTests.Live("latecomer").GetTheme(9004));
 					}
 				}
-				List<DData> mails = Game.Scene.GetComponent<MailComponent>().Mails[role.Guid];
+				List<DData> mails = ThemeKindTests.Mails(role);
 				DData mail = Assert.Single(mails);
 				Assert.Equal(("Login", "Activity_Expired"), (mail.QueryString("title"), mail.QueryString("content")));
 				DData item = Assert.Single(mail.QueryDataList("items"));

@@ -62,6 +62,12 @@ namespace ETHotfix
 		{
 		}
 
+		/// <summary>The price in cents the store's callback must carry for the order.</summary>
+		protected virtual int OrderPrice(OrderLog order)
+		{
+			return order.GetPrice();
+		}
+
 		protected virtual string ToRemoteProduct(int appId, string product)
 		{
 			return ChargeConfig.ToRemoteProduct(product);
@@ -119,7 +125,7 @@ namespace ETHotfix
 				CreateTime = DateMgr.Game.Now,
 			};
 			await Mongo.Log.ReplaceAsync(o => o.BillNo == order.BillNo, order, true);
-			DData data = new DData("billNo", order.BillNo, "price", order.Price, "product", ToRemoteProduct(args.QueryInt("appId"), product), "currency", order.Currency);
+			DData data = new DData("billNo", order.BillNo, "price", OrderPrice(order), "product", ToRemoteProduct(args.QueryInt("appId"), product), "currency", order.Currency);
 			if (SupportClientNotify)
 			{
 				data.Set("notifyUrl", NotifyUrl);
@@ -131,7 +137,7 @@ namespace ETHotfix
 
 		/// <summary>
 		/// The platform's callback: the signature, the bill number and the order are checked; a
-		/// paid order is answered as a success and not delivered again.
+		/// paid order is answered as a success and not delivered again; another store's order is refused.
 		/// </summary>
 		public async ETTask<string> OrderIn(DData args)
 		{
@@ -156,6 +162,11 @@ namespace ETHotfix
 				{
 					Trace("Bill {0} is paid already", billNo);
 					return RESULT(ServerCode.Succeed);
+				}
+				if (order.PayMode != Name)
+				{
+					Trace("Bill {0} is an order of {1}", billNo, order.PayMode);
+					return RESULT(ServerCode.BadBillNo);
 				}
 				return await CheckBill(order, args);
 			}

@@ -24,7 +24,7 @@ namespace ETHotfix
 		private static string[] Strings(string key)
 		{
 			s_Settings ??= ConfigComponent.ReadSetting("CommonConfig");
-			return s_Settings.QueryString(key).Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
+			return s_Settings.QueryString(key, "").Split(',', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
 		}
 
 		private static int[] Ints(string key)

@@ -58,7 +58,7 @@ namespace ETHotfix
 
 		public ALogRecordHandler Get(string type)
 		{
-			return Handlers.GetValueOrDefault(type);
+			return Handlers.GetValueOrDefault(type ?? "");
 		}
 	}
 

@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using MongoDB.Bson;
 using ETModel;
 
 namespace ETHotfix
@@ -7,19 +7,14 @@ namespace ETHotfix
 	{
 		public static void Awake(MailComponent self)
 		{
-			self.Mails = new Dictionary<long, List<DData>>();
 			Log.Info("mail ready");
 		}
 
-		/// <summary>Delivers a mail to the role of the guid.</summary>
+		/// <summary>Delivers a mail to the role of the guid: it is kept in the Role database.</summary>
 		public static void Post(Mail mail, long guid)
 		{
-			MailComponent self = SingleComponent<MailComponent>.Instance;
-			if (!self.Mails.TryGetValue(guid, out List<DData> mails))
-			{
-				self.Mails.Add(guid, mails = new List<DData>());
-			}
-			mails.Add(mail.Export());
+			RoleMail kept = new RoleMail { Id = ObjectId.GenerateNewId(), RoleGuid = guid, Mail = BsonDocument.Parse(mail.Export().ToString()) };
+			Mongo.Role.ReplaceAsync<RoleMail>(m => m.Id == kept.Id, kept, true).Coroutine();
 			Log.Info($"mail to role {guid}: {mail.Title} {mail.Content}, {mail.Attach.Count} rewards from {mail.From}");
 		}
 	}

@@ -23,6 +23,11 @@ namespace ETHotfix
 		protected override bool SupportClientNotify { get { return true; } }
         public override EmallConfigCategory MallCategory { get { return EmallZKConfigCategory.Instance; } }
 
+        protected override int OrderPrice(OrderLog order)
+        {
+            return order.DealPrice > 0 ? order.DealPrice : order.GetPrice();
+        }
+
         protected override async ETTask<string> CheckBill(OrderLog order, DData args)
         {
             // check price

@@ -62,7 +62,7 @@ namespace ETModel
 
 		public int QueryInt(string key) => DB.QueryInt(key);
 
-		public string QueryString(string key) => DB.QueryString(key);
+		public string QueryString(string key) => DB.QueryString(key, "");
 
 		public bool QueryBoolean(string key) => DB.QueryBoolean(key);
 
@@ -84,7 +84,7 @@ namespace ETModel
 		/// </summary>
 		public string[] QueryStringArrayS(string key)
 		{
-			return DB.QueryString(key).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+			return DB.QueryString(key, "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
 		}
 
 		public int[] QueryIntArrayS(string key)

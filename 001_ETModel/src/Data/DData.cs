@@ -154,7 +154,7 @@ namespace ETModel
 			}
 		}
 
-		public string QueryString(string key, string def = "")
+		public string QueryString(string key, string def = null)
 		{
 			object value = Query(key);
 			return value == null ? def : value as string ?? Convert.ToString(value, CultureInfo.InvariantCulture);

@@ -1,12 +1,9 @@
-using System.Collections.Generic;
-
 namespace ETModel
 {
 	/// <summary>
-	/// The game server's mail: the mails waiting for each role, by its guid.
+	/// The game server's mail: MailComponentSystem.Post keeps each mail in the Role database (RoleMail).
 	/// </summary>
 	public class MailComponent : SingleComponent<MailComponent>
 	{
-		public Dictionary<long, List<DData>> Mails { get; set; }
 	}
 }

@@ -31,7 +31,7 @@ namespace ETModel
 		public static MongoDatabase Admin { get; } = new MongoDatabase(s_Server, "Admin");
 
 		/// <summary>
-		/// The saved roles.
+		/// The saved roles and the mails posted to them.
 		/// </summary>
 		public static MongoDatabase Role { get; } = new MongoDatabase(s_Server, "Role");
 
