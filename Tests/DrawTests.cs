@@ -112,7 +112,7 @@ namespace Tests
 				Dictionary<int, List<int>> locked = PlayerExtension.GetDrawPool(true, UnitRace.None);
 				Assert.DoesNotContain(10009, locked[3]);
 				Assert.Contains(10009, PlayerExtension.GetDrawPool(false, UnitRace.None)[3]);
-				Assert.Equal(new List<int> { 10008 }, PlayerExtension.GetDimmingDrawPool(true)[3]);
+				Assert.Equal(new List<int> { 10008, 10010 }, PlayerExtension.GetDimmingDrawPool(true)[3]);
 				Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(0, 3, DrawType.None);
 				for (int seed = 0; seed < 5; seed++)
 				{

@@ -229,5 +229,21 @@ namespace Tests
 				Assert.NotNull(role.Emblems.Get(114));
 			}
 		}
+
+		[Fact]
+		public void AllCompose_TakesOnlyTheCopiesUsedOfAStack_AndRefusesWhenNoneOfTheTargetResults()
+		{
+			Role seed = new Role(2601, "m26stacker", new DData());
+			Emblem(seed, 1460, 1460, 7);
+			seed.Bag.Add(1001, 200);
+			(TestClient client, Role role) = Enter(seed);
+			using (client)
+			{
+				Assert.Null(Error(client, 4244, new DData("item", 1461)));
+				Assert.Equal((2, 100), (role.Emblems.Get(1460).Amount, role.Bag.GetNum(1001)));
+				Assert.Single(role.Emblems.Values, e => e.ClassId == 1461);
+				Assert.Equal("Emblem_Cant_Compose", Error(client, 4244, new DData("item", 1461)));
+			}
+		}
 	}
 }

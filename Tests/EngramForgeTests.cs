@@ -221,6 +221,9 @@ namespace Tests
 
 				Assert.Null(EmblemTests.Error(client, 9707, new DData("no", 2, "equip", false)));
 				Assert.Equal(100, Group(role, 51).Get("HeroHp").int_value);
+				// A team without EngramMutex (2, PVP) wears the common set, which group 51 reads.
+				Assert.Null(EmblemTests.Error(client, 9707, new DData("no", 2, "equip", true, "iid", 1, "teamNo", 2)));
+				Assert.Equal(600, Group(role, 51).Get("HeroHp").int_value);
 			}
 		}
 

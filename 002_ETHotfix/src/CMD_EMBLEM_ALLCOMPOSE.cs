@@ -28,7 +28,9 @@ public class CMD_EMBLEM_ALLCOMPOSE : RoleCommand
                 var quality = e.GetQuality();
                 if (!dict.ContainsKey(quality))
                     dict.Add(quality, new List<EmblemEns>());
-                dict[quality].Add(e);
+                // A stack counts once a copy.
+                for (var n = 0; n < e.Amount; n++)
+                    dict[quality].Add(e);
             }
         }
 
@@ -44,7 +46,7 @@ public class CMD_EMBLEM_ALLCOMPOSE : RoleCommand
             reserve.AddValue(i + 1, canUp);
         }
         // 判断是否继续计算
-        if (!reserve.ContainsKey(endItem))
+        if (reserve.GetValue(endItem) <= 0)
             return ResponseUtil.CommonError("Emblem_Cant_Compose");
 
         var cost = 0;
@@ -86,7 +88,7 @@ public class CMD_EMBLEM_ALLCOMPOSE : RoleCommand
         foreach (var id in iids)
         {
             var entity = player.Emblems.Get(id);
-            player.Emblems.Remove(id.UID());
+            entity.Amount -= 1;
         }
         for (var i = 0; i < length; i++)
         {

@@ -31,7 +31,7 @@ internal static class EngramForgeEquipHelper
     {
         var teamNo = args.QueryInt("teamNo");
         if (teamNo > 0)
-            return TeamConfig.GetTeamType(teamNo);
+            return TeamConfig.GetTeamType(teamNo).NormalizeEquipTeamType();
         var teamType = args.QueryInt("teamType");
         if (teamType <= 0)
             teamType = args.QueryInt("team");
