@@ -85,6 +85,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ARolesBattle_FightsTheLevelsWaves_WhateverEnemyOrTestKeyTheClientAdds()
+		{
+			Role seed = new Role(24001, "b24forger", new DData());
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			(TestClient client, Role _) = EmblemTests.Enter(seed);
+			using (client)
+			{
+				// A lone knight loses Tohno tower level 2-1 (a dragon); a forged empty enemy changes nothing.
+				Assert.Null(EmblemTests.Error(client, 1441, new DData("id", 7115, "no", 1, "isWin", false, "seed", 5, "chapter", 2, "lv", 1, "enemy", new List<DData>(), "TestKey", "b24")));
+				DData entry = LoginTests.Command(client, 7103, new DData("type", "p4")).Values.Cast<DData>().Last();
+				DData log = TestServer.Run(() => SingleComponent<BattleLogDataComponent>.Instance.GetLogAsync(entry.QueryData("p3").QueryString("log")));
+				Assert.Equal((false, false), (log.QueryBoolean("iswin"), log.QueryData("Other").ContainsKey("IsTest")));
+			}
+		}
+
+		[Fact]
+		public void ATeamsDefence_CountsTheAttributesNamedDefendAndDef()
+		{
+			Role seed = new Role(24002, "b24defender", new DData());
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.Profile.EngineLevel = 1;
+			seed.EngineTalentInfo.AddLevel(3);
+			(TestClient client, Role role) = EmblemTests.Enter(seed);
+			using (client)
+			{
+				// The engine level's HeroDef 5 and the talent's HeroDefend 30.
+				Assert.Equal(35, ThemeKindTests.OnLoop(() => BattleHelper.BuildTeam(role).Single().QueryInt("Def")));
+			}
+		}
+
+		[Fact]
 		public void BattleKind_WrapsTheLogWithItsQuickResult_AndALazyCheckComesBackThrough7009()
 		{
 			DData battle = Check(new DData("type", (int)BattleType.Normal, "checkKind", (int)BattleCheckKind.Battle, "seed", 5, "chapter", 1, "lv", 1, "team", Team(1, 1)));

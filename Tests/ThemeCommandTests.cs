@@ -19,7 +19,7 @@ namespace Tests
 			return LoginTests.Command(client, msgId, new DData(args));
 		}
 
-		private static (TestClient, Role) Fighter(long guid, string account, int level = 1)
+		internal static (TestClient, Role) Fighter(long guid, string account, int level = 1)
 		{
 			Role seed = new Role(guid, account, new DData());
 			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
@@ -76,8 +76,7 @@ namespace Tests
 		[Fact]
 		public void VoidClash_FightsOnTheBattleServer_SettlesTheScore_AndResetsShopsAndClaims()
 		{
-			ThemeTests.Themes(new DData("Id", 7203, "Name", "VoidClash", "StartTime", DateMgr.Game.Now - 100, "Type", "VoidClashBattle", "Handler", "Theme_VoidClashBattle",
-				"Config", "Theme/ThemeWheelGiftConfig", "Config2", "Theme/RankBonusConfig", "TaskConfig", "Theme/ThemeTrainTaskConfig_15", "Item", 1603));
+			VoidClash();
 			try
 			{
 				(TestClient client, Role role) = Fighter(983, "voider");
@@ -115,6 +114,59 @@ namespace Tests
 					});
 					List<DData> sent = ThemeKindTests.Mails(role).Skip(mails).ToList();
 					Assert.Equal(new[] { 200, 100 }, sent.Select(m => m.QueryDataList("items").Single().QueryInt("Num")));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes();
+			}
+		}
+
+		/// <summary>Runs the void clash in its battle from now on.</summary>
+		private static void VoidClash()
+		{
+			ThemeTests.Themes(new DData("Id", 7203, "Name", "VoidClash", "StartTime", DateMgr.Game.Now - 100, "Type", "VoidClashBattle", "Handler", "Theme_VoidClashBattle",
+				"Config", "Theme/ThemeWheelGiftConfig", "Config2", "Theme/RankBonusConfig", "TaskConfig", "Theme/ThemeTrainTaskConfig_15", "Item", 1603));
+		}
+
+		[Fact]
+		public void VoidClashSkip_FightsTheLaneThatStarted_AndItsSettlementTakesTheResult()
+		{
+			VoidClash();
+			try
+			{
+				(TestClient client, Role _) = Fighter(24003, "b24skipper");
+				using (client)
+				{
+					long seed = Command(client, 1420, "id", 7203, "index", 1).QueryLong("seed");
+					Assert.True(Command(client, 1421, "id", 7203, "seed", seed).QueryBoolean("iswin"));
+					DData over = Command(client, 1422, "id", 7203, "index", 1, "isJump", true);
+					Assert.Equal((1, 5), (over.QueryInt("s"), over.QueryInt("w")));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes();
+			}
+		}
+
+		[Fact]
+		public void VoidClashLane_WonIsFoughtAtItsNextLevel_AndAtTheAutoLevelSettles()
+		{
+			VoidClash();
+			try
+			{
+				(TestClient client, Role _) = Fighter(24004, "b24climber");
+				using (client)
+				{
+					Command(client, 1420, "id", 7203, "index", 1);
+					Assert.Equal(1, Command(client, 1422, "id", 7203, "index", 1).QueryInt("s"));
+					Command(client, 1420, "id", 7203, "index", 1);
+					DData next = Command(client, 1422, "id", 7203, "index", 1);
+					Assert.Equal((2, 30000), (next.QueryInt("s"), next.QueryInt("ns")));
+					// Level 1 and the auto level 50: five dragons beat the knight.
+					DData auto = Command(client, 1423, "id", 7203, "index", 2, "isNoLimit", true);
+					Assert.Equal((false, 51), (auto.QueryBoolean("iswin"), auto.QueryInt("s")));
 				}
 			}
 			finally

@@ -116,6 +116,87 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BossFights_OfTwoRoles_RaiseTheZonesDamageOnBoth_AndEachClaimsItsReachedTiersOnce()
+		{
+			(DData shipped, DData row) = Rows(7401, DateMgr.Game.Now - 100);
+			ThemeTests.Themes(row);
+			try
+			{
+				(TestClient first, Role one) = ThemeCommandTests.Fighter(24005, "b24hitter1");
+				(TestClient second, Role two) = ThemeCommandTests.Fighter(24006, "b24hitter2");
+				using (first)
+				using (second)
+				{
+					long damage = LoginTests.Command(first, 1442, new DData("id", 7401)).QueryLong("damage");
+					DData hit = LoginTests.Command(second, 1442, new DData("id", 7401));
+					long shared = damage + hit.QueryLong("damage");
+					Assert.Equal(shared, hit.QueryLong("sd"));
+					Assert.Equal((shared, shared), (one.GetTheme<ThemeBoss>(7401).ServerDamage, two.GetTheme<ThemeBoss>(7401).ServerDamage));
+
+					// Two knights reach the first tier (20% of the day's 10000).
+					Assert.Equal(new[] { 100 }, LoginTests.Command(first, 1443, new DData("id", 7401)).QueryDataList("items").Select(i => i.QueryInt("Num")));
+					Assert.Empty(LoginTests.Command(first, 1443, new DData("id", 7401)).QueryDataList("items"));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes(shipped);
+			}
+		}
+
+		[Fact]
+		public void BossFight_IsRefusedOutOfTheStagesBattle_AndTheClaimWithoutARun()
+		{
+			long now = DateMgr.Game.Now;
+			(DData shipped, DData row) = Rows(7401, now - 86400 + 1800);
+			ThemeTests.Themes(row, new DData("Id", 9401, "Name", "Later", "StartTime", now + 3600, "Type", "ThemeBoss", "Handler", "Theme_ThemeBoss"));
+			try
+			{
+				(TestClient client, Role _) = ThemeCommandTests.Fighter(24007, "b24late");
+				using (client)
+				{
+					Assert.Equal("Daily_Boss_NoOpen", EmblemTests.Error(client, 1442, new DData("id", 7401)));
+					Assert.Equal("Daily_Boss_Finish", EmblemTests.Error(client, 1442, new DData("id", 9401)));
+					Assert.Equal("Activity_Expired", EmblemTests.Error(client, 1443, new DData("id", 9401)));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes(shipped);
+			}
+		}
+
+		[Fact]
+		public void VoidClashPointsPage_ListsTheRankedRoles_AndTheRolesOwn()
+		{
+			(DData shipped, DData row) = Rows(7203, DateMgr.Game.Now - 100);
+			ThemeTests.Themes(row);
+			try
+			{
+				(TestClient first, Role _) = ThemeCommandTests.Fighter(24008, "b24ranked1");
+				(TestClient second, Role _) = ThemeCommandTests.Fighter(24009, "b24ranked2");
+				using (first)
+				using (second)
+				{
+					foreach (TestClient client in new[] { first, second })
+					{
+						LoginTests.Command(client, 1420, new DData("id", 7203, "index", 1));
+						LoginTests.Command(client, 1422, new DData("id", 7203, "index", 1));
+					}
+					DData page = LoginTests.Command(second, 1444, new DData("id", 7203, "from", 0, "count", 10));
+					List<DData> list = page.QueryDataList("list");
+					Assert.Contains(list, m => m.QueryString("Guid") == "24008" && m.QueryInt("Rank") > 0);
+					Assert.Contains(list, m => m.QueryString("Guid") == "24009" && m.QueryString("Name") == "b24ranked2");
+					Assert.Equal("24009", page.QueryData("mine").QueryString("Guid"));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes(shipped);
+			}
+		}
+
+		[Fact]
 		public void RankApi_RanksByScore_TheEarlierFirstOnATie_AndDrops()
 		{
 			long start = DateMgr.Game.Now;

@@ -86,7 +86,7 @@ namespace ETHotfix
 
 		/// <summary>
 		/// The role's units as a battle team: each unit's class and the Hp, Atk and Def its sources
-		/// add (its own groups, and the role's Hero* attributes).
+		/// add (its own groups, and the role's Hero* attributes; a defence is named Defend or Def).
 		/// </summary>
 		public static List<DData> BuildTeam(Role role)
 		{
@@ -94,11 +94,11 @@ namespace ETHotfix
 			foreach (UnitEns unit in role.UnitContainer.Values)
 			{
 				DData data = new DData("IID", unit.IID, "UnitId", unit.ClassId);
-				foreach ((string key, string attr) in new[] { ("Hp", "Hp"), ("Atk", "Atk"), ("Def", "Defend") })
+				foreach ((string key, string attr) in new[] { ("Hp", "Hp"), ("Atk", "Atk"), ("Def", "Defend"), ("Def", "Def") })
 				{
 					Fix64 value = unit.BattleData.Attrs.Groups.Values.Aggregate(Fix64.New(0), (sum, g) => sum + g.Get(attr));
 					value = role.CultivateData.Groups.Groups.Values.Aggregate(value, (sum, g) => sum + g.Get($"{UnitType.Hero}{attr}"));
-					data.SetInt(key, value.int_value);
+					data.SetInt(key, data.QueryInt(key) + value.int_value);
 				}
 				team.Add(data);
 			}
@@ -107,10 +107,11 @@ namespace ETHotfix
 
 		/// <summary>
 		/// Has the battle server check a battle of the role (args: "seed", "chapter", "lv", and
-		/// "checkKind"); answers the check's log, or an error.
+		/// "checkKind"; never a benchmark run); answers the check's log, or an error.
 		/// </summary>
 		public static async ETTask<DData> QueryBattle(BattleType type, Player player, DData args)
 		{
+			args.Remove("TestKey");
 			args.SetInt("type", (int)type);
 			args.SetString("account", player.Account);
 			args.SetInt("dist", App.DistId);

@@ -193,6 +193,30 @@ namespace ETHotfix
 		protected override Func<ThemeComponent, Role, DData, ETTask<DData>> Command => ThemeComponentSystem.ReceiveTohnoTower;
 	}
 
+	/// <summary>Fights the shared boss.</summary>
+	public class CMD_THEME_BOSS_BATTLE : ThemeCommand
+	{
+		public override ushort GetMsgID() => 1442;
+
+		protected override Func<ThemeComponent, Role, DData, ETTask<DData>> Command => ThemeComponentSystem.CMD_THEME_BOSS_BATTLE;
+	}
+
+	/// <summary>Claims the shared boss's share tiers.</summary>
+	public class CMD_THEME_BOSS_RECEIVE : ThemeCommand
+	{
+		public override ushort GetMsgID() => 1443;
+
+		protected override Func<ThemeComponent, Role, DData, ETTask<DData>> Command => ThemeComponentSystem.CMD_THEME_BOSS_RECEIVE;
+	}
+
+	/// <summary>Pages the zone's void clash points.</summary>
+	public class CMD_VOIDCLASH_RANK : ThemeCommand
+	{
+		public override ushort GetMsgID() => 1444;
+
+		protected override Func<ThemeComponent, Role, DData, ETTask<DData>> Command => ThemeComponentSystem.CMD_VOIDCLASH_RANK;
+	}
+
 	/// <summary>Buys `num` of an entry (`no`) of a theme's shop (`id`); answers the items.</summary>
 	public class CMD_THEME_SHOP : RoleCommand
 	{

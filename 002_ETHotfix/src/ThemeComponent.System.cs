@@ -302,6 +302,10 @@ namespace ETHotfix
                     break;
             }
             role.Player.AddBattle(BattleType.VoidClash, seed, teamType, true);
+            // The lane's chapter and level, as the settlement sends them, for a skip (1421).
+            int bossIndex = (theme_VoidClash.Stage - 1) * 3 + index;
+            role.Player.BattleStarts[BattleType.VoidClash].Set("chapter", 380000 + (bossIndex - 1) * 1000);
+            role.Player.BattleStarts[BattleType.VoidClash].Set("lv", theme.GetVoidClashNewBattleLevel(theme_VoidClash.Stage, index).Item1);
             return bonus;
         }
         public static async ETTask<DData> CMD_VOIDCLASH_BATTLE_JUMP(this ThemeComponent self, Role role, DData args)
@@ -325,6 +329,9 @@ namespace ETHotfix
             if (seed != seed2)
                 return ResponseUtil.CommonError("Battle_NotMatch");
 
+            DData start = role.Player.BattleStarts.GetValueOrDefault(type);
+            args.Set("chapter", start?.QueryInt("chapter") ?? 0);
+            args.Set("lv", start?.QueryInt("lv") ?? 0);
             DData response = new DData();
             // 开始跳战  同时把返回的内容赋值给response
             DData error = await BattleHelper.StartJumpBattle(type, role.Player, args, response);

@@ -94,8 +94,8 @@ namespace ETModel
 
 		/// <summary>
 		/// A field for a stored battle: "type", "seed", "chapter", "lv", the player's "team" (units
-		/// {IID, UnitId, and the Hp, Atk, Def, Res they add}), "shape", and an "enemy" team (else
-		/// the level's waves come at the Start).
+		/// {IID, UnitId, and the Hp, Atk, Def, Res they add}) and "shape"; the level's waves come
+		/// at the Start.
 		/// </summary>
 		public BaseBattleField AnalyzeFullData(DData args, int index, bool isCheck, bool isServer)
 		{
@@ -288,26 +288,17 @@ namespace ETModel
 			{
 				AddUnit(Camp.Player, unit);
 			}
-			List<DData> enemy = args.QueryDataList("enemy");
-			if (enemy != null)
-			{
-				m_Waves = new[] { new int[0] };
-				enemy.ForEach(u => AddUnit(Camp.Enemy, u));
-			}
 		}
 
 		/// <summary>
-		/// Starts the battle at a level: without an enemy team, the waves of the BattleLevelConfig
-		/// row of the chapter and level come.
+		/// Starts the battle at a level: the waves of the BattleLevelConfig row of the chapter and
+		/// level come.
 		/// </summary>
 		public void Start(int lv)
 		{
 			BattleInfo.Level = lv;
-			if (m_Waves == null)
-			{
-				m_Waves = BattleLevelConfigCategory.Instance.Get(BattleInfo.Chapter * 1000 + lv)?.Waves ?? throw new Exception($"no level {BattleInfo.Chapter}-{lv}");
-				SpawnWave();
-			}
+			m_Waves = BattleLevelConfigCategory.Instance.Get(BattleInfo.Chapter * 1000 + lv)?.Waves ?? throw new Exception($"no level {BattleInfo.Chapter}-{lv}");
+			SpawnWave();
 			State = BattleState.Running;
 		}
 
