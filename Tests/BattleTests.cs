@@ -87,9 +87,7 @@ namespace Tests
 		[Fact]
 		public void ARolesBattle_FightsTheLevelsWaves_WhateverEnemyOrTestKeyTheClientAdds()
 		{
-			Role seed = new Role(24001, "b24forger", new DData());
-			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
-			(TestClient client, Role _) = EmblemTests.Enter(seed);
+			(TestClient client, Role _) = ThemeCommandTests.Fighter(24001, "b24forger");
 			using (client)
 			{
 				// A lone knight loses Tohno tower level 2-1 (a dragon); a forged empty enemy changes nothing.

@@ -118,7 +118,8 @@ namespace Tests
 		[Fact]
 		public void BossFights_OfTwoRoles_RaiseTheZonesDamageOnBoth_AndEachClaimsItsReachedTiersOnce()
 		{
-			(DData shipped, DData row) = Rows(7401, DateMgr.Game.Now - 100);
+			// A run of its own: the zone keeps a run's damage by its start.
+			(DData shipped, DData row) = Rows(7401, DateMgr.Game.Now - 200);
 			ThemeTests.Themes(row);
 			try
 			{
