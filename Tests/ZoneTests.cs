@@ -52,7 +52,8 @@ namespace Tests
 		[Fact]
 		public void VoidClashScores_ReachTheZone_AreRankedAndShown_AndTheBalanceRollsThemIntoOld()
 		{
-			long start = DateMgr.Game.Now - 100;
+			// A run of its own: the other void clash tests start theirs 100 s back.
+			long start = DateMgr.Game.Now - 300;
 			(DData shipped, DData row) = Rows(7203, start);
 			ThemeTests.Themes(row);
 			try
