@@ -19,10 +19,10 @@ namespace Tests
 			return LoginTests.Command(client, msgId, new DData(args));
 		}
 
-		internal static (TestClient, Role) Fighter(long guid, string account, int level = 1)
+		internal static (TestClient, Role) Fighter(long guid, string account, int level = 1, int classId = 1)
 		{
 			Role seed = new Role(guid, account, new DData());
-			seed.UnitContainer.New(7L.UID(), new DData("ClassId", 1, "q", 3));
+			seed.UnitContainer.New(7L.UID(), new DData("ClassId", classId, "q", 3));
 			seed.Profile.Level = level;
 			return EmblemTests.Enter(seed);
 		}
@@ -167,6 +167,40 @@ namespace Tests
 					// Level 1 and the auto level 50: five dragons beat the knight.
 					DData auto = Command(client, 1423, "id", 7203, "index", 2, "isNoLimit", true);
 					Assert.Equal((false, 51), (auto.QueryBoolean("iswin"), auto.QueryInt("s")));
+				}
+			}
+			finally
+			{
+				ThemeTests.Themes();
+			}
+		}
+
+		[Fact]
+		public void VoidClashLoss_ScoresTheWavesReachedAndTheLastWavesHpTaken_AndIsRanked()
+		{
+			VoidClash();
+			try
+			{
+				long rankDate = ThemeKindTests.OnLoop(() => SingleComponent<ThemeComponent>.Instance.GetHandler<Theme_VoidClashBattle>(7203).RankDate);
+				// Level 10 of lane 1: five waves of one orc (Hp 600, Atk 70, Def 10); a loss scores
+				// 9 * 15000, 1000 a wave cleared and 1000 * the share of the last orc's hp taken.
+				// The slime (Hp 300, Atk 40) hits for 35 and falls to the fifth 70 after six hits:
+				// 210 of 600 taken in wave 1. The knight (Hp 1000, Atk 100, Def 20) hits for 95,
+				// fells three orcs with seven hits each while they take 720 of its 1000 (12 hits of
+				// 60), and falls after four hits on the fourth: 380 of 600 in wave 4.
+				foreach ((long guid, int classId, int score, int wave, int level) in new[] { (30031L, 101, 135350, 1, 1000), (30032L, 1, 138633, 4, 1003) })
+				{
+					(TestClient client, Role role) = Fighter(guid, "b30loser" + classId, 1, classId);
+					using (client)
+					{
+						VoidClashBattle clash = role.GetTheme<VoidClashBattle>(7203);
+						ThemeKindTests.OnLoop(() => clash.NewLevel1 = 1000);
+						Command(client, 1420, "id", 7203, "index", 1);
+						DData over = Command(client, 1422, "id", 7203, "index", 1);
+						Assert.Equal((score, 10, wave), (over.QueryInt("ns"), over.QueryInt("s"), over.QueryInt("w")));
+						Assert.Equal((level, score), (clash.NewLevel1, clash.MaxScore));
+						Assert.Equal((double?)score, TestServer.Run(() => RankList.QueryScoreAsync(0, 7203, rankDate, guid.ToString())));
+					}
 				}
 			}
 			finally

@@ -188,11 +188,25 @@ namespace ETModel
 			log.SetData("hp", m_Field.GetTeamCache(false));
 			log.SetData("ehp", m_Field.GetTeamCache(true));
 			log.SetData("Other", Other);
+			// How far the battle got: the wave it ended in (from 1) and that wave's enemy, first as a
+			// whole, then unit by unit, each {MaxHp, HpP: the share of its hp left}.
+			List<SubUnit> wave = m_Field.WaveUnits;
+			DData enemy = new DData("wave", HpShare(wave.Sum(u => u.MaxHp), wave.Sum(u => Math.Max(0, u.Hp))));
+			foreach (SubUnit unit in wave)
+			{
+				enemy.SetData(unit.Id.ToString(), HpShare(unit.MaxHp, Math.Max(0, unit.Hp)));
+			}
+			log.SetData("fill", new DData("overwave", m_Field.Wave + 1, "eteamcacheEnd", enemy));
 			if (m_Logs.Count > 0)
 			{
 				log.Set("log", m_Logs.ToList());
 			}
 			return log;
+		}
+
+		private static DData HpShare(int maxHp, int hp)
+		{
+			return new DData("MaxHp", maxHp, "HpP", maxHp > 0 ? Fix64.New(hp) / maxHp : Fix64.New(0));
 		}
 	}
 
@@ -269,6 +283,8 @@ namespace ETModel
 		/// <summary>The enemy wave now fighting, from 0.</summary>
 		public int Wave { get; private set; }
 		public int WaveCount => m_Waves?.Length ?? 0;
+		/// <summary>The enemy units of the wave now fighting.</summary>
+		public List<SubUnit> WaveUnits { get; } = new List<SubUnit>();
 
 		public BaseBattleField()
 		{
@@ -292,25 +308,29 @@ namespace ETModel
 
 		/// <summary>
 		/// Starts the battle at a level: the waves of the BattleLevelConfig row of the chapter and
-		/// level come.
+		/// level come; a level past the chapter's last row fights that row.
 		/// </summary>
 		public void Start(int lv)
 		{
 			BattleInfo.Level = lv;
-			m_Waves = BattleLevelConfigCategory.Instance.Get(BattleInfo.Chapter * 1000 + lv)?.Waves ?? throw new Exception($"no level {BattleInfo.Chapter}-{lv}");
+			int id = BattleInfo.Chapter * 1000 + lv;
+			BattleLevelConfig config = BattleLevelConfigCategory.Instance.Get(id)
+				?? BattleLevelConfigCategory.Instance.Values.Where(c => c.Id / 1000 == BattleInfo.Chapter && c.Id < id).MaxBy(c => c.Id);
+			m_Waves = config?.Waves ?? throw new Exception($"no level {BattleInfo.Chapter}-{lv}");
 			SpawnWave();
 			State = BattleState.Running;
 		}
 
 		private void SpawnWave()
 		{
+			WaveUnits.Clear();
 			foreach (int unitId in m_Waves[Wave])
 			{
-				AddUnit(Camp.Enemy, new DData("UnitId", unitId));
+				WaveUnits.Add(AddUnit(Camp.Enemy, new DData("UnitId", unitId)));
 			}
 		}
 
-		private void AddUnit(Camp camp, DData data)
+		private SubUnit AddUnit(Camp camp, DData data)
 		{
 			UnitConfig config = UnitConfigCategory.Instance.Get(data.QueryInt("UnitId")) ?? throw new Exception($"no unit {data.QueryInt("UnitId")}");
 			TeamData team = m_Teams[(int)camp];
@@ -343,7 +363,7 @@ namespace ETModel
 			IBuffScript script = BattleMgr.Buffs;
 			if (script == null)
 			{
-				return;
+				return unit;
 			}
 			if (unit.IsGuard)
 			{
@@ -353,6 +373,7 @@ namespace ETModel
 			{
 				script.AddBuff(BuffData.Create(UnitBuffConfigCategory.Instance.Get(buffId)), unit, unit, false);
 			}
+			return unit;
 		}
 
 		public TeamData GetTeam(Camp camp)
