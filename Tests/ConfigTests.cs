@@ -105,7 +105,7 @@ namespace Tests
 			Assert.Equal(3, stars.GetSlotUnlockStar(3, 7));
 			Assert.Equal(0, stars.GetSlotUnlockStar(9, 0));
 			ThroneStarConfigCategory single = Category<ThroneStarConfigCategory>(new DData("Id", 1, "Quality", 1, "Star", 0, "Slot", 2));
-			Assert.Equal(2, single.GetMaxSlot(1));
+			Assert.Equal(3, single.GetMaxSlot(1));
 		}
 
 		[Fact]

@@ -212,8 +212,10 @@ namespace Tests
 
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 9708, new DData("no", 2, "equip", true, "iid", 3)));
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 9708, new DData("no", 1, "equip", true, "iid", 4)));
+				client.Pushes.Clear();
 				Assert.Null(EmblemTests.Error(client, 9708, new DData("no", 1, "equip", true, "iid", 3)));
 				Assert.Equal(3L, info.GetEquipChildIid(1));
+				Assert.Contains(client.Pushes, p => p.MsgId == Extra2Client.AttrCultivate && DData.FromProtoBytes(p.Data).QueryLong("value") == (long)AttrCultivate.EngramForgeItemAttr);
 
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 9713, new DData("slot", 3, "toSlot", 1)));
 				Assert.Null(EmblemTests.Error(client, 9713, new DData("slot", 1, "toSlot", 2)));
@@ -242,7 +244,8 @@ namespace Tests
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 9709, new DData("iid", 1, "locks", new List<int> { 1, 1 })));
 				Assert.Equal("Data_Error", EmblemTests.Error(client, 9710, new DData("iid", 1, "save", true)));
 
-				Assert.Null(EmblemTests.Error(client, 9709, new DData("iid", 1, "locks", new List<int> { 0, 2 })));
+				DData preview = LoginTests.Command(client, 9709, new DData("iid", 1, "locks", new List<int> { 0, 2 })).QueryData("attrs");
+				Assert.Equal(item.RebuildAttrs.ToString(), preview.ToString());
 				Assert.Equal(1000, role.Bag.GetNum(1468));
 				Assert.Equal((0, 0, 2, 2, true, false), (item.RebuildAttrs.QueryInt("a0"), item.RebuildAttrs.QueryInt("l0"), item.RebuildAttrs.QueryInt("a2"), item.RebuildAttrs.QueryInt("l2"), item.RebuildAttrs.QueryBoolean("k0"), item.RebuildAttrs.QueryBoolean("k1")));
 				Assert.Equal(1, LoginTests.Command(client, 9710, new DData("iid", 1, "save", false)).QueryData("attrs").QueryInt("a1"));

@@ -122,6 +122,7 @@ namespace Tests
 				Assert.Equal("NotEnough_Item", Command(client, 8980, new DData("id", 1)).QueryString("msg"));
 				Assert.Equal(0, Command(client, 8981, new DData("id", 1)).QueryInt("code"));
 				Assert.Equal("Collection_Attr_Actived", Command(client, 8981, new DData("id", 1)).QueryString("msg"));
+				Assert.Equal("Data_Error", Command(client, 8981, new DData("id", 99)).QueryString("msg"));
 				Assert.Equal(220, AttrTests.Group("talent", 40).Get("HeroHp").int_value);
 			}
 

@@ -88,6 +88,12 @@ namespace Tests
 			EmblemTests.Emblem(seed, 22, 11462, 1);
 			EmblemTests.Emblem(seed, 23, 11462, 1);
 			unit.SetEmblem(0, 21);
+			// Emblem 24 is in slot 1 of the knight and of the weaker charmer, which it names.
+			UnitEns charmer = (UnitEns)seed.UnitContainer.New(8L.UID(), new DData("ClassId", 4, "q", 3));
+			EmblemTests.Emblem(seed, 24, 11462, 1);
+			unit.SetEmblem(1, 24);
+			charmer.SetEmblem(1, 24);
+			seed.Emblems.Get(24).Equiper = 8;
 			seed.Emblems.Get(22).Equiper = 7;
 			seed.Emblems.Get(23).Equiper = 99;
 			seed.Shops.New("9", new DData("c", "Shop/EmblemShopConfig", "g", new System.Collections.Generic.List<int> { 2 }, "b", new DData("2", 3)));
@@ -99,6 +105,7 @@ namespace Tests
 			using (client)
 			{
 				Assert.Equal((7L, 0L, 0L), (role.Emblems.Get(21).Equiper, role.Emblems.Get(22).Equiper, role.Emblems.Get(23).Equiper));
+				Assert.Equal((7L, 24L, 0L), (role.Emblems.Get(24).Equiper, role.GetUnit(7).GetEmblem(1), role.GetUnit(8).GetEmblem(1)));
 				Assert.Empty(role.Shops.Get(9).Bought);
 				Assert.Single(role.Shops.Get(9).Goods);
 				Assert.Equal(0, role.ProfitData.GetInt("RewardBoardMaxPoints"));

@@ -243,7 +243,7 @@ namespace ETHotfix
 						realDmg = upper;
 				}
 
-				buffData.Unit.DamageEx(realDmg, false, buffData.TargetUnit.Id, (long) BaseDamageType.Physical);
+				buffData.Unit.DamageEx(realDmg, false, buffData.FromUnit?.Id ?? 0, (long) BaseDamageType.Physical);
 				// The damage can end this buff. LastIntValue is then updated only if the buff
 				// still exists after DamageEx.
 				if (!buffData.IsDisposed)

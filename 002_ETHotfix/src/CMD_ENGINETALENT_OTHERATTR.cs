@@ -15,6 +15,8 @@ public class CMD_ENGINETALENT_OTHERATTR : RoleCommand
         if (player.EngineTalentInfo.CheckEngineTalentBonus(id))
             return ResponseUtil.CommonError("Collection_Attr_Actived");
         var config = EngineTalentAttrConfigCategory.Instance.Get(id) as EngineTalentAttrConfig;
+        if (config == null)
+            return ResponseUtil.CommonError("Data_Error");
         if (player.Level < config.Cond)
             return ResponseUtil.CommonError("Unlock_NotEnough_Level");
         // Marked before refresh so the bonus is counted.

@@ -40,7 +40,6 @@ namespace ETHotfix
                 }
             }
             DistAlias item = new DistAlias { Id = distId, Name = alias };
-            self.DistAlias[distId] = item;
             try
             {
                 await Mongo.Admin.ReplaceAsync((DistAlias v) => v.Id == distId, item, true);
@@ -49,6 +48,7 @@ namespace ETHotfix
             {
                 return AdminResult.Error(1007, e.Message);
             }
+            self.DistAlias[distId] = item;
             ManagerServerConfig managerServerConfig = App.Config.ManagerServer;
             DData data = new DData("value", item);
             await WebAdminApi.Post(managerServerConfig.GetServers(AppType.DistServer), AdminOper.AddDistAlias, data);
@@ -61,7 +61,6 @@ namespace ETHotfix
         /// </summary>
         public static async ETTask<DData> DelDistAliasAsync(this DistAliasComponent self, int distId)
         {
-            self.DistAlias.Remove(distId, out DistAlias item);
             DData result = null;
             try
             {
@@ -71,7 +70,7 @@ namespace ETHotfix
             {
                 result = AdminResult.Error(1007, e.Message);
             }
-            if (item != null)
+            if (result == null && self.DistAlias.Remove(distId))
             {
                 ManagerServerConfig managerServerConfig = App.Config.ManagerServer;
                 DData data = new DData("value", distId);
@@ -86,7 +85,6 @@ namespace ETHotfix
         /// </summary>
         public static async ETTask<DData> ClearDistAliasAsync(this DistAliasComponent self)
         {
-            self.DistAlias.Clear();
             try
             {
                 await Mongo.Admin.DeleteManyAsync(Mongo.Filter<DistAlias>().Empty);
@@ -95,6 +93,7 @@ namespace ETHotfix
             {
                 return AdminResult.Error(1007, e.Message);
             }
+            self.DistAlias.Clear();
             ManagerServerConfig managerServerConfig = App.Config.ManagerServer;
             await WebAdminApi.Post(managerServerConfig.GetServers(AppType.DistServer), AdminOper.ClearDistAlias, new DData());
             await WebAdminApi.Post(managerServerConfig.GetServers(AppType.GameServer), AdminOper.ClearDistAlias, new DData());

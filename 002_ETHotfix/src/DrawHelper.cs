@@ -180,7 +180,7 @@ namespace ETHotfix
                 var item = a % 100000;
                 if(poolDict.TryGetValue(a, out WishDrawPropConfig config))
                     SortHelper.SetSortValueBits(ref sortValue, 0,40, config.Weight);
-                SortHelper.SetSortValueBits(ref sortValue, 50, item == hero);
+                SortHelper.SetSortValueBits(ref sortValue, 50, a == 0);
                 return sortValue;
             }, false);
 
@@ -370,8 +370,8 @@ namespace ETHotfix
             // values.
             foreach (var item1 in drawTimes)
             {
-                if (item1.Key == 0 && heroAccu[0] >= 0)
-                    heroAccu[0] = heroAccu0;
+                if (item1.Key == 0)
+                    heroAccu[0] = heroAccu[0] >= 0 ? heroAccu0 : heroAccu[0];
                 else
                     heroAccu[item1.Key] = item1.Value;
             }

@@ -119,7 +119,7 @@ namespace ETHotfix
                 // The pity counter is reset only when a red item was actually granted. The number
                 // of draws it took is kept in Guarantee, which shapes the next red chance in
                 // HitEngramForgeRed.
-                if (isRed && classId > 0)
+                if (isRed && uid > 0)
                 {
                     info.Guarantee = info.DrawNum;
                     info.DrawNum = 0;
@@ -128,7 +128,7 @@ namespace ETHotfix
 
             // Red pick counts feed the balancing in SelectBalancedRedEngramForgeItem, so only real
             // red grants are counted.
-            if (isRed && classId > 0)
+            if (isRed && uid > 0)
             {
                 info.AddRedDrawTimes(classId);
             }

@@ -35,6 +35,8 @@ namespace ETHotfix
             if (!args.QueryBoolean("equip", false))
             {
                 info.ClearEquipChildSlot(teamType, slot);
+                player.Role.CultivateData.RefreshEngramForgeItemAttr();
+                player.AddExtraMessage(Extra2Client.AttrCultivate, (long)AttrCultivate.EngramForgeItemAttr);
                 return ResponseUtil.Success;
             }
 
@@ -78,6 +80,8 @@ namespace ETHotfix
                 info.ClearEquipChildSlot(teamType, oldSlot);
             }
             info.SetEquipChildIid(teamType, slot, iid);
+            player.Role.CultivateData.RefreshEngramForgeItemAttr();
+            player.AddExtraMessage(Extra2Client.AttrCultivate, (long)AttrCultivate.EngramForgeItemAttr);
             return ResponseUtil.Success;
         }
     }

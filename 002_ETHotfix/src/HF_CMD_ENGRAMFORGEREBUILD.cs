@@ -59,7 +59,7 @@ namespace ETHotfix
             player.CostItem(RebuildCostItemId, cost, LogFrom);
             item.RebuildAttrs = EngramForgeItemEns.Clone(rebuildAttrs);
 
-            return ResponseUtil.Success;
+            return new DData("iid", iid, "attrs", EngramForgeItemEns.Clone(rebuildAttrs));
         }
     }
 

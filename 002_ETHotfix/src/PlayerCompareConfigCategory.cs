@@ -643,10 +643,9 @@ namespace ETHotfix
                             {
                                 var key = ResonanceInfoExtension.GetSlotKey((int)ResonanceType.Weapon, i);
                                 var slotId = resonanceSlot.QueryInt(key);
-                                // This matches when the stored slot id equals -1, and slot then
-                                // becomes that index. Any index below AllSlot scores at resonance
-                                // level + 1.
-                                if (slot == slotId)
+                                // The hero's own weapon slot; an index below AllSlot scores at
+                                // resonance level + 1.
+                                if (slotId == unitId)
                                 {
                                     slot = i;
                                     break;

@@ -308,6 +308,7 @@ namespace ETHotfix
                         unit.SetEmblem(list[i].eIndex, 0);
                     }
                 }
+                self.Emblems.Get(iid).Equiper = list[0].unitIID;
             }
         }
         public static void RepairThemeBossDamage(Role self, int key)

@@ -484,7 +484,7 @@ namespace ETHotfix
                         }
                     }
 
-                    deadRate /= deadCount;
+                    deadRate = deadCount > 0 ? deadRate / deadCount : 1;
                     var realRate = 1000 * (1 - deadRate);
                     score = realRate.int_value;
                     if (deadRate < 1 && score == 1000)

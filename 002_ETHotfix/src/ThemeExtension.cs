@@ -3722,7 +3722,7 @@ namespace ETHotfix
                     // No packs a level and an entry number as level * 1000 + entry. A missing
                     // entry leaves test null.
                     levelVip.GetConfig().GetCategory2<ThemeVipPassGroupConfigCategory>().GetConfigs(group).TryGetValue(temp, out var test);
-                    return self.GetProgress(no) >= test.Cond;
+                    return test != null && self.GetProgress(no) >= test.Cond;
                 }
 
                 default:
@@ -4585,7 +4585,7 @@ namespace ETHotfix
 
         public static string CheckSetCustom(this ThemeCustomGift self, int no, IList<int> list, Player player)
         {
-            if (list == null || list.Count == 0)
+            if (list == null || list.Count == 0 || list.Count % 2 != 0)
             {
                 return "Data_Error";
             }
@@ -4597,8 +4597,8 @@ namespace ETHotfix
             }
 
             var count = config.Custom?.Length ?? 0;
-            // The list holds pairs of index and pool id. It is read two at a time, so an odd
-            // length would read past the end.
+            // The list holds pairs of index and pool id, read two at a time; an odd length is
+            // refused above.
             for (int i = 0; i < list.Count; i += 2)
             {
                 var index = list[i];

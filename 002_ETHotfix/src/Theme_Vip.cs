@@ -54,7 +54,7 @@ namespace ETHotfix
             Dictionary<int, ThemeConfig> configs = theme.GetConfigs();
             if (configs != null)
             {
-                ETModel.BonusInfos extraInfos = null;
+                ETModel.BonusInfos extraInfos = ETModel.BonusInfos.Create();
                 ETModel.BonusInfos infos = ETModel.BonusInfos.Create();
 
                 bool isVip = theme.IsVip;
@@ -75,6 +75,7 @@ namespace ETHotfix
                             {
                                 infos.Add(kv.Value.GetBonusInfos());
                             }
+                            extraInfos.Add(BuildExtraBonus(role, theme, kv.Value)?.Export());
                             LogToDB(role, kv.Key, expired, isVip);
                         }
                         else if(theme.IsBonused(kv.Key) == false)

@@ -26,11 +26,10 @@ namespace ETHotfix
 				             var cfg = dict[key];
 				             if (!m_Groups.TryGetValue(cfg.Quality, out var group))
 				             {
-					             // The first row seeds MaxSlot with its raw Slot, while later rows
-					             // use Slot + 1; with one row of Slot 2, MaxSlot is 2, with rows
-					             // Slot 0 then 2 it is 3.
+					             // MaxSlot counts slots: Slot + 1 of the highest row, so one row of
+					             // Slot 2 gives 3.
 					             m_Groups.Add(cfg.Quality, new ThroneStarGroupConfig {Quality    = cfg.Quality,
-					                                                                  MaxSlot    = cfg.Slot,
+					                                                                  MaxSlot    = cfg.Slot + 1,
 					                                                                  MaxStar    = cfg.Star,
 					                                                                  MaxSkillLv = cfg.SkillLv});
 					             group = m_Groups[cfg.Quality];
