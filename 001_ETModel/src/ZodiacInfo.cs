@@ -1,7 +1,7 @@
 namespace ETModel
 {
 	/// <summary>
-	/// The zodiac record's star counts, by zodiac id (the role keeps no zodiac record yet).
+	/// The zodiac record's star counts, by zodiac id (the role keeps no zodiac record).
 	/// </summary>
 	public static class ZodiacInfo
 	{

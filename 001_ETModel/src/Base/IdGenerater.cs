@@ -4,7 +4,7 @@ using System.Threading;
 namespace ETModel
 {
 	/// <summary>
-	/// Unique ids: the app id in the top 16 bits, then seconds since 2020 and a per-second counter.
+	/// Unique ids: the app id in bits 47 to 62, then seconds since 2020 and a per-second counter.
 	/// </summary>
 	public static class IdGenerater
 	{

@@ -15,7 +15,6 @@ namespace ETModel
 
 		public int MagicType { get; set; }
 
-		/// <summary>A reward of a counted item (Material, as the bonus columns default to).</summary>
 		/// <summary>The rewards of pairs of class and amount; each its magic type of magics (null: 0).</summary>
 		public static List<BonusInfo> Export(int[] pairs, int[] magics)
 		{
@@ -27,6 +26,7 @@ namespace ETModel
 			return infos;
 		}
 
+		/// <summary>A reward of a counted item (Material, as the bonus columns default to).</summary>
 		public static BonusInfo Build(int classId, int amount, int magic = 0)
 		{
 			return new BonusInfo { Type = ItemType.Material, ClassId = classId, Amount = amount, MagicType = magic };

@@ -10,7 +10,8 @@ namespace ETModel
 	/// <summary>
 	/// Numbered commands between servers: Send asks the server at an inner address and waits for
 	/// its answer, or answers {"code": 1, "msg": why} itself when the server cannot be reached
-	/// or serves no such command; each process registers the commands it serves.
+	/// ({"code": 2} from the server when it serves no such command); each process registers the
+	/// commands it serves.
 	/// </summary>
 	public static class InnerCommand
 	{

@@ -4,9 +4,9 @@ using System.Linq;
 namespace ETModel
 {
 	/// <summary>
-	/// A record of instances (items that each have their own fields), each kept under its uid
-	/// (RadixHelper.UID of its instance id). An instance's changes mark the role dirty like the
-	/// record's own.
+	/// A record of instances (items that each have their own fields), each kept under its key
+	/// (RadixHelper.UID of its instance id, or its number for numbered records such as teams and
+	/// themes). An instance's changes mark the role dirty like the record's own.
 	/// </summary>
 	public abstract class DContainer : IRoleObject
 	{

@@ -9,8 +9,9 @@ namespace ETModel
 		Main = 1,
 		/// <summary>The team a client means when it names none.</summary>
 		CURRENTTEAM = Main,
-		/// <summary>The arena team and the rank team of the other realm.</summary>
+		/// <summary>The arena team.</summary>
 		PVP = 2,
+		/// <summary>The rank team of the other realm.</summary>
 		YijieRank = 3,
 		/// <summary>The team of a theme's lent heroes (ThemeHeroPlay).</summary>
 		ThemeHero = 33,

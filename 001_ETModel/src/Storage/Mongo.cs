@@ -21,7 +21,7 @@ namespace ETModel
 		}
 
 		/// <summary>
-		/// The battle logs.
+		/// The battle logs and records, and the payment orders.
 		/// </summary>
 		public static MongoDatabase Log { get; } = new MongoDatabase(s_Server, "Log");
 
