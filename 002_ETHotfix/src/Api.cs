@@ -45,7 +45,7 @@ namespace ETHotfix
 		}
 
 		/// <summary>
-		/// The zone's rank lists, in RankList under their kind (`rank`), theme and start: each place
+		/// The zone's rank lists, in RankList under their kind (`rankId`), theme and start: each place
 		/// keeps its score and, to break ties, the time it was put in (earlier first); a score below
 		/// 2^21 keeps its time exact.
 		/// </summary>
@@ -58,18 +58,18 @@ namespace ETHotfix
 			}
 
 			/// <summary>Drops the list of that start, without waiting.</summary>
-			public static void Drop(int rank, int id, long time)
+			public static void Drop(int rankId, int id, long time)
 			{
-				RankList.DropAsync(rank, id, time).Coroutine();
+				RankList.DropAsync(rankId, id, time).Coroutine();
 			}
 
 			/// <summary>Puts the role in the list of the start with the score at the time, unless it has a higher score there.</summary>
-			public static async ETTask TryInsertAsync(int rank, int id, string guid, int score, long start, long time)
+			public static async ETTask TryInsertAsync(int rankId, int id, string guid, int score, long start, long time)
 			{
-				double? kept = await RankList.QueryScoreAsync(rank, id, start, guid);
+				double? kept = await RankList.QueryScoreAsync(rankId, id, start, guid);
 				if (kept == null || ((long)kept.Value >> 32) <= score)
 				{
-					await RankList.SetAsync(rank, id, start, guid, Value(score, start, time));
+					await RankList.SetAsync(rankId, id, start, guid, Value(score, start, time));
 				}
 			}
 
@@ -77,21 +77,21 @@ namespace ETHotfix
 			/// Puts the role in a list kept outside the themes (id 0) with the score at the time,
 			/// whatever it had there: its callers keep the role's best themselves and may lower it.
 			/// </summary>
-			public static ETTask TryInsertAsync(int rank, long guid, int score, long start, long time)
+			public static ETTask TryInsertAsync(int rankId, long guid, int score, long start, long time)
 			{
-				return RankList.SetAsync(rank, 0, start, guid.ToString(), Value(score, start, time));
+				return RankList.SetAsync(rankId, 0, start, guid.ToString(), Value(score, start, time));
 			}
 
 			/// <summary>The role's place in the list of the start from 1; 0 when it has none.</summary>
-			public static ETTask<int> QueryIndexAsync(int rank, int id, long guid, long start)
+			public static ETTask<int> QueryIndexAsync(int rankId, int id, long guid, long start)
 			{
-				return RankList.QueryIndexAsync(rank, id, start, guid.ToString());
+				return RankList.QueryIndexAsync(rankId, id, start, guid.ToString());
 			}
 
 			/// <summary>The places from rank `from` on of the list of the date, with their scores.</summary>
-			public static async ETTask<List<RankRecord>> QueryMembersAsync(int rank, int id, int from, int count, long date)
+			public static async ETTask<List<RankRecord>> QueryMembersAsync(int rankId, int id, int from, int count, long date)
 			{
-				List<RankRecord> records = await RankList.QueryMembersAsync(rank, id, from, count, date);
+				List<RankRecord> records = await RankList.QueryMembersAsync(rankId, id, from, count, date);
 				records.ForEach(r => r.Score >>= 32);
 				return records;
 			}
@@ -101,9 +101,9 @@ namespace ETHotfix
 			/// kept as they stand in the list of the node, which later changes of the list going on
 			/// leave alone.
 			/// </summary>
-			public static ETTask BalanceRankAsync(int rank, int id, long start, long node, int count)
+			public static ETTask BalanceRankAsync(int rankId, int id, long start, long node, int count)
 			{
-				return RankList.CopyAsync(rank, id, start, node, count);
+				return RankList.CopyAsync(rankId, id, start, node, count);
 			}
 		}
 

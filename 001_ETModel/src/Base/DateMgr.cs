@@ -41,10 +41,10 @@ namespace ETModel
 
 		public int GetLocalDay() => GetLocalDay(Now);
 
-		/// <summary>The local days from the day of start to the day of now (0 on the same day).</summary>
-		public int GetDaySpan(long start, int now)
+		/// <summary>The local days from the day of start to the day of end (0 on the same day).</summary>
+		public int GetDaySpan(long start, int end)
 		{
-			return GetLocalDay(now) - GetLocalDay(start);
+			return GetLocalDay(end) - GetLocalDay(start);
 		}
 
 		public int GetHourOfDay() => ToLocal(Now).Hour;
