@@ -23,9 +23,9 @@ namespace ETModel
 		/// <summary>
 		/// The drone over its fields, kept under its id.
 		/// </summary>
-		public static DroneEns Create(object domain, string key, DData data)
+		public static DroneEns Create(DDomain domain, string key, DData data)
 		{
-			return new DroneEns(domain as DDomain, data, key);
+			return new DroneEns(domain, data, key);
 		}
 	}
 }

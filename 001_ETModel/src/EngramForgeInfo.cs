@@ -114,8 +114,7 @@ namespace ETModel
 			if (classId <= 0)
 				return 0;
 
-			var times = GetRedDrawTimesData(false);
-			return times?.QueryInt(classId.ToString()) ?? 0;
+			return GetRedDrawTimesData(false)?.QueryInt(classId.ToString()) ?? 0;
 		}
 
 		public int AddRedDrawTimes(int classId, int times = 1)

@@ -13,9 +13,9 @@ namespace ETModel
 		/// <summary>
 		/// The piece over its fields, kept under its uid.
 		/// </summary>
-		public static HeroEquipEns Create(object domain, string uid, DData data)
+		public static HeroEquipEns Create(DDomain domain, string uid, DData data)
 		{
-			return new HeroEquipEns(domain as DDomain, data, uid.UID());
+			return new HeroEquipEns(domain, data, uid.UID());
 		}
 	}
 }

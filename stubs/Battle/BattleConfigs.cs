@@ -51,7 +51,7 @@ namespace Model.TD.Logic.Config
 		}
 	}
 
-	[Config((int)AppType.Battle)]
+	[Config(AppType.Battle)]
 	public class UnitBuffConfigCategory : ACategory<UnitBuffConfig>
 	{
 		public static UnitBuffConfigCategory Instance;
@@ -89,7 +89,7 @@ namespace Model.TD.Logic.Config
 		}
 	}
 
-	[Config((int)AppType.Battle)]
+	[Config(AppType.Battle)]
 	public class BattleLevelConfigCategory : ACategory<BattleLevelConfig>
 	{
 		public static BattleLevelConfigCategory Instance;

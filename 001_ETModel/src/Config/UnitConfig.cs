@@ -72,7 +72,7 @@ namespace ETModel
 		}
 	}
 
-	[Config((int)AppType.Server)]
+	[Config(AppType.Server)]
 	public class UnitConfigCategory : ACategory<UnitConfig>
 	{
 		public static UnitConfigCategory Instance;
