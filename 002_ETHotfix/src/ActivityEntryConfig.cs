@@ -31,7 +31,7 @@ namespace ETHotfix
 	}
 
 	/// <summary>The cards' table: row 1 the month card, row 2 the season card; the first bonus is their daily diamonds.</summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class VipCardConfigCategory : ActivityConfigCategory
 	{
 		public override Type ConfigType => typeof(ActivityEntryConfig);
@@ -39,7 +39,7 @@ namespace ETHotfix
 	}
 
 	/// <summary>The daily charge tiers (Cond in cents): group 1 for the day's charge, higher groups for the run's total.</summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class YMDailyChargeConfigCategory : ActivityConfigCategory
 	{
 		public override Type ConfigType => typeof(ActivityEntryConfig);

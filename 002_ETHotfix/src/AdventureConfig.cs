@@ -32,7 +32,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class AdventureConfigCategory : ACategory<AdventureConfig>
 	{
 		public static AdventureConfigCategory Instance;

@@ -53,7 +53,7 @@ namespace ETHotfix
             int now = ETModel.DateMgr.Game.Now;
             // Anything at or before now minus RetentionDays*86400 seconds counts as expired; with
             // one day and now=200000 the cutoff is 113600.
-            int todayStart = now - retentionDays * 86400;
+            int todayStart = now - retentionDays * TimeUtils.OneDaySecond;
             // Keys are gathered first and removed afterwards, because removing from the container
             // while walking its Values would break the enumeration.
             List<string> removeList = new List<string>();
@@ -216,7 +216,7 @@ namespace ETHotfix
             // at once; at 04:20 (15600 s past midnight) the delay is 15300+86400-15600 = 86100 s.
             int delay = todayTriggerTime > now
                 ? (int)(todayTriggerTime - now)
-                : (int)(todayTriggerTime + 86400 - now); // 今天已过，排到明天 04:15
+                : (int)(todayTriggerTime + TimeUtils.OneDaySecond - now); // 今天已过，排到明天 04:15
 
             // 保底：不会排成0秒（避免重复触发）
             if (delay <= 0) return 60;

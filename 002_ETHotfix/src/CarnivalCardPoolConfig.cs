@@ -31,7 +31,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CarnivalCardPoolConfigCategory : ACategory<CarnivalCardPoolConfig>
 	{
 		public static CarnivalCardPoolConfigCategory Instance;

@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The posts of the carnival display themes.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CarnivalDisplayConfigCategory : ThemeAssignConfigCategory
 	{
 		public static CarnivalDisplayConfigCategory Instance;

@@ -44,7 +44,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CarnivalDungeonConfigCategory : ThemeConfigCategory
 	{
 		public static CarnivalDungeonConfigCategory Instance;

@@ -36,7 +36,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CastlePeakGodConfigCategory : ACategory<CastlePeakGodConfig>
 	{
 		public static CastlePeakGodConfigCategory Instance;

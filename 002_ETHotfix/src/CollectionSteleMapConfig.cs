@@ -2,7 +2,7 @@ using ETModel;
 
 namespace ETHotfix
 {
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CollectionSteleMapConfigCategory : MapNodeConfigCategory
 	{
 		public static CollectionSteleMapConfigCategory Instance;

@@ -6,7 +6,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The attributes of a collection stele node type.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CollectionSteleNodeConfigCategory : ACategory<MultiAttrConfig>
 	{
 		public static CollectionSteleNodeConfigCategory Instance;

@@ -31,7 +31,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class DrawPropConfigCategory : ACategory<DrawPropConfig>
 	{
 		public static DrawPropConfigCategory Instance;
@@ -88,7 +88,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class DrawUnitPropConfigCategory : ACategory<DrawUnitPropConfig>
 	{
 		public static DrawUnitPropConfigCategory Instance;
@@ -179,7 +179,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class DrawRacePropConfigCategory : ACategory<DrawRacePropConfig>
 	{
 		public static DrawRacePropConfigCategory Instance;
@@ -206,7 +206,7 @@ namespace ETHotfix
 	{
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class HeroSpiritDrawConfigCategory : ACategory<HeroSpiritDrawConfig>
 	{
 		public static HeroSpiritDrawConfigCategory Instance;
@@ -269,7 +269,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class CastleTrainCampDrawConfigCategory : ACategory<CastleTrainCampDrawConfig>
 	{
 		public static CastleTrainCampDrawConfigCategory Instance;
@@ -344,7 +344,7 @@ namespace ETHotfix
 		public int RandomRecordId;
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class BoxConfigCategory : ACategory<BoxConfig>
 	{
 		public static BoxConfigCategory Instance;

@@ -10,7 +10,7 @@ namespace ETHotfix
 	{
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class DroneConfigCategory : ACategory<DroneConfig>
 	{
 		public static DroneConfigCategory Instance;

@@ -56,7 +56,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EmblemConfigCategory : ACategory<EmblemConfig>
 	{
 		public static EmblemConfigCategory Instance;
@@ -109,7 +109,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EmblemCostConfigCategory : ACategory<EmblemCostConfig>
 	{
 		public static EmblemCostConfigCategory Instance;
@@ -139,7 +139,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EmblemRefineConfigCategory : ACategory<EmblemRefineConfig>
 	{
 		public static EmblemRefineConfigCategory Instance;
@@ -154,7 +154,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EmblemSkillConfigCategory : ACategory<EmblemSkillConfig>
 	{
 		public static EmblemSkillConfigCategory Instance;

@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// The category sets the static Instance only after base.EndInit finishes, so Instance stays
 	/// null until the table has loaded.
 	/// </summary>
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EmblemResetConfigCategory: ETModel.ACategory<EmblemResetConfig>
 	{
 		public static EmblemResetConfigCategory Instance;

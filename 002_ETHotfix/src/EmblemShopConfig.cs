@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// This shop category derives from PlayShopConfigCategory, so it can be used wherever shop
 	/// tables are handled generically.
 	/// </summary>
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EmblemShopConfigCategory: PlayShopConfigCategory
 	{
 		public static EmblemShopConfigCategory Instance;

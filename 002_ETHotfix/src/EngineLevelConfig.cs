@@ -51,7 +51,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EngineLevelConfigCategory : ACategory<EngineLevelConfig>
 	{
 		public static EngineLevelConfigCategory Instance;

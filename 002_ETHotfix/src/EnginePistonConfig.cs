@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// ConfigFile has no folder prefix, unlike the Emblem tables, so this table loads from the
 	/// config root.
 	/// </summary>
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EnginePistonConfigCategory: ETModel.ACategory<EnginePistonConfig>
 	{
 		public static EnginePistonConfigCategory Instance;

@@ -42,7 +42,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EngineStepConfigCategory : ACategory<EngineStepConfig>
 	{
 		public static EngineStepConfigCategory Instance;

@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// The category derives from BaseAttrConfigCategory so talent rows can go through the shared
 	/// attribute code.
 	/// </summary>
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EngineTalentAttrConfigCategory: BaseAttrConfigCategory
 	{
 		public static EngineTalentAttrConfigCategory Instance;

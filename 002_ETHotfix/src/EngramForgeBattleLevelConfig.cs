@@ -4,7 +4,7 @@ namespace ETHotfix
 	/// <summary>
 	/// Instance is assigned after base.EndInit, so it is null until the table has finished loading.
 	/// </summary>
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EngramForgeBattleLevelConfigCategory: ETModel.ACategory<EngramForgeBattleLevelConfig>
 	{
 		public static EngramForgeBattleLevelConfigCategory Instance;

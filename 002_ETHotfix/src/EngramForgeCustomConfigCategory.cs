@@ -8,7 +8,7 @@ namespace ETHotfix
     /// <summary>
     /// Indexes forge nodes by Arrange and keeps slot nodes in a separate ordered list.
     /// </summary>
-    [ConfigAttribute(-1073741568)]
+    [ConfigAttribute(AppType.Server)]
     public class EngramForgeCustomConfigCategory : ACategory<EngramForgeCustomConfig>
     {
         private Dictionary<int, List<EngramForgeCustomConfig>> m_Groups;

@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// The gift category derives from ActivityConfigCategory and loads from the Activity folder, so
 	/// it can be handled with the other activity tables.
 	/// </summary>
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EngramForgeGiftConfigCategory: ActivityConfigCategory
 	{
 		public static EngramForgeGiftConfigCategory Instance;

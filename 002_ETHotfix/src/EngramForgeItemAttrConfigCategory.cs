@@ -8,7 +8,7 @@ namespace ETHotfix
     /// <summary>
     /// Index of item attribute rows by Quality, then Level.
     /// </summary>
-    [ConfigAttribute(-1073741568)]
+    [ConfigAttribute(AppType.Server)]
     public class EngramForgeItemAttrConfigCategory : ACategory<EngramForgeItemAttrConfig>
     {
         private Dictionary<int, Dictionary<int, EngramForgeItemAttrConfig>> m_Groups;

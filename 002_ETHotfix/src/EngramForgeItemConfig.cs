@@ -1,7 +1,7 @@
 using System;
 namespace ETHotfix
 {
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EngramForgeItemConfigCategory: ETModel.ACategory<EngramForgeItemConfig>
 	{
 		public static EngramForgeItemConfigCategory Instance;

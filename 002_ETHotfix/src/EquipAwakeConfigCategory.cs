@@ -6,7 +6,7 @@ namespace ETHotfix
     /// <summary>
     /// Awakening table; maps each required star count to the highest awakening level it allows.
     /// </summary>
-    [Config(-1073741568)]
+    [Config(AppType.Server)]
     public class EquipAwakeConfigCategory : ACategory<EquipAwakeConfig>
     {
         public Dictionary<int, int> m_AwakeLimit;

@@ -1,7 +1,7 @@
 using System;
 namespace ETHotfix
 {
-	[ETModel.Config(-1073741568)]
+	[ETModel.Config(AppType.Server)]
 	public class EquipComposeConfigCategory: ETModel.ACategory<EquipComposeConfig>
 	{
 		public static EquipComposeConfigCategory Instance;

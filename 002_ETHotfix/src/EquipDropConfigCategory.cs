@@ -9,7 +9,7 @@ namespace ETHotfix
     /// <summary>
     /// Groups drop rows by chapter for weighted quality picks.
     /// </summary>
-    [ConfigAttribute(-1073741568)]
+    [ConfigAttribute(AppType.Server)]
     public class EquipDropConfigCategory : ACategory<EquipDropConfig>
     {
         private Dictionary<int, List<EquipDropConfig>> m_DropConfigs;

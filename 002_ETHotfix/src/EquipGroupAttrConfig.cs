@@ -43,7 +43,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EquipGroupAttrConfigCategory : ACategory<EquipGroupAttrConfig>
 	{
 		/// <summary>The attributes a suit gives.</summary>

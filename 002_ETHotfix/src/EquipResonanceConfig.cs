@@ -25,7 +25,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class EquipResonanceConfigCategory : ACategory<EquipResonanceConfig>
 	{
 		public static EquipResonanceConfigCategory Instance;

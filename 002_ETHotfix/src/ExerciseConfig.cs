@@ -83,7 +83,7 @@ namespace ETHotfix
 		/// <summary>When the run's next day step begins.</summary>
 		public long GetNextStepTime(Theme theme)
 		{
-			return GetStepTime(theme) + 86400;
+			return GetStepTime(theme) + TimeUtils.OneDaySecond;
 		}
 
 		/// <summary>The text of a week card's daily mail: the card and the day of it.</summary>
@@ -123,7 +123,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemesConfigCategory : ACategory<ThemesConfig>
 	{
 		public static ThemesConfigCategory Instance;
@@ -189,7 +189,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ExerciseDataConfigCategory : ACategory<ExerciseDataConfig>
 	{
 		public static ExerciseDataConfigCategory Instance;
@@ -230,7 +230,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ExerciseRewardConfigCategory : ACategory<ExerciseRewardConfig>
 	{
 		public static ExerciseRewardConfigCategory Instance;

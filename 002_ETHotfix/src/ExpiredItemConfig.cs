@@ -28,7 +28,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ExpiredItemConfigCategory : ACategory<ExpiredItemConfig>
 	{
 		public static ExpiredItemConfigCategory Instance;

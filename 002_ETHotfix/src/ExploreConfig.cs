@@ -68,7 +68,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ExploreConfigCategory : ACategory<ExploreConfig>
 	{
 		public static ExploreConfigCategory Instance;

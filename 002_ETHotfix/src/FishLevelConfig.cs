@@ -6,7 +6,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The attributes of a fishing level.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class FishLevelConfigCategory : ACategory<MultiAttrConfig>
 	{
 		public static FishLevelConfigCategory Instance;

@@ -6,7 +6,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The attributes of a fishing rod level.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class FishRodLevelConfigCategory : ACategory<MultiAttrConfig>
 	{
 		public static FishRodLevelConfigCategory Instance;

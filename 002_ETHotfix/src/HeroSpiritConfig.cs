@@ -43,7 +43,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class HeroSpiritConfigCategory : ACategory<HeroSpiritConfig>
 	{
 		public static HeroSpiritConfigCategory Instance;

@@ -38,7 +38,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ItemConfigCategory : ACategory<ItemConfig>
 	{
 		public static ItemConfigCategory Instance;

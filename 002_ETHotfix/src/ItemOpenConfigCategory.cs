@@ -3,7 +3,7 @@ using ETModel;
 
 namespace ETHotfix
 {
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ItemOpenConfigCategory : ACategory<ItemOpenConfig>
 	{
 		public static ItemOpenConfigCategory Instance;

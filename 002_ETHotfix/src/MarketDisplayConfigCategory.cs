@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The posts of the market display themes.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class MarketDisplayConfigCategory : ThemeAssignConfigCategory
 	{
 		public static MarketDisplayConfigCategory Instance;

@@ -6,7 +6,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The attributes of an origin altar node type.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class OriginAltarNodeConfigCategory : ACategory<MultiAttrConfig>
 	{
 		public static OriginAltarNodeConfigCategory Instance;

@@ -26,7 +26,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class PlayerAttrConfigCategory : ACategory<PlayerAttrConfig>
 	{
 		public static PlayerAttrConfigCategory Instance;

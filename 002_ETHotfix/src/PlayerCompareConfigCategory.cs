@@ -11,7 +11,7 @@ namespace ETHotfix
     /// emblem, 6 holy item, 7 world tree, 8 zodiac, 9 drone) and then by Quality. Instance is set
     /// in EndInit, so it stays null until loading finishes.
     /// </summary>
-    [Config(-1073741568)]
+    [Config(AppType.Server)]
     public class PlayerCompareConfigCategory : ACategory<PlayerCompareConfig>
     {
         /// <summary>

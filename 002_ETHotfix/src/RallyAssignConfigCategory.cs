@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The posts of the rally assign themes.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class RallyAssignConfigCategory : ThemeAssignConfigCategory
 	{
 		public static RallyAssignConfigCategory Instance;

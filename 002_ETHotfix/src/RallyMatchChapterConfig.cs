@@ -11,7 +11,7 @@ namespace ETHotfix
 	{
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class RallyMatchChapterConfigCategory : ACategory<RallyMatchChapterConfig>
 	{
 		public static RallyMatchChapterConfigCategory Instance;

@@ -40,7 +40,7 @@ namespace ETHotfix
 		public List<BonusInfo> GetBonusList() => GetBonusInfos();
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class RankBonusConfigCategory : ACategory<RankBonusConfig>
 	{
 		public override Type ConfigType => typeof(RankBonusConfig);

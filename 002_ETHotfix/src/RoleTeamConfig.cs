@@ -37,7 +37,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class RoleTeamConfigCategory : ACategory<RoleTeamConfig>
 	{
 		public static RoleTeamConfigCategory Instance;

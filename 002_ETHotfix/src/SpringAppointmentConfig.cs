@@ -40,7 +40,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class SpringAppointmentConfigCategory : ThemeConfigCategory
 	{
 		public static SpringAppointmentConfigCategory Instance;

@@ -45,13 +45,13 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class IceSnowSurpriseConfigCategory : SurpriseConfigCategory
 	{
 		public override string ConfigFile => "Theme/IceSnowSurpriseConfig";
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class SpringOutingSurpriseConfigCategory : SurpriseConfigCategory
 	{
 		public override string ConfigFile => "Theme/SpringOutingSurpriseConfig";
@@ -106,13 +106,13 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class IceSnowSurprisePropConfigCategory : SurprisePropConfigCategory
 	{
 		public override string ConfigFile => "Theme/IceSnowSurprisePropConfig";
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class SpringOutingSurprisePropConfigCategory : SurprisePropConfigCategory
 	{
 		public override string ConfigFile => "Theme/SpringOutingSurprisePropConfig";

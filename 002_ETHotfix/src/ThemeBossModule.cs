@@ -128,7 +128,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeBossTargetConfigCategory : ACategory<ThemeBossTargetConfig>
 	{
 		public static ThemeBossTargetConfigCategory Instance;
@@ -181,7 +181,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeBossTargetRewardConfigCategory : ACategory<ThemeBossTargetRewardConfig>
 	{
 		public static ThemeBossTargetRewardConfigCategory Instance;

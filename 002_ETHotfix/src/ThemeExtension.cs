@@ -185,7 +185,7 @@ namespace ETHotfix
                 case SpringAppointment appointment:
                     // Whole days since the start choose the starting progress from AddProg. An
                     // out-of-range index gives 0, and each task is capped at its condition.
-                    var day = (DateMgr.Game.Now - appointment.StartTime) / 86400;
+                    var day = (DateMgr.Game.Now - appointment.StartTime) / TimeUtils.OneDaySecond;
                     foreach (var config in GetConfigs(appointment))
                     {
                         if (config.Key != 0)
@@ -660,7 +660,7 @@ namespace ETHotfix
             sign.IsAdd = false;
             int today = DateMgr.Game.GetDayStartTime();
             int start = DateMgr.Game.GetDayStartTime(sign.StartTime);
-            int day = (today - start) / 86400;
+            int day = (today - start) / TimeUtils.OneDaySecond;
             if (day >= 0)
             {
                 ThemeNewSpringSign.DailyValue.Set(sign, day, true);
@@ -1262,18 +1262,18 @@ namespace ETHotfix
                         // The day number shown in the mail counts from the start of a 7-day card.
                         // For example, with the deadline 5 days after the balance mark, day = 7 -
                         // 5 = 2, so the first mail shows day 3.
-                        int day = 7 - (int) ((lt - start) / 86400);
+                        int day = 7 - (int) ((lt - start) / TimeUtils.OneDaySecond);
                         role.Charge.SetWeekCardBalance(config.Balance, end);
                         // For example, if the balance mark is 3 days behind the end, three mails
                         // are posted and dated start + 1, + 2 and + 3 days.
-                        var times = (end - start) / 86400;
+                        var times = (end - start) / TimeUtils.OneDaySecond;
                         for (int j = 1; j <= times; j++)
                         {
                             var mail = Mail.Personal.Create(
                                     ActivitiesConfig.GetMailDailyTitle(config.Name),
                                     ThemesConfig.GetMailWeekCard(config.Name, day + j), null)
                                 .SetAttach(BonusInfo.Build(config.Item, config.Daily, 0), config.Name, false)
-                                .SetSendTime(start + j * 86400);
+                                .SetSendTime(start + j * TimeUtils.OneDaySecond);
                             MailComponentSystem.Post(mail, role.Guid);
                         }
                     }
@@ -1574,7 +1574,7 @@ namespace ETHotfix
             // previous round has enough stars over its 7 arenas.
             var lastRoundStar = self.GetMatchRoundStar(round - 1);
             var config = self.GetConfig().GetCategory().Get(round) as RallyMatchConfig;
-            if (DateMgr.Game.Now < self.StartTime + config.Day * 86400)
+            if (DateMgr.Game.Now < self.StartTime + config.Day * TimeUtils.OneDaySecond)
             {
                 return false;
             }
@@ -1943,7 +1943,7 @@ namespace ETHotfix
                 // With a positive product, the elapsed time is capped at 86400 seconds and split
                 // into 60-second ticks. For example, 600 seconds with product 3 gives 600 / 60 * 3
                 // = 30.
-                current = factory.Balance(interval, interval, 86400, now);
+                current = factory.Balance(interval, interval, TimeUtils.OneDaySecond, now);
                 current = current / interval * product;
             }
 
@@ -2054,7 +2054,7 @@ namespace ETHotfix
                 return false;
             }
 
-            return DateMgr.Game.Now - self.StartTime >= config.Cond * 86400;
+            return DateMgr.Game.Now - self.StartTime >= config.Cond * TimeUtils.OneDaySecond;
         }
 
         public static int GetTohnoTowerFlagValue(this Theme self, int no)
@@ -2366,7 +2366,7 @@ namespace ETHotfix
             var value = ThemeNewSpringSign.DailyValue.Check(sign, day);
             if (!value)
             {
-                var startTime = sign.StartTime + day * 86400;
+                var startTime = sign.StartTime + day * TimeUtils.OneDaySecond;
                 if (DateMgr.Game.GetDayStartTime(sign.Domain.CreateTime) > startTime)
                 {
                     return true;
@@ -4674,7 +4674,7 @@ namespace ETHotfix
 
         public static void WelcomeBackDaily(this ThemeWelcomeBackBase theme)
         {
-            int day = (int) ((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / 86400) + 1;
+            int day = (int) ((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / TimeUtils.OneDaySecond) + 1;
             switch (theme)
             {
                 case ThemeWelcomeBackSign sign:
@@ -4888,7 +4888,7 @@ namespace ETHotfix
         {
             var list = theme.GetWelcomeBackDailyBonusOneDay();
             // The daily bonus is multiplied by the number of signed days not yet claimed.
-            int days = (int) ((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / 86400) + 1;
+            int days = (int) ((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / TimeUtils.OneDaySecond) + 1;
             int count = 0;
             for (int day = 1; day <= days; day++)
             {

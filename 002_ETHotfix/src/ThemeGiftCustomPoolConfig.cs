@@ -44,7 +44,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeGiftCustomPoolConfigCategory : ACategory<ThemeGiftCustomPoolConfig>
 	{
 		public static ThemeGiftCustomPoolConfigCategory Instance;

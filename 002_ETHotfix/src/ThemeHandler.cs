@@ -150,7 +150,7 @@ namespace ETHotfix
 		/// <summary>Whole days from the day the run started to today; 0 for a theme with no start.</summary>
 		private static int GetStep(Theme theme)
 		{
-			return theme.StartTime <= 0 ? 0 : Math.Max(0, (DateMgr.Game.GetDayStartTime() - DateMgr.Game.GetDayStartTime((int)theme.StartTime)) / 86400);
+			return theme.StartTime <= 0 ? 0 : Math.Max(0, (DateMgr.Game.GetDayStartTime() - DateMgr.Game.GetDayStartTime((int)theme.StartTime)) / TimeUtils.OneDaySecond);
 		}
 
 		/// <summary>Brings the role's run up to the theme's shared state: a rush run gets the shared progress.</summary>

@@ -33,7 +33,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeHeroDropConfigCategory : ACategory<ThemeHeroDropConfig>
 	{
 		public static ThemeHeroDropConfigCategory Instance;

@@ -50,7 +50,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeHeroPrepareConfigCategory : ACategory<ThemeHeroPrepareConfig>
 	{
 		public static ThemeHeroPrepareConfigCategory Instance;

@@ -27,7 +27,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemePresentDrawConfigCategory : ThemeConfigCategory
 	{
 		public static ThemePresentDrawConfigCategory Instance;

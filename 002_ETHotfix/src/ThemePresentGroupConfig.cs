@@ -33,7 +33,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemePresentGroupConfigCategory : ThemeConfigCategory
 	{
 		public static ThemePresentGroupConfigCategory Instance;

@@ -29,7 +29,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeTaskPoolConfigCategory : ACategory<ThemeTaskPoolConfig>
 	{
 		public static ThemeTaskPoolConfigCategory Instance;

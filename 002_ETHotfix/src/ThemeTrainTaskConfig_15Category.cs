@@ -5,7 +5,7 @@ namespace ETHotfix
     /// <summary>
     /// The training-task table of edition 15 (rows ThemeTrainTaskConfig_15).
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeTrainTaskConfig_15Category : ThemeTaskConfigCategory
     {
         public static ThemeTrainTaskConfig_15Category Instance;

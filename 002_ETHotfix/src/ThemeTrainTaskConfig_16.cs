@@ -6,7 +6,7 @@ namespace ETHotfix
     /// Registers this category with the configuration loader; every theme category shown uses the
     /// same attribute value.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeTrainTaskConfig_16Category : ThemeTaskConfigCategory
     {
         public static ThemeTrainTaskConfig_16Category Instance;

@@ -7,7 +7,7 @@ namespace ETHotfix
     /// Registers this category with the configuration loader, using the same attribute value as the
     /// other theme categories.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfigCategory : ThemeConfigCategory
     {
         public static ThemeVipLoginConfigCategory Instance;

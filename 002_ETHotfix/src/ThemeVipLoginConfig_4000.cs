@@ -5,7 +5,7 @@ namespace ETHotfix
     /// <summary>
     /// Uses the same loader attribute value as the unsuffixed VIP login category.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfig_4000Category : ThemeConfigCategory
     {
         public static ThemeVipLoginConfig_4000Category Instance;

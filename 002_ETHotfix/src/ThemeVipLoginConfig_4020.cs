@@ -6,7 +6,7 @@ namespace ETHotfix
     /// Registers this category with the configuration loader; the attribute value is shared with
     /// every theme category shown.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfig_4020Category : ThemeConfigCategory
     {
         public static ThemeVipLoginConfig_4020Category Instance;

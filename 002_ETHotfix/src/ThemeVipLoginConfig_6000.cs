@@ -6,7 +6,7 @@ namespace ETHotfix
     /// Registers this category with the loader, using the attribute value shared by every theme
     /// category here.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfig_6000Category : ThemeConfigCategory
     {
         public static ThemeVipLoginConfig_6000Category Instance;

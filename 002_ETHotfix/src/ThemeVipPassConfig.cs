@@ -7,7 +7,7 @@ namespace ETHotfix
     /// Registers the VIP pass category with the configuration loader under the shared theme
     /// attribute value.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeVipPassConfigCategory : ThemeConfigCategory
     {
         public static ThemeVipPassConfigCategory Instance;

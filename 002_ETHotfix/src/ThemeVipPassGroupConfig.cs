@@ -7,7 +7,7 @@ namespace ETHotfix
     /// Registers this category with the loader, using the attribute value shared by the theme
     /// categories.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeVipPassGroupConfigCategory : ThemeConfigCategory
     {
         public static ThemeVipPassGroupConfigCategory Instance;

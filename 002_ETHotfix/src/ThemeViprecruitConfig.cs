@@ -7,7 +7,7 @@ namespace ETHotfix
     /// Registers the recruit category with the configuration loader, using the same attribute value
     /// as its siblings.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeViprecruitConfigCategory : ThemeConfigCategory
     {
         /// <summary>

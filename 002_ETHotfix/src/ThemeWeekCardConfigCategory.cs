@@ -8,7 +8,7 @@ namespace ETHotfix
 	/// Each card is indexed by its BonusId1, so two cards sharing that reward item make
 	/// Dictionary.Add throw during initialization.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeWeekCardConfigCategory : ACategory<ThemeWeekCardConfig>
 	{
 		// 初始化的字典

@@ -3,7 +3,7 @@ using System;
 
 namespace ETHotfix
 {
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeWheelConfigCategory : ThemeConfigCategory
     {
         public static ThemeWheelConfigCategory Instance;

@@ -5,7 +5,7 @@ namespace ETHotfix
     /// <summary>
     /// Registers this category with the loader, using the shared theme attribute value.
     /// </summary>
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeWheelConfig_1Category : ThemeConfigCategory
     {
         public static ThemeWheelConfig_1Category Instance;

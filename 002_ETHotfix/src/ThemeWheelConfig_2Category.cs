@@ -2,7 +2,7 @@ using System;
 
 namespace ETHotfix
 {
-    [ETModel.Config(-1073741568)]
+    [ETModel.Config(AppType.Server)]
     public class ThemeWheelConfig_2Category : ThemeConfigCategory
     {
         public static ThemeWheelConfig_2Category Instance;

@@ -8,7 +8,7 @@ namespace ETHotfix
 	/// Rows are nested as group, then pool, then list sorted by Index, with a parallel weight list
 	/// per pool.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThemeWheelDrawConfigCategory : ACategory<ThemeWheelDrawConfig>
 	{
 		/// <summary>

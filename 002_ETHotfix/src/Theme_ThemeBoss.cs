@@ -108,7 +108,7 @@ namespace ETHotfix
         public int GetBalancedStage(int day)
         {
             // Days are turned into seconds, e.g. day 3 looks up the state at 259200.
-            int state = Timer.FindState(day * 86400);
+            int state = Timer.FindState(day * TimeUtils.OneDaySecond);
             int stage = ThemeBossTimerState.GetStage(state);
             if (ThemeBossTimerState.IsBalanceState(state) == false) stage--;
             return stage;

@@ -7,7 +7,7 @@ namespace ETHotfix
 	/// <summary>
 	/// Rows are bucketed by Group in load order; level lookups index that list directly.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThroneFetterAttrConfigCategory : ACategory<ThroneFetterAttrConfig>
 	{
 		private Dictionary<int, List<ThroneFetterAttrConfig>> m_Groups;

@@ -4,7 +4,7 @@ using ETModel;
 
 namespace ETHotfix
 {
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThroneLevelConfigCategory : ACategory<ThroneLevelConfig>
 	{
 		// 等级配置

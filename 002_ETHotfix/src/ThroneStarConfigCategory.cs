@@ -7,7 +7,7 @@ namespace ETHotfix
 	/// <summary>
 	/// Groups star rows by quality and records maxima plus the first star that reaches each slot.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ThroneStarConfigCategory : ACategory<ThroneStarConfig>
 	{
 		// 星阶组

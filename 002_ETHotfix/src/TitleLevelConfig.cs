@@ -6,7 +6,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The attributes of a title level.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class TitleLevelConfigCategory : ACategory<MultiAttrConfig>
 	{
 		public static TitleLevelConfigCategory Instance;

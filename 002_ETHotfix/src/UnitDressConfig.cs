@@ -24,7 +24,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class UnitDressConfigCategory : ACategory<UnitDressConfig>
 	{
 		public static UnitDressConfigCategory Instance;

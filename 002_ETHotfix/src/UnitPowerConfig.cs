@@ -42,7 +42,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class UnitPowerConfigCategory : ACategory<UnitPowerConfig>
 	{
 		public static UnitPowerConfigCategory Instance;

@@ -98,7 +98,7 @@ namespace ETHotfix
 	/// The points a void clash stage's rank RankMin to RankMax adds to a player's (MRankScore): rows
 	/// of the rank-bonus kind.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class VoidClashBattleRankConfigCategory : RankBonusConfigCategory
 	{
 		public static VoidClashBattleRankConfigCategory Instance;

@@ -37,7 +37,7 @@ namespace ETHotfix
 	/// </summary>
 	public static class VoidClashBattleTimerConfig
 	{
-		private const int Battle = 2 * 86400 - 3600, Over = 1800, Balance = 1800;
+		private const int Battle = 2 * TimeUtils.OneDaySecond - 3600, Over = 1800, Balance = 1800;
 
 		public static ChainTimer CreateTimer(long start)
 		{
@@ -79,7 +79,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class VoidClashBattleDanConfigCategory : ACategory<VoidClashBattleDanConfig>
 	{
 		public static VoidClashBattleDanConfigCategory Instance;

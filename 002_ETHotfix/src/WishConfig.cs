@@ -52,21 +52,21 @@ namespace ETHotfix
 	{
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class IceSnowWishConfigCategory : ThemeConfigCategory
 	{
 		public override Type ConfigType => typeof(IceSnowWishConfig);
 		public override string ConfigFile => "Theme/IceSnowWishConfig";
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class HalloweenWishConfigCategory : ThemeConfigCategory
 	{
 		public override Type ConfigType => typeof(HalloweenWishConfig);
 		public override string ConfigFile => "Theme/HalloweenWishConfig";
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class SpringOutingWishConfigCategory : ThemeConfigCategory
 	{
 		public override Type ConfigType => typeof(SpringOutingWishConfig);

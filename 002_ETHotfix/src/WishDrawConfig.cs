@@ -48,7 +48,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class WishDrawPropConfigCategory : ACategory<WishDrawPropConfig>
 	{
 		public static WishDrawPropConfigCategory Instance;
@@ -129,7 +129,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class WishDrawHeroConfigCategory : ACategory<WishDrawHeroConfig>
 	{
 		public static WishDrawHeroConfigCategory Instance;
@@ -191,7 +191,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class WishDrawTimesConfigCategory : ACategory<WishDrawTimesConfig>
 	{
 		public static WishDrawTimesConfigCategory Instance;

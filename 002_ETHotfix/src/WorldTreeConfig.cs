@@ -68,7 +68,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class WorldTreeConfigCategory : ACategory<WorldTreeConfig>
 	{
 		public static WorldTreeConfigCategory Instance;

@@ -5,7 +5,7 @@ namespace ETHotfix
 	/// <summary>
 	/// The posts of the yummy display themes.
 	/// </summary>
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class YummyDisplayConfigCategory : ThemeAssignConfigCategory
 	{
 		public static YummyDisplayConfigCategory Instance;

@@ -36,7 +36,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class YummySynthesisLevelConfigCategory : ACategory<YummySynthesisLevelConfig>
 	{
 		public static YummySynthesisLevelConfigCategory Instance;
@@ -57,7 +57,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class HalloweenBubbleLevelConfigCategory : ACategory<YummySynthesisLevelConfig>
 	{
 		public static HalloweenBubbleLevelConfigCategory Instance;
@@ -72,7 +72,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class JumpMapGameLevelConfigCategory : ACategory<YummySynthesisLevelConfig>
 	{
 		public static JumpMapGameLevelConfigCategory Instance;

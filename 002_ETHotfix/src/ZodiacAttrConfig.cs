@@ -34,7 +34,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ZodiacAttrConfigCategory : ACategory<ZodiacAttrConfig>
 	{
 		public static ZodiacAttrConfigCategory Instance;

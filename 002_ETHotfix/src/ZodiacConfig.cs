@@ -30,7 +30,7 @@ namespace ETHotfix
 		}
 	}
 
-	[Config(-1073741568)]
+	[Config(AppType.Server)]
 	public class ZodiacConfigCategory : ACategory<ZodiacConfig>
 	{
 		public static ZodiacConfigCategory Instance;
