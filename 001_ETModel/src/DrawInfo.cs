@@ -240,19 +240,19 @@ namespace ETModel
 			set { SetInt("p30", value); }
 		}
 
-		public int CastleTrainCampHightTotal
+		public int CastleTrainCampHighTotal
 		{
 			get { return GetInt("p31", 0); }
 			set { SetInt("p31", value); }
 		}
 
-		public int CastleTrainCampHightPrizeNum
+		public int CastleTrainCampHighPrizeNum
 		{
 			get { return GetInt("p32", 0); }
 			set { SetInt("p32", value); }
 		}
 
-		public int CastleTrainCampHightTurnDraw
+		public int CastleTrainCampHighTurnDraw
 		{
 			get { return GetInt("p33", 0); }
 			set { SetInt("p33", value); }

@@ -50,7 +50,7 @@ namespace ETHotfix
 			helper.PreDraw(ref param, cards, exDrawTypes, type, RandomX.I);
 
 			int total = type == DrawType.Race ? info.TotalRaceTimes : info.TotalNormalTimes;
-			Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, 3, type);
+			Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, (int)Quality.Orange, type);
 			Dictionary<int, int> drawn = new Dictionary<int, int>();
 			List<DData> heroes = new List<DData>();
 			for (int i = 0; i < num; i++)
@@ -59,7 +59,7 @@ namespace ETHotfix
 				if (heroId == 0)
 				{
 					// No orange of the rolled kind: the slot gives a purple.
-					heroId = helper.Select(player, pool.GetValue(2) ?? new List<int>(), drawn, weights, ExDrawType.None, RandomX.I);
+					heroId = helper.Select(player, pool.GetValue((int)Quality.Purple) ?? new List<int>(), drawn, weights, ExDrawType.None, RandomX.I);
 				}
 				drawn.AddValue(heroId, 1);
 				heroes.Add(GiveHero(role, heroId));
@@ -157,11 +157,11 @@ namespace ETHotfix
 
 			CastleTrainCampDrawConfigCategory category = CastleTrainCampDrawConfigCategory.Instance;
 			List<CastleTrainCampDrawConfig> configs = category.GetConfig(isLow);
-			int totalWeight = isLow ? category.LowTotalWight : category.HightTotalWight;
+			int totalWeight = isLow ? category.LowTotalWeight : category.HighTotalWeight;
 			DrawInfo info = role.DrawInfo;
-			int total = isLow ? info.CastleTrainCampLowTotal : info.CastleTrainCampHightTotal;
-			int prizeNum = isLow ? info.CastleTrainCampLowPrizeNum : info.CastleTrainCampHightPrizeNum;
-			int turnDraw = isLow ? info.CastleTrainCampLowTurnDraw : info.CastleTrainCampHightTurnDraw;
+			int total = isLow ? info.CastleTrainCampLowTotal : info.CastleTrainCampHighTotal;
+			int prizeNum = isLow ? info.CastleTrainCampLowPrizeNum : info.CastleTrainCampHighPrizeNum;
+			int turnDraw = isLow ? info.CastleTrainCampLowTurnDraw : info.CastleTrainCampHighTurnDraw;
 			ALogRecordHandler log = SingleComponent<LogRecordComponent>.Instance.Get(isLow ? "p14" : "p15");
 			List<int> weights = new List<int>();
 			for (int i = 0; i < num; i++)
@@ -188,7 +188,7 @@ namespace ETHotfix
 			}
 			else
 			{
-				(info.CastleTrainCampHightTotal, info.CastleTrainCampHightPrizeNum, info.CastleTrainCampHightTurnDraw) = (total, prizeNum, turnDraw);
+				(info.CastleTrainCampHighTotal, info.CastleTrainCampHighPrizeNum, info.CastleTrainCampHighTurnDraw) = (total, prizeNum, turnDraw);
 			}
 			return role.ExportBonus();
 		}

@@ -28,9 +28,9 @@ namespace ETHotfix
 			foreach (var kvp in datas)
 			{
 				var data = DData.FromRedis(kvp.Value);
-				var head = data.QueryString(ParamKey.GetParam(4), null);
+				var guid = data.QueryString(ParamKey.GetParam(4), null);
 				// Current name is fetched from the id in field 4 per entry, one awaited call each.
-				var nickname = await Api.Figure.GetNameAsync(head);
+				var nickname = await Api.Figure.GetNameAsync(guid);
 				// Empty names keep the stored field 0 value.
 				if (!string.IsNullOrEmpty(nickname))
 				{

@@ -280,8 +280,8 @@ namespace ETHotfix
 		public override Type ConfigType => typeof(CastleTrainCampDrawConfig);
 		public override string ConfigFile => "Draw/CastleTrainCampDrawConfig";
 
-		public int LowTotalWight { get; private set; }
-		public int HightTotalWight { get; private set; }
+		public int LowTotalWeight { get; private set; }
+		public int HighTotalWeight { get; private set; }
 
 		public override void EndInit()
 		{
@@ -292,8 +292,8 @@ namespace ETHotfix
 			}
 			m_Low = Values.Where(c => c.IsLow).OrderBy(c => c.Id).ToList();
 			m_High = Values.Where(c => !c.IsLow).OrderBy(c => c.Id).ToList();
-			LowTotalWight = m_Low.Sum(c => c.Weight);
-			HightTotalWight = m_High.Sum(c => c.Weight);
+			LowTotalWeight = m_Low.Sum(c => c.Weight);
+			HighTotalWeight = m_High.Sum(c => c.Weight);
 			Instance = this;
 		}
 

@@ -79,12 +79,12 @@ namespace ETHotfix
             var cardTypes = new Dictionary<ExDrawType, int>();
             for (int i = 0; i < times; i++)
             {
-                param.MaxQuality = 3;
+                param.MaxQuality = (int)Quality.Orange;
                 info += TryDebugDraw(ref param, i * 10, cards, exDrawTypes, DrawType.Theme);
                 for (int j = 0; j < cards.Length; j++)
                 {
                     qualityCards.AddValue(cards[j], 1);
-                    if (cards[j] < 66 && cards[j].IsQualityGreaterOrEqual(3))
+                    if (cards[j] < 66 && cards[j].IsQualityGreaterOrEqual(Quality.Orange))
                     {
                         cardTypes.AddValue(exDrawTypes[j], 1);
                     }
@@ -105,8 +105,8 @@ namespace ETHotfix
                 }
                 else
                 {
-                    var msg = $"{GetQalityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / total}%";
-                    if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(3))
+                    var msg = $"{GetQualityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / total}%";
+                    if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(Quality.Orange))
                     {
                         msg += "\t";
                         foreach (ExDrawType item in Enum.GetValues(typeof(ExDrawType)))
@@ -161,7 +161,7 @@ namespace ETHotfix
                     break;
             }
             Log.Warning($"{total2}次主题招募[{groupId}-{hero}]结果:     渠道:{channelStr}");
-            List<int> heroTimeAccu2 = new List<int>(drawDict.Keys);
+            List<int> resultKeys = new List<int>(drawDict.Keys);
             List<WishDrawPropConfig> pool = WishDrawPropConfigCategory.Instance.GetPool(groupId, hero);
             var poolDict = new Dictionary<int, WishDrawPropConfig>();
             for (int i = 0; i < pool.Count; i++)
@@ -174,32 +174,31 @@ namespace ETHotfix
             }
             // The wish hero sorts first through bit 50, then by weight in bits 0 to 40,
             // descending.
-            heroTimeAccu2.SortQ((int a) =>
+            resultKeys.SortQ((int a) =>
             {
                 var sortValue = SortHelper.NewSortValue();
-                var item = a % 100000;
                 if(poolDict.TryGetValue(a, out WishDrawPropConfig config))
                     SortHelper.SetSortValueBits(ref sortValue, 0,40, config.Weight);
                 SortHelper.SetSortValueBits(ref sortValue, 50, a == 0);
                 return sortValue;
             }, false);
 
-            for (int i = 0; i < heroTimeAccu2.Count; i++)
+            for (int i = 0; i < resultKeys.Count; i++)
             {
-                int k = heroTimeAccu2[i];
-                var item = heroTimeAccu2[i] % 100000;
-                var num = heroTimeAccu2[i] / 100000;
+                int k = resultKeys[i];
+                var item = resultKeys[i] % 100000;
+                var num = resultKeys[i] / 100000;
                 var v = drawDict[k];            
                 poolDict.TryGetValue(k, out var configTmp);
-                var weitghTmp = configTmp != null ? (int)(configTmp.Weight) : 0;
+                var weight = configTmp != null ? configTmp.Weight : 0;
                 var broadcast = configTmp != null ? configTmp.IsBroadcast ?"广播":"":"";
                 if (item == 0)
                 {
-                    Log.Warning($"指定英雄[{hero}]共{v}次，几率为：{100f * v / total2}%, 权重：{(float) weitghTmp / 100}%  {broadcast}");
+                    Log.Warning($"指定英雄[{hero}]共{v}次，几率为：{100f * v / total2}%, 权重：{(float) weight / 100}%  {broadcast}");
                 }
                 else
                 {
-                    Log.Warning($"物品[{item}]x{num}共{v}次，几率为：{100f * v / total2}%, 权重：{(float) weitghTmp / 100}%  {broadcast}");
+                    Log.Warning($"物品[{item}]x{num}共{v}次，几率为：{100f * v / total2}%, 权重：{(float) weight / 100}%  {broadcast}");
                 }
             }
         }
@@ -235,7 +234,7 @@ namespace ETHotfix
             // heroAccu0 is a working copy. It is written back only at the end, and only when the
             // guard is enabled.
             var heroAccu0 = heroAccu[0];
-            var guardTiems = cfg.GuradTimes;
+            var guardTimes = cfg.GuradTimes;
             for (var i = 0; i < drawTimesNum; i++)
             {
                 item = null;
@@ -244,7 +243,7 @@ namespace ETHotfix
                     heroAccu0++;
                     // A channel 2 follow-up guard of nextGuardTimes, when set, can shorten the
                     // regular guard but never lengthen it.
-                    if (heroAccu0 >= (nextGuardTimes > 0 ? Math.Min(nextGuardTimes, guardTiems) : guardTiems))
+                    if (heroAccu0 >= (nextGuardTimes > 0 ? Math.Min(nextGuardTimes, guardTimes) : guardTimes))
                     {
                         item = pool[0];
                     }
@@ -252,9 +251,9 @@ namespace ETHotfix
 
                 if (item == null)
                 {
-                    // lucky is 0 for a short time after a quick wish hit (under 50 draws on
-                    // channel 2, under 40 otherwise), which removes the cut or boost that lucky
-                    // scales.
+                    // On channel 2, lucky is 1 after a quick wish hit (under 50 draws) and 0
+                    // otherwise. On other channels it is 0 after a quick wish hit (under 40 draws)
+                    // and 1 otherwise. The wish weight rules below are scaled by lucky.
                     int lucky;
                     if (channel == 2)
                     {
@@ -298,25 +297,25 @@ namespace ETHotfix
                                 return p.Weight - (int) (p.Weight * 0.5f) * lucky;
                             }
 
-                            return drawTimes[j] <= guardTiems - 20 ? p.Weight : p.Weight * 3;
+                            return drawTimes[j] <= guardTimes - 20 ? p.Weight : p.Weight * 3;
                         }
                         else
                         {
                             if (p.Index == 0)
                             {
                                 // On other channels, the wish entry is blocked (weight 0) only
-                                // while its counter and the total are both past HeroThreshold.
+                                // while its counter is below HeroThreshold and the total above it.
                                 // Below guard/1.8 its weight is divided by 3.5 and multiplied by
                                 // lucky.
                                 if (p.HeroThreshold <= 0 || drawTimes[j] >= p.HeroThreshold ||
                                     totalTimes <= p.HeroThreshold)
                                 {
-                                    if (drawTimes[j] < guardTiems / 1.8f)
+                                    if (drawTimes[j] < guardTimes / 1.8f)
                                     {
                                         return (int) (p.Weight / 3.5f) * lucky;
                                     }
 
-                                    return drawTimes[j] <= guardTiems - 20 ? p.Weight : p.Weight * 7;
+                                    return drawTimes[j] <= guardTimes - 20 ? p.Weight : p.Weight * 7;
                                 }
 
                                 return 0;
@@ -405,13 +404,13 @@ namespace ETHotfix
             {
                 // The total draw count before this ten-pull. It drives the per-stage guards and
                 // the weights.
-                int drawnTimesQianyan = i * 10;
+                int drawnBefore = i * 10;
                 if (isAccu && drawType == DrawType.None)
                 {
                     param.DimmingTimes = dimmingTimes;
                     param.DimmingGuard = 400;
                     // The SSS guard is 130 up to draw 500 and 150 after that.
-                    if (drawnTimesQianyan <= 500)
+                    if (drawnBefore <= 500)
                     {
                         param.OrangeSSSTimes = orangeTimes;
                         param.OrangeSSSGuard = 130;
@@ -425,24 +424,24 @@ namespace ETHotfix
                     // Until the first SSS (orangeTimes still equals the total), the SSS chance
                     // rises by stage: 20% up to 110, 30% up to 120, 40% below 130. This is not a
                     // guard.
-                    if (orangeTimes == drawnTimesQianyan && drawnTimesQianyan >= 100)
+                    if (orangeTimes == drawnBefore && drawnBefore >= 100)
                     {
-                        if (drawnTimesQianyan <= 110)
+                        if (drawnBefore <= 110)
                         {
                             param.OrangeSSSProps = 20;
                         }
-                        else if (drawnTimesQianyan <= 120)
+                        else if (drawnBefore <= 120)
                         {
                             param.OrangeSSSProps = 30;
                         }
-                        else if (drawnTimesQianyan < 130)
+                        else if (drawnBefore < 130)
                         {
                             param.OrangeSSSProps = 40;
                         }
                     }
 
                     // Only the ten-pull starting at draw 1000 forces four random slots to orange.
-                    if (drawnTimesQianyan == 1000)
+                    if (drawnBefore == 1000)
                     {
                         param.TaskSpecialTenDraw = true;
                         param.TaskSpecialIndexArr = RandomX.I
@@ -454,8 +453,8 @@ namespace ETHotfix
                     }
                 }
 
-                param.MaxQuality = 3;
-                info += TryDebugDraw(ref param, drawnTimesQianyan, cards, exDrawTypes, drawType, race);
+                param.MaxQuality = (int)Quality.Orange;
+                info += TryDebugDraw(ref param, drawnBefore, cards, exDrawTypes, drawType, race);
                 // The counters are carried over by hand because the guard setup above overwrites
                 // them on each loop.
                 dimmingTimes = param.DimmingTimes;
@@ -463,7 +462,7 @@ namespace ETHotfix
                 for (int j = 0; j < cards.Length; j++)
                 {
                     qualityCards.AddValue(cards[j], 1);
-                    if (cards[j] < 66 && cards[j].IsQualityGreaterOrEqual(3))
+                    if (cards[j] < 66 && cards[j].IsQualityGreaterOrEqual(Quality.Orange))
                     {
                         cardTypes.AddValue(exDrawTypes[j], 1);
                     }
@@ -476,8 +475,8 @@ namespace ETHotfix
             Log.Warning($"{times * 10}次 {GetDrawTypeTip(drawType)}{(isAccu ?"":"不带保底") } 结果:");
             foreach (var kv in qualityCards)
             {
-                var msg = $"{GetQalityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / total}%";
-                if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(3))
+                var msg = $"{GetQualityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / total}%";
+                if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(Quality.Orange))
                 {
                     msg += "\t";
                     foreach (ExDrawType item in Enum.GetValues(typeof(ExDrawType)))
@@ -518,8 +517,8 @@ namespace ETHotfix
         /// <param name="times"></param>
         public void Debug_DrawRace(int times, int drawCount, UnitRace race = UnitRace.Human)
         {
-            var noraml = 0;
-            var dimming = 0;
+            var dimmingNormalTimes = 0;
+            var raceNormalTimes = 0;
             var specialCard = 0;
             var total = 0;
             var drawDict = new Dictionary<int, int>();
@@ -534,14 +533,14 @@ namespace ETHotfix
                 // of 7. Other races share one counter with their config's guard.
                 if (CollectionUtil.Instance.IsDimmingRace(race))
                 {
-                    normalTimes = noraml;
+                    normalTimes = dimmingNormalTimes;
                     normalGuard = DrawRacePropConfigCategory.Instance.Get(2).GuardTimes;
                     specialCardTimes = specialCard;
                     specialGuard = 7;
                 }
                 else
                 {
-                    normalTimes = dimming;
+                    normalTimes = raceNormalTimes;
                     normalGuard = DrawRacePropConfigCategory.Instance.Get(1).GuardTimes;
                 }
 
@@ -553,12 +552,12 @@ namespace ETHotfix
                     "势力抽卡", race, total, drawDict, ref matFlag);
                 if (CollectionUtil.Instance.IsDimmingRace(race))
                 {
-                    noraml = param.NormalTimes;
+                    dimmingNormalTimes = param.NormalTimes;
                     specialCard = param.SpecialTimes;
                 }
                 else
                 {
-                    dimming = param.NormalTimes;
+                    raceNormalTimes = param.NormalTimes;
                 }
 
                 total += drawCount;
@@ -640,7 +639,7 @@ namespace ETHotfix
             RandomX random = RandomX.I;
             
             var pool = PlayerExtension.GetDimmingDrawPool(isLock:true);
-            var weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, 3, DrawType.Race);
+            var weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, (int)Quality.Orange, DrawType.Race);
             Dictionary<int, List<int>> items;
             DrawRacePropConfig drawRaceProps;
             if (race == UnitRace.Demigod || race == UnitRace.Darkin)
@@ -654,7 +653,7 @@ namespace ETHotfix
                 items = PlayerExtension.GetDrawPool(isLockLeader: true, race);
             }
 
-            var heroPool = drawRaceProps.DimmingProp;
+            var dimmingProp = drawRaceProps.DimmingProp;
             Dictionary<int, int> dict2 = null;
             for (int i = 0; i < times; i++)
             {
@@ -663,24 +662,23 @@ namespace ETHotfix
                 var heroId = 0;
                 var quality = 0;
                 drawType = ExDrawType.None;
-                var ssHero = drawRaceProps.SSSOrangeHeroProp;
+                var sssProp = drawRaceProps.SSSOrangeHeroProp;
                 var dynamicTimes = drawRaceProps.DynamicTimes;
                 // Below DynamicTimes the SSS band grows linearly. Example: prop 100, DynamicTimes
                 // 50, 10 draws gives 100/50*10 = 20. Integer division rounds to 0 when the prop is
                 // below DynamicTimes.
                 if (param.NormalTimes < dynamicTimes)
                 {
-                    ssHero = drawRaceProps.SSSOrangeHeroProp / Math.Max(1, dynamicTimes) * param.NormalTimes;
+                    sssProp = drawRaceProps.SSSOrangeHeroProp / Math.Max(1, dynamicTimes) * param.NormalTimes;
                 }
         
 
                 var total2 = drawRaceProps.GetTotalProp();
                 var value = random.Next(total2);
-                var pro = heroPool;
                 // drawType was just set to None, so only the dimming band decides this branch.
-                if ((drawRaceProps.DimmingProp != 0 && value < pro) || drawType == ExDrawType.Dimming) //暗黑英雄
+                if ((drawRaceProps.DimmingProp != 0 && value < dimmingProp) || drawType == ExDrawType.Dimming) //暗黑英雄
                 {
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     heroId = Instance.Debug_Select(pool[quality],dict2, weights, ExDrawType.Dimming, random);
                     param.NormalTimes = 0;
                     dict.AddValue(0, 1);
@@ -695,7 +693,7 @@ namespace ETHotfix
                         if (random.Select(drawRaceProps.GuardProp) == 0 | mat)
                         {
                             dict.AddValue(1, 1);
-                            quality = 3;
+                            quality = (int)Quality.Orange;
                             drawType = ExDrawType.Dimming;
                             heroId = Instance.Debug_Select(items[quality],dict2, weights, drawType, random);
 
@@ -713,17 +711,17 @@ namespace ETHotfix
                     else
                     {
                         dict.AddValue(1, 1);
-                        quality = 3;
+                        quality = (int)Quality.Orange;
                         drawType = ExDrawType.SSS;
                         heroId = Instance.Debug_Select(items[quality], dict2,weights, drawType, random);
 
                         param.NormalTimes = 0;
                     }
                 }
-                else if (ssHero != 0 && value < pro + ssHero)
+                else if (sssProp != 0 && value < dimmingProp + sssProp)
                 {
                     dict.AddValue(3, 1);
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     drawType = drawRaceProps.Id == 2 ? ExDrawType.Dimming : ExDrawType.SSS;
                     heroId = Instance.Debug_Select(items[quality],dict2, weights, drawType, random);
                     param.NormalTimes = 0;
@@ -733,19 +731,19 @@ namespace ETHotfix
                         param.SpecialTimes = 0;
                     }
                 }
-                else if (drawRaceProps.SSOrangeHeroProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp)
+                else if (drawRaceProps.SSOrangeHeroProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp)
                 {
                     dict.AddValue(4, 1);
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     heroId = Instance.Debug_Select(items[quality],dict2, weights, ExDrawType.SS, random);
                 }
-                else if (drawRaceProps.OrangeHeroProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp)
+                else if (drawRaceProps.OrangeHeroProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp)
                 {
                     dict.AddValue(5, 1);
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     heroId = Instance.Debug_Select(items[quality],dict2, weights, ExDrawType.None, random);
                 }
-                else if (drawRaceProps.QualityItemProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp)
+                else if (drawRaceProps.QualityItemProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp)
                 {
                     dict.AddValue(6, 1);
                     if (drawRaceProps.Id == 2)
@@ -758,10 +756,10 @@ namespace ETHotfix
                         var r = ItemConfigCategory.Instance.GetUnitQualityItemByRaceAndQuality(race, Quality.Orange);
                     }
                 }
-                else if ((drawRaceProps.OrangeChipProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
+                else if ((drawRaceProps.OrangeChipProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
                 || (param.SpecialGuard != 0 && param.SpecialTimes >= param.SpecialGuard))
                 {
-                    if (drawRaceProps.OrangeChipProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
+                    if (drawRaceProps.OrangeChipProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
                     {
                         dict.AddValue(7, 1);
                     }
@@ -782,11 +780,11 @@ namespace ETHotfix
                     }
                 }
                 else if (drawRaceProps.PurpleHeroProp != 0 &&
-                         value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp +
+                         value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp +
                          drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp + drawRaceProps.PurpleHeroProp)
                 {
                     dict.AddValue(8, 1);
-                    quality = 2;
+                    quality = (int)Quality.Purple;
                     heroId = Instance.Debug_Select(items[quality],dict2, null, ExDrawType.None, random);
                 }
                 else if (drawRaceProps.PurpleChipProp != 0 && value <= total2)
@@ -813,14 +811,13 @@ namespace ETHotfix
 
 
         /// <summary>
-        /// 灵魂石抽卡获得物品
-        /// 测试阵营抽卡
+        /// 测试阵营抽卡（KR 版，使用 TryDrawDebugRaceKR）
         /// </summary>
         /// <param name="times"></param>
         public void Debug_DrawRaceKR(int times, int drawCount, UnitRace race = UnitRace.Human)
         {
-            var noraml = 0;
-            var dimming = 0;
+            var dimmingNormalTimes = 0;
+            var raceNormalTimes = 0;
             var specialCard = 0;
             var total = 0;
             var drawDict = new Dictionary<int, int>();
@@ -832,14 +829,14 @@ namespace ETHotfix
                 var specialGuard = 0;
                 if (CollectionUtil.Instance.IsDimmingRace(race))
                 {
-                    normalTimes = noraml;
+                    normalTimes = dimmingNormalTimes;
                     normalGuard = DrawRacePropConfigCategory.Instance.Get(2).GuardTimes;
                     specialCardTimes = specialCard;
                     specialGuard = 7;
                 }
                 else
                 {
-                    normalTimes = dimming;
+                    normalTimes = raceNormalTimes;
                     normalGuard = DrawRacePropConfigCategory.Instance.Get(1).GuardTimes;
                 }
 
@@ -851,12 +848,12 @@ namespace ETHotfix
                     "势力抽卡", race, total, drawDict);
                 if (CollectionUtil.Instance.IsDimmingRace(race))
                 {
-                    noraml = param.NormalTimes;
+                    dimmingNormalTimes = param.NormalTimes;
                     specialCard = param.SpecialTimes;
                 }
                 else
                 {
-                    dimming = param.NormalTimes;
+                    raceNormalTimes = param.NormalTimes;
                 }
 
                 total += drawCount;
@@ -936,7 +933,7 @@ namespace ETHotfix
             RandomX random = RandomX.I;
             
             var pool = PlayerExtension.GetDimmingDrawPool(isLock: true);
-            var weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, 3, DrawType.Race);
+            var weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(total, (int)Quality.Orange, DrawType.Race);
             Dictionary<int, List<int>> items;
             DrawRacePropConfig drawRaceProps;
             if (race == UnitRace.Demigod || race == UnitRace.Darkin)
@@ -950,7 +947,7 @@ namespace ETHotfix
                 items = PlayerExtension.GetDrawPool(isLockLeader: true, race);
             }
 
-            var heroPool = drawRaceProps.DimmingProp;
+            var dimmingProp = drawRaceProps.DimmingProp;
             Dictionary<int, int> dict2 = null;
             for (int i = 0; i < times; i++)
             {
@@ -959,13 +956,12 @@ namespace ETHotfix
                 var heroId = 0;
                 var quality = 0;
                 drawType = ExDrawType.None;
-                var ssHero = drawRaceProps.SSSOrangeHeroProp;
+                var sssProp = drawRaceProps.SSSOrangeHeroProp;
                 var total2 = drawRaceProps.GetTotalProp();
                 var value = random.Next(total2);
-                var pro = heroPool;
-                if ((drawRaceProps.DimmingProp != 0 && value < pro) || drawType == ExDrawType.Dimming) //暗黑英雄
+                if ((drawRaceProps.DimmingProp != 0 && value < dimmingProp) || drawType == ExDrawType.Dimming) //暗黑英雄
                 {
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     heroId = Instance.Debug_Select(pool[quality],dict2, weights, ExDrawType.Dimming, random);
                     param.NormalTimes = 0;
                     dict.AddValue(0, 1);
@@ -978,7 +974,7 @@ namespace ETHotfix
                         if (random.Select(drawRaceProps.GuardProp) == 0)
                         {
                             dict.AddValue(1, 1);
-                            quality = 3;
+                            quality = (int)Quality.Orange;
                             drawType = ExDrawType.Dimming;
                             heroId = Instance.Debug_Select(items[quality], dict2, weights, drawType, random);
 
@@ -994,17 +990,17 @@ namespace ETHotfix
                     else
                     {
                         dict.AddValue(1, 1);
-                        quality = 3;
+                        quality = (int)Quality.Orange;
                         drawType = ExDrawType.SSS;
                         heroId = Instance.Debug_Select(items[quality], dict2, weights, drawType, random);
 
                         param.NormalTimes = 0;
                     }
                 }
-                else if (ssHero != 0 && value < pro + ssHero)
+                else if (sssProp != 0 && value < dimmingProp + sssProp)
                 {
                     dict.AddValue(3, 1);
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     drawType = drawRaceProps.Id == 2 ? ExDrawType.Dimming : ExDrawType.SSS;
                     heroId = Instance.Debug_Select(items[quality], dict2, weights, drawType, random);
                     param.NormalTimes = 0;
@@ -1013,19 +1009,19 @@ namespace ETHotfix
                         param.SpecialTimes = 0;
                     }
                 }
-                else if (drawRaceProps.SSOrangeHeroProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp)
+                else if (drawRaceProps.SSOrangeHeroProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp)
                 {
                     dict.AddValue(4, 1);
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     heroId = Instance.Debug_Select(items[quality], dict2, weights, ExDrawType.SS, random);
                 }
-                else if (drawRaceProps.OrangeHeroProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp)
+                else if (drawRaceProps.OrangeHeroProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp)
                 {
                     dict.AddValue(5, 1);
-                    quality = 3;
+                    quality = (int)Quality.Orange;
                     heroId = Instance.Debug_Select(items[quality],dict2, weights, ExDrawType.None, random);
                 }
-                else if (drawRaceProps.QualityItemProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp)
+                else if (drawRaceProps.QualityItemProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp)
                 {
                     dict.AddValue(6, 1);
                     if (drawRaceProps.Id == 2)
@@ -1038,10 +1034,10 @@ namespace ETHotfix
                         var r = ItemConfigCategory.Instance.GetUnitQualityItemByRaceAndQuality(race, Quality.Orange);
                     }
                 }
-                else if ((drawRaceProps.OrangeChipProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
+                else if ((drawRaceProps.OrangeChipProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
                         || (param.SpecialGuard != 0 && param.SpecialTimes >= param.SpecialGuard))
                 {
-                    if (drawRaceProps.OrangeChipProp != 0 && value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
+                    if (drawRaceProps.OrangeChipProp != 0 && value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp + drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp)
                     {
                         dict.AddValue(7, 1);
                     }
@@ -1062,11 +1058,11 @@ namespace ETHotfix
                     }
                 }
                 else if (drawRaceProps.PurpleHeroProp != 0 &&
-                         value < pro + ssHero + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp +
+                         value < dimmingProp + sssProp + drawRaceProps.SSOrangeHeroProp + drawRaceProps.OrangeHeroProp +
                          drawRaceProps.QualityItemProp + drawRaceProps.OrangeChipProp + drawRaceProps.PurpleHeroProp)
                 {
                     dict.AddValue(8, 1);
-                    quality = 2;
+                    quality = (int)Quality.Purple;
                     heroId = Instance.Debug_Select(items[quality],dict2, null, ExDrawType.None, random);
                 }
                 else if (drawRaceProps.PurpleChipProp != 0 && value <= total2)
@@ -1103,12 +1099,12 @@ namespace ETHotfix
             var cardTypes = new Dictionary<ExDrawType, int>();
             for (int i = 0; i < times; i++)
             {
-                param.MaxQuality = 3;
+                param.MaxQuality = (int)Quality.Orange;
                 info += TryDebugDraw(ref param, i * 10, cards, exDrawTypes, DrawType.Friend);
                 for (int j = 0; j < cards.Length; j++)
                 {
                     qualityCards.AddValue(cards[j], 1);
-                    if (cards[j] < 66 && cards[j].IsQualityGreaterOrEqual(3))
+                    if (cards[j] < 66 && cards[j].IsQualityGreaterOrEqual(Quality.Orange))
                     {
                         cardTypes.AddValue(exDrawTypes[j], 1);
                     }
@@ -1121,8 +1117,8 @@ namespace ETHotfix
             Log.Warning($"{times * 10}次友情招募结果:");
             foreach (var kv in qualityCards)
             {
-                var msg = $"{GetQalityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / total}%";
-                if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(3))
+                var msg = $"{GetQualityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / total}%";
+                if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(Quality.Orange))
                 {
                     msg += "\t";
                     foreach (ExDrawType item in Enum.GetValues(typeof(ExDrawType)))
@@ -1163,14 +1159,14 @@ namespace ETHotfix
                 return;
             }
 
-            var sourcePool = data.Quality;
+            var itemQuality = data.Quality;
             // The dimming-stone rule (no dimming heroes for the first draws after a reset) applies
             // only to item 1810 itself.
             var isDimmingStone = data.Id == 1810;
             int dimmingPropIndex = -1; //在权重列表中的下标
             int specialTimes = 0; //非灵魂石抽卡次数，暗黑不保底
-            var weights = new List<List<int>>();
-            var pools = new List<int>();
+            var bandPools = new List<List<int>>();
+            var bandWeights = new List<int>();
             // The bands share 10000 in the order blue, SS, SSS, dimming. The remainder goes to the
             // item's own quality pool. A band with an empty pool is dropped and adds to the
             // remainder.
@@ -1183,8 +1179,8 @@ namespace ETHotfix
                 if (dic != null && dic.Count > 0)
                 {
                     maxWeight -= blueProp;
-                    pools.Add(blueProp);
-                    weights.Add(dic);
+                    bandWeights.Add(blueProp);
+                    bandPools.Add(dic);
                 }
             }
 
@@ -1195,8 +1191,8 @@ namespace ETHotfix
                 if (dic != null && dic.Count > 0)
                 {
                     maxWeight -= SSProp;
-                    pools.Add(SSProp);
-                    weights.Add(dic);
+                    bandWeights.Add(SSProp);
+                    bandPools.Add(dic);
                 }
             }
 
@@ -1207,8 +1203,8 @@ namespace ETHotfix
                 if (dic != null && dic.Count > 0)
                 {
                     maxWeight -= SSSProp;
-                    pools.Add(SSSProp);
-                    weights.Add(dic);
+                    bandWeights.Add(SSSProp);
+                    bandPools.Add(dic);
                 }
             }
 
@@ -1218,24 +1214,24 @@ namespace ETHotfix
                 dic = PlayerExtension.GetSoulStonePool(true, 3, data.ChildType, ExDrawType.Dimming, null);
                 if (dic != null && dic.Count > 0)
                 {
-                    dimmingPropIndex = pools.Count;
+                    dimmingPropIndex = bandWeights.Count;
                     maxWeight -= dimmingProp;
-                    pools.Add(dimmingProp);
-                    weights.Add(dic);
+                    bandWeights.Add(dimmingProp);
+                    bandPools.Add(dic);
                 }
             }
 
             if (maxWeight > 0)
             {
-                dic = PlayerExtension.GetSoulStonePool(true, sourcePool, data.ChildType, ExDrawType.None, null);
+                dic = PlayerExtension.GetSoulStonePool(true, itemQuality, data.ChildType, ExDrawType.None, null);
                 if (dic != null && dic.Count > 0)
                 {
-                    pools.Add(maxWeight);
-                    weights.Add(dic);
+                    bandWeights.Add(maxWeight);
+                    bandPools.Add(dic);
                 }
             }
 
-            if (pools.Count == 0)
+            if (bandWeights.Count == 0)
             {
                 Log.Error($"[{itemId}] 没有可以用的灵魂石卡池，请检查！");
                 return;
@@ -1246,31 +1242,31 @@ namespace ETHotfix
             var info = string.Empty;
             var n = times;
             var weightBase = DrawUnitPropConfigCategory.Instance.GetDrawWeights(
-                DrawUnitPropConfigCategory.Instance.MaxDrawCount, 3, DrawType.None);
+                DrawUnitPropConfigCategory.Instance.MaxDrawCount, (int)Quality.Orange, DrawType.None);
             for (int i = 0; i < n; i++)
             {
-                if (isDimmingStone && dimmingPropIndex >= 0 && pools.Count > dimmingPropIndex)
+                if (isDimmingStone && dimmingPropIndex >= 0 && bandWeights.Count > dimmingPropIndex)
                 {
                     // The dimming band is reopened only after more than 10 straight non-dimming
                     // draws. A dimming result sets the count back to 0.
                     if (specialTimes > 10)
                     {
                         //抽10次后，才开始掉四族光暗
-                        pools[dimmingPropIndex] = data.Other.QueryInt("DimmingProp", 0);
+                        bandWeights[dimmingPropIndex] = data.Other.QueryInt("DimmingProp", 0);
                     }
                     else
                     {
-                        pools[dimmingPropIndex] = 0;
+                        bandWeights[dimmingPropIndex] = 0;
                     }
                 }
 
-                var selectIndex = RandomX.I.Select(pools);
-                var pool = weights[selectIndex];
+                var selectIndex = RandomX.I.Select(bandWeights);
+                var pool = bandPools[selectIndex];
                 var id = Debug_Select(pool, null, weightBase, ExDrawType.All);
                 var unitConfig = UnitConfigCategory.Instance.Get(id);
                 var quality = unitConfig.Quality;
                 qualityCards.AddValue(quality, 1);
-                if (quality.IsQualityGreaterOrEqual(3))
+                if (quality.IsQualityGreaterOrEqual(Quality.Orange))
                 {
                     var type = unitConfig.GetUnitExDrawType();
                     info += $"\n[第{i + 1}抽]获得 {GetExtDrawTypeTip(type)} 卡牌[{UnitHelper.Instance.GetUnitTopName(id)}] {(type == ExDrawType.Dimming ? "***************" : "")}";
@@ -1295,8 +1291,8 @@ namespace ETHotfix
             Log.Warning($"{n}次 [{itemId}] 招募结果:");
             foreach (var kv in qualityCards)
             {
-                var msg = $"{GetQalityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / n}%";
-                if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(3))
+                var msg = $"{GetQualityTip((Quality) kv.Key)}共{kv.Value}次，几率为：{100f * kv.Value / n}%";
+                if (kv.Key < 66 && kv.Key.IsQualityGreaterOrEqual(Quality.Orange))
                 {
                     msg += "\t";
                     foreach (ExDrawType item in Enum.GetValues(typeof(ExDrawType)))
@@ -1412,7 +1408,7 @@ namespace ETHotfix
             return (ExDrawType)random.Select(values);
         }
 
-        public string GetQalityTip(Quality quality)
+        public string GetQualityTip(Quality quality)
         {
             var qualityDesc = string.Empty;
             switch (quality)
@@ -1508,7 +1504,7 @@ namespace ETHotfix
             PreDraw(ref param, cards, exDrawTypes, drawType, random);
 
             Dictionary<int, List<int>> items = PlayerExtension.GetDrawPool(true, race);
-            Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(totalTimes, 3, drawType);
+            Dictionary<int, int> weights = DrawUnitPropConfigCategory.Instance.GetDrawWeights(totalTimes, (int)Quality.Orange, drawType);
             
             Dictionary<int, int> dict = null;
             for (int i = 0; i < total; i++)
@@ -1535,12 +1531,12 @@ namespace ETHotfix
                         // hero.
                         if (heroId == 0)
                         {
-                            Log.Error($"***{drawType}没有{GetQalityTip((Quality)quality)}-{GetExtDrawTypeTip(exDrawType)}卡池***");
-                            quality = 2;
+                            Log.Error($"***{drawType}没有{GetQualityTip((Quality)quality)}-{GetExtDrawTypeTip(exDrawType)}卡池***");
+                            quality = (int)Quality.Purple;
                         }
                     }
 
-                    if (heroId == 0 && heroId == 0)
+                    if (heroId == 0)
                     {
                         heroId = Debug_Select(items[quality], dict, weights, exDrawType, random);
                     }
@@ -1623,7 +1619,7 @@ namespace ETHotfix
                     {
                         exDrawTypes[i] = GetMaxExDrawType(type, random);
                         result.GuardNormal = i + 1;
-                        cards[i] = 3;
+                        cards[i] = (int)Quality.Orange;
                         AfterPreDrawType(ref param, param.MaxQuality, exDrawTypes[i]);
                         continue;
                     }
@@ -1653,7 +1649,7 @@ namespace ETHotfix
                     // Guards are checked in a fixed priority: normal, then dimming, then SSS, then
                     // the SSS chance roll, then SS. Only the first that applies fills the slot,
                     // and none fire once three oranges are taken.
-                    if (orangeCount < 3 && param.MaxQuality.IsQualityGreaterOrEqual(3))
+                    if (orangeCount < 3 && param.MaxQuality.IsQualityGreaterOrEqual(Quality.Orange))
                     {
                         if (param.NormalGuard > 0 && param.NormalTimes >= param.NormalGuard)
                         {
@@ -1723,7 +1719,7 @@ namespace ETHotfix
                     // cap.
                     if (orangeCount >= 3 && type != DrawType.Score)
                     {
-                        quality = 2;
+                        quality = (int)Quality.Purple;
                         exDrawType = ExDrawType.None;
                         purpleCount++;
                         AfterPreDrawType(ref param, quality, exDrawType);
@@ -1752,7 +1748,7 @@ namespace ETHotfix
                     {
                         if (orangeCount >= 3 && type != DrawType.Score)
                         {
-                            quality = 2;
+                            quality = (int)Quality.Purple;
                             exDrawType = ExDrawType.None;
                         }
                         else
@@ -1761,7 +1757,7 @@ namespace ETHotfix
                         }
                     }
 
-                    if (quality == 2)
+                    if (quality == (int)Quality.Purple)
                     {
                         purpleCount++;
                     }
@@ -1772,7 +1768,7 @@ namespace ETHotfix
                     if (param.AccuPurple && i == count - 1 && orangeCount == 0 && purpleCount == 0 &&
                         param.MaxQuality.IsQualityGreaterOrEqual(Quality.Purple))
                     {
-                        quality = 2;
+                        quality = (int)Quality.Purple;
                         exDrawType = ExDrawType.None;
                         purpleCount++;
                     }
@@ -1797,7 +1793,7 @@ namespace ETHotfix
         /// </summary>
         void AfterPreDrawType(ref DrawParam param, int quality, ExDrawType exDrawType)
         {
-            if (quality.IsQualitySmaller(3))
+            if (quality.IsQualitySmaller((int)Quality.Orange))
             {
                 return;
             }
@@ -1936,7 +1932,7 @@ namespace ETHotfix
                 return -1;
             }
 
-            var quality = 3;
+            var quality = (int)Quality.Orange;
             var exDrawType = ExDrawType.All;
             var items = PlayerExtension.GetDrawPool(isUnlockLeader, (UnitRace) race);
             if (items == null || !items.ContainsKey(quality))
@@ -2357,20 +2353,20 @@ namespace ETHotfix
                     expectRand += pool.Prop * poolCountTimes2;
                 }
 
-                var expectRate = allTimes - allTimes2;
-                var expectGutAll = allPoolCount > 0 ? 100f * allTimes / allPoolCount : 0f;
+                var randomHits = allTimes - allTimes2;
+                var statRateAll = allPoolCount > 0 ? 100f * allTimes / allPoolCount : 0f;
                 // The random rate leaves out the guaranteed hits and counts only draws that were
                 // not forced.
-                var expectGutRand = allRandomCount > 0 ? 100f * expectRate / allRandomCount : 0f;
+                var statRateRandom = allRandomCount > 0 ? 100f * randomHits / allRandomCount : 0f;
 
                 var itemsDesc = string.Join("/", sameCountPools.Select(reward => $"{reward.ClassId}x{reward.Amount}").Distinct());
                 var expectedAll = allPoolCount > 0 ? 100f * expectAll / allPoolCount : 0f;
                 var expectedRandom = allRandomCount > 0 ? 100f * expectRand / allRandomCount : 0f;
                 
-                Log.Warning($"**Index[1]综合统计：物品[{itemsDesc}] 抽中 {allTimes} 次，随机抽中 {expectRate} 次，" +
+                Log.Warning($"**Index[1]综合统计：物品[{itemsDesc}] 抽中 {allTimes} 次，随机抽中 {randomHits} 次，" +
                                 $"保底 {allTimes2} 次，Pool抽数:{allPoolCount}，随机抽数:{allRandomCount}，" +
                                 $"配置综合概率：{expectedAll}%，随机配置综合概率：{expectedRandom}%，" +
-                                $"综合统计概率：{expectGutAll}%，随机统计概率：{expectGutRand}%");
+                                $"综合统计概率：{statRateAll}%，随机统计概率：{statRateRandom}%");
             }
 
             foreach (var pool in orderedPoolConfig)
@@ -2453,8 +2449,8 @@ namespace ETHotfix
             }
 
             var total = 0;
-            var tmep = 0;
-            var diamond = 0;
+            var heroTimes = 0;
+            var tenGuardProp = 0;
             var guardTimes = wishUnit.GuradTimes;
             var lastWasGuarantee = false;
             Log.Warning($"**开始主题活动({themesCfg.Name}/{themeId})抽奖：总次数({times})，心愿物品({wishUnit.Hero})，保底次数({guardTimes})");
@@ -2464,11 +2460,11 @@ namespace ETHotfix
             var maxContinuStreak = 0;
             var currContinuStreak = 0;
             var guardStreak = 0;
-            var lastGuardTimes = false;
+            var lastHitWasGuarantee = false;
             for (int t = 0; t < times; t++)
             {
-                var card = DrawThemeShape(themeId, wishUnit.Hero, guardTimes, drawTimes, tenGuards, ref tmep,
-                    ref total, ref diamond, out var guarantee, RandomX.I, false, ref lastWasGuarantee);
+                var card = DrawThemeShape(themeId, wishUnit.Hero, guardTimes, drawTimes, tenGuards, ref heroTimes,
+                    ref total, ref tenGuardProp, out var guarantee, RandomX.I, false, ref lastWasGuarantee);
                 resultAll.AddValue(card.Index, 1);
                 if (guarantee)
                 {
@@ -2486,7 +2482,7 @@ namespace ETHotfix
                 // checked after the loop so a run still open at the end is counted.
                 if (card.Index == 0)
                 {
-                    if (lastGuardTimes && guarantee)
+                    if (lastHitWasGuarantee && guarantee)
                     {
                         currContinuStreak++;
                         guardStreak++;
@@ -2499,7 +2495,7 @@ namespace ETHotfix
                         }
                         currContinuStreak = guarantee ? 1 : 0;
                     }
-                    lastGuardTimes = guarantee;
+                    lastHitWasGuarantee = guarantee;
                 }
                 
                 if (card.IsBroadcast)
@@ -2681,7 +2677,7 @@ namespace ETHotfix
                         var item = pool[i];
                         // With diamondGuard, the first pool entry with ItemId 1002 and Num 20000
                         // is taken without any roll.
-                        if (item.ItemId == 1002 && item.Num == 20000)
+                        if (item.ItemId == Player.Diamond && item.Num == 20000)
                         {
                             config = item;
                             break;
@@ -2772,7 +2768,7 @@ namespace ETHotfix
         }
         #endregion
 
-        #region 主题招募 - 英雄心愿2 - 愿望召唤
+        #region 城堡训练营抽卡 - 宝箱抽奖测试
 
         /// <summary>
         /// Grand prize weight for the training camp. Both weights are scaled by 10 to match the
@@ -2858,10 +2854,10 @@ namespace ETHotfix
             var prizeNum = 0;
             var turnDraw = 0;
             var totalWeight = isLow
-                ? CastleTrainCampDrawConfigCategory.Instance.LowTotalWight
-                : CastleTrainCampDrawConfigCategory.Instance.HightTotalWight;
+                ? CastleTrainCampDrawConfigCategory.Instance.LowTotalWeight
+                : CastleTrainCampDrawConfigCategory.Instance.HighTotalWeight;
             var resultDict = new Dictionary<int, int>();
-            var guardId = 0;
+            var grandPrizeIndex = 0;
             var weights = new List<int>(configs.Count);
             for (var i = 0; i < times; i++)
             {
@@ -2872,14 +2868,14 @@ namespace ETHotfix
                     
                     var index = GetDynamicCastleTrainCampDrawIndex(configs, weights, totalWeight, drawNumTotal, prizeNum, turnDraw);
                     var config = configs[index];
-                    // Only configs with a first bonus are counted. guardId keeps the index of the
-                    // last grand prize hit, for the summary.
+                    // Only configs with a first bonus are counted. grandPrizeIndex keeps the index
+                    // of the last grand prize hit, for the summary.
                     if (config.GetFirstBonus() != null)
                     {
                         resultDict.AddValue(index, 1);
                         if (config.IsGrandPrize)
                         {
-                            guardId = index;
+                            grandPrizeIndex = index;
                             turnDraw = 0;
                             prizeNum++;
                             // After more than 20 prizes the running totals restart, so the ratio
@@ -2895,7 +2891,7 @@ namespace ETHotfix
             }
 
             var n = times * drawNum;
-            resultDict.TryGetValue(guardId, out var hit);
+            resultDict.TryGetValue(grandPrizeIndex, out var hit);
             
             Log.Error($"堡垒训练营抽奖测试:总次数{n} {times}次{drawNum}抽");
             Log.Error($"大奖抽出{hit}次 概率:{hit * 1f / n * 100f}");
@@ -3014,11 +3010,11 @@ namespace ETHotfix
         /// </summary>
         public void TestDraw(int times)
         {
-            // 当前抽卡次数
+            // 上次命中时的抽数，此后每次未命中加1
             int times1 = 0;
             // 距离上次命中次数
             int normalTimes = times1;
-            var _random = RandomX.I;
+            var random = RandomX.I;
             // 总测试次数
             int total = times;
             // 命中次数
@@ -3033,15 +3029,15 @@ namespace ETHotfix
                 }
 
                 // 保底判断
-                var random = times1 == 0 || times1 >= 50 ? 0 : 1;
+                var lucky = times1 == 0 || times1 >= 50 ? 0 : 1;
                 int prop;
                 if (normalTimes <= 30)
                 {
-                    prop = 110 - 82 * random;
+                    prop = 110 - 82 * lucky;
                 }
                 else if (normalTimes > 30 && normalTimes < 80)
                 {
-                    prop = 110 - 55 * random;
+                    prop = 110 - 55 * lucky;
                 }
                 else if (normalTimes > 100)
                 {
@@ -3059,7 +3055,7 @@ namespace ETHotfix
 
                 // The range grows with prop, so the miss share stays near 10000 - 110. Example:
                 // prop 330 gives Next(10220) and roughly a 3.2% hit rate.
-                var value = _random.Next(10000 + prop - 110);
+                var value = random.Next(10000 + prop - 110);
 
                 if (!hit)
                 {

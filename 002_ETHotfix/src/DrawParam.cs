@@ -15,13 +15,13 @@ namespace ETHotfix
 		Theme = 5,
 	}
 
-	/// <summary>What a draw announces to the server.</summary>
 	/// <summary>The keys of theme command arguments.</summary>
 	public enum ThemeProp
 	{
 		day,
 	}
 
+	/// <summary>What a draw announces to the server.</summary>
 	public enum HornType
 	{
 		None = 0,

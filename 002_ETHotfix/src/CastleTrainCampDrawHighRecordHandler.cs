@@ -1,6 +1,6 @@
 namespace ETHotfix
 {
-	public class CastleTrainCampDrawHightRecordHandler : ALogRecordHandler
+	public class CastleTrainCampDrawHighRecordHandler : ALogRecordHandler
 	{
 		/// <summary>
 		/// Draw log "p15"; writes and restores use only the base handler's behaviour.
