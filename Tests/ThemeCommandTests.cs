@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The theme commands (ThemeComponent.System.cs) and the server-side theme handlers.</summary>
+	/// <summary>The theme commands (ThemeComponentCommands.cs) and the server-side theme handlers.</summary>
 	public class ThemeCommandTests
 	{
 		private static string Error(TestClient client, int msgId, params object[] args)

@@ -57,7 +57,7 @@ namespace ETHotfix
 			VoidClashBattle theme = role.GetTheme<VoidClashBattle>(id);
 			if (theme == null || !theme.IsOpening())
 				return ResponseUtil.CommonError("Activity_Over");
-			return await Api.Zone.SendZone(theme.StartTime, 12021,
+			return await Api.Zone.SendZone(theme.StartTime, ZoneThemeCommands.Z_VOIDCLASH_RANK,
 				new DData("id", id, "from", args.QueryInt("from"), "count", args.QueryInt("count"), "me", role.Guid));
 		}
 	}

@@ -97,9 +97,9 @@ namespace ETHotfix
 
 		/// <summary>Settles a void clash battle (SettleVoidClash): the new score, level, last wave and whether the auto level was used up.</summary>
 		public static ETTask<(int, int, int, bool)> VoidClashBattleOver(this ThemeComponent self, bool isWin, Role role, VoidClashBattle theme, int index,
-			long rankDate, int id, DData db, int bossIndex, int noLimitLeve = 0)
+			long rankDate, int id, DData db, int bossIndex, int noLimitLevel = 0)
 		{
-			return SettleVoidClash(theme, index, bossIndex, noLimitLeve, isWin, self, role, rankDate, id, db);
+			return SettleVoidClash(theme, index, bossIndex, noLimitLevel, isWin, self, role, rankDate, id, db);
 		}
 
 		/// <summary>Puts the role's score in the theme's rank list of the date when it beats the one there.</summary>

@@ -11,7 +11,7 @@ namespace ETHotfix
         public static async ETTask<DData> ReceiveRallyRush(this ThemeComponent self, Role role, DData args)
         {
             var id = args.QueryInt("id", 0);
-            var rock = role.GetTheme<RallyRush>(id);
+            var theme = role.GetTheme<RallyRush>(id);
             var handler = self.GetHandler<Theme_RallyRush>(id);
             if (handler == null || handler.Timer == null)
             {
@@ -20,36 +20,36 @@ namespace ETHotfix
 
             var timer = handler.Timer;
             var betArray = args.QueryIntArray("list");
-            var easyResult = self.CheckRallyRushEasy(role, rock, timer, betArray);
+            var easyResult = self.CheckRallyRushEasy(role, theme, timer, betArray);
             if (easyResult != null)
             {
                 return ResponseUtil.CommonError(easyResult);
             }
 
-            var ft32 = new FragmentArray32(betArray, 4);
-            var count = ft32.GetNonZeroCount();
-            var leftTimes = rock.DailyTimes;
+            var packedBets = new FragmentArray32(betArray, 4);
+            var count = packedBets.GetNonZeroCount();
+            var leftTimes = theme.DailyTimes;
             if (count != leftTimes)
             {
-                var totalCoin = leftTimes + rock.GetTotalBetCoin();
+                var totalCoin = leftTimes + theme.GetTotalBetCoin();
                 if (count >= 6)
                 {
-                    rock.BetCoin = 0;
-                    rock.SeniorBetCoin = totalCoin - count;
+                    theme.BetCoin = 0;
+                    theme.SeniorBetCoin = totalCoin - count;
                 }
                 else
                 {
-                    rock.BetCoin = 6 - count;
-                    rock.SeniorBetCoin = totalCoin - 6;
+                    theme.BetCoin = 6 - count;
+                    theme.SeniorBetCoin = totalCoin - 6;
                 }
 
-                rock.DailyTimes = count;
+                theme.DailyTimes = count;
             }
 
-            RallyRush.Bettings.Copy(rock, ref ft32);
+            RallyRush.Bettings.Copy(theme, ref packedBets);
 
             self.GetModule<RallyRushModule>("RallyRush")
-                .SetBetting(role, rock, betArray);
+                .SetBetting(role, theme, betArray);
 
             return ResponseUtil.Success;
         }
@@ -416,11 +416,11 @@ namespace ETHotfix
         #region void clash
 
         private static async ETTask<(int, int, int, bool)> SettleVoidClash(VoidClashBattle theme, int index, int bossIndex,
-            int noLimitLeve, bool isWin, ThemeComponent self, Role role, long rankDate, int id, DData logDb)
+            int noLimitLevel, bool isWin, ThemeComponent self, Role role, long rankDate, int id, DData logDb)
         {
-            var (level, tactic) = theme.GetVoidClashNewLevel(index);
+            var (level, wave) = theme.GetVoidClashNewLevel(index);
             var suggestLevel = 0;
-            if (level == 1 && tactic == 0 && theme.GetVoidClashNewScore(index) == 0 &&
+            if (level == 1 && wave == 0 && theme.GetVoidClashNewScore(index) == 0 &&
                 theme.Recommend[bossIndex - 1] > level)
             {
                 suggestLevel = theme.Recommend[bossIndex - 1];
@@ -429,9 +429,9 @@ namespace ETHotfix
             if (suggestLevel > 0)
             {
                 level = suggestLevel;
-            } else if (noLimitLeve > 0)
+            } else if (noLimitLevel > 0)
             {
-                level = noLimitLeve;
+                level = noLimitLevel;
             }
 
             var scoreBasic = 15000;
@@ -442,7 +442,7 @@ namespace ETHotfix
             {
                 theme.AddVoidClashNewLevel(index, 5, level);
                 score = level * scoreBasic;
-                if (suggestLevel <= 0 && noLimitLeve > 0)
+                if (suggestLevel <= 0 && noLimitLevel > 0)
                 {
                     var al = theme.GetVoidClashAutoLevel(bossIndex);
                     if (al < 50)
@@ -455,7 +455,7 @@ namespace ETHotfix
                 if (theme.SetVoidClashNewScore(index, score))
                 {
                     await self.TryInsertRankAsync(role, theme, theme.GetVoidClashMaxScore(), rankDate);
-                    await Api.Zone.SendZone(theme.StartTime, 12020,
+                    await Api.Zone.SendZone(theme.StartTime, ZoneThemeCommands.Z_VOIDCLASH_SCORE,
                         new DData("guid", role.Guid, "v", theme.GetVoidClashMaxScore(), "id", id));
                 }
 
@@ -467,7 +467,7 @@ namespace ETHotfix
                 var fillArray = logDb.QueryData("fill");
                 var eTeamArray = fillArray?.QueryData("eteamcacheEnd");
                 lastWave = fillArray?.QueryInt("overwave") ?? 1;
-                var pass = noLimitLeve > 0 ? 0 : tactic;
+                var pass = noLimitLevel > 0 ? 0 : wave;
                 score = 0;
                 if (eTeamArray != null)
                 {
@@ -519,9 +519,9 @@ namespace ETHotfix
                         theme.Recommend = theme.Recommend;
                     }
                 }
-                else if (noLimitLeve > 0)
+                else if (noLimitLevel > 0)
                 {
-                    score = (noLimitLeve - 1) * scoreBasic + (lastWave - 1) * 1000 + score;
+                    score = (noLimitLevel - 1) * scoreBasic + (lastWave - 1) * 1000 + score;
                     var al = theme.GetVoidClashAutoLevel(bossIndex) / 2;
                     theme.AutoLevel[bossIndex - 1] = al;
                     theme.AutoLevel = theme.AutoLevel;
@@ -535,13 +535,13 @@ namespace ETHotfix
                     if (lastWave - 1 == pass)
                     {
                         var scoreBasic2 = (level - 1) * scoreBasic + pass * 1000;
-                        var kScore = theme.GetVoidClashNewScore(index);
-                        if (scoreBasic2 + score > kScore &&
+                        var oldScore = theme.GetVoidClashNewScore(index);
+                        if (scoreBasic2 + score > oldScore &&
                             theme.SetVoidClashNewScore(index, scoreBasic2 + score))
                         {
                             await self.TryInsertRankAsync(role, theme,
                                 theme.GetVoidClashMaxScore(), rankDate);
-                            await Api.Zone.SendZone(theme.StartTime, 12020,
+                            await Api.Zone.SendZone(theme.StartTime, ZoneThemeCommands.Z_VOIDCLASH_SCORE,
                                 new DData("guid", role.Guid, "v", theme.GetVoidClashMaxScore(), "id", id));
                         }
 
@@ -557,7 +557,7 @@ namespace ETHotfix
                             {
                                 await self.TryInsertRankAsync(role, theme,
                                     theme.GetVoidClashMaxScore(), rankDate);
-                                await Api.Zone.SendZone(theme.StartTime, 12020,
+                                await Api.Zone.SendZone(theme.StartTime, ZoneThemeCommands.Z_VOIDCLASH_SCORE,
                                     new DData("guid", role.Guid, "v", theme.GetVoidClashMaxScore(), "id", id));
                             }
 

@@ -103,7 +103,7 @@ namespace ETHotfix
 		{
 			await ETTask.CompletedTask;
 			ZTheme_VoidClashBattle zone = Zone<ZTheme_VoidClashBattle>(args);
-			return Answer(zone == null ? "Activity_Expired" : zone.ChangerScore(args.QueryString("guid"), args.QueryInt("v")));
+			return Answer(zone == null ? "Activity_Expired" : zone.ChangeScore(args.QueryString("guid"), args.QueryInt("v")));
 		}
 
 		public static async ETTask<DData> VoidClashRank(DData args)

@@ -72,7 +72,7 @@ namespace ETHotfix
                                 long IID = 0;
                                 self.Domain.AddSpecialUnit(ref IID, unitID, 1, "新英雄活动", quality: config.Quality);
                                 var ens = self.Domain.GetUnit(IID);
-                                if (ens != null && ens.Type == 8)
+                                if (ens != null && ens.Type == (int) UnitEnsType.ThemeHero)
                                 {
                                     ens.Level = config.Level;
                                 }
@@ -90,9 +90,9 @@ namespace ETHotfix
 
                     // The auto unit is placed only when the team is new; an existing team keeps
                     // its lineup.
-                    if (self.Domain.ExistTeam(33) == false)
+                    if (self.Domain.ExistTeam((int) TeamType.ThemeHero) == false)
                     {
-                        teamEns = self.Domain.Teams.Create(33);
+                        teamEns = self.Domain.Teams.Create((int) TeamType.ThemeHero);
                         if (autoEns != null && pos != 0)
                         {
                             teamEns.UnitUp(pos, autoEns);
@@ -103,20 +103,19 @@ namespace ETHotfix
                 }
                 case CarnivalDungeon _:
                 {
-                    var recommend =
+                    self.ProgValue =
                         CarnivalDungeonPowerConfigCategory.Instance.GetPowerToLevel(self.Domain.MaxPower);
-                    self.ProgValue = recommend;
                     break;
                 }
                 case RallyRush _:
                     ((RallyRush) self).BetCoin = 6;
                     break;
                 case RallyPuzzle _:
-                    var itemNum = GetConfig(self).GetItem();
-                    var ownNum = self.Domain.GetItemNum(itemNum);
+                    var itemId = GetConfig(self).GetItem();
+                    var ownNum = self.Domain.GetItemNum(itemId);
                     if (ownNum > 0)
                     {
-                        self.Domain.DropItem(itemNum, "活动过期");
+                        self.Domain.DropItem(itemId, "活动过期");
                     }
 
                     break;
@@ -173,7 +172,7 @@ namespace ETHotfix
                     break;
                 }
                 case ThemeLuckyCode _:
-                    ((ThemeLuckyCode) self).ProgValue = 100;
+                    self.ProgValue = 100;
                     break;
                 case ThemeWelcomeBackBase backBase:
                     backBase.OnDailyUpdateWelcomeBack();
@@ -190,13 +189,13 @@ namespace ETHotfix
                     {
                         if (config.Key != 0)
                         {
-                            var temp = config.Value as SpringAppointmentConfig;
-                            var ThemeTaskConfigs = appointment.GetTaskCategory().GetTasks(config.Key);
-                            var progValue = temp.AddProg != null && temp.AddProg.Length > day && day >= 0 ? temp.AddProg[day] : 0;
+                            var appointmentConfig = config.Value as SpringAppointmentConfig;
+                            var taskConfigs = appointment.GetTaskCategory().GetTasks(config.Key);
+                            var progValue = appointmentConfig.AddProg != null && appointmentConfig.AddProg.Length > day && day >= 0 ? appointmentConfig.AddProg[day] : 0;
 
-                            foreach (var ThemeTaskConfig in ThemeTaskConfigs)
+                            foreach (var taskConfig in taskConfigs)
                             {
-                                appointment.AddTaskProgress(ThemeTaskConfig.Id, Math.Min(ThemeTaskConfig.Cond, progValue), ThemeTaskConfig.Task);
+                                appointment.AddTaskProgress(taskConfig.Id, Math.Min(taskConfig.Cond, progValue), taskConfig.Task);
                             }
                         }
                     }
@@ -235,13 +234,13 @@ namespace ETHotfix
                                 var expiredItemConfig = ExpiredItemConfigCategory.Instance.Get(itemId);
                                 if (expiredItemConfig != null)
                                 {
-                                    // An item without an exchange config is repaid 1:1 as item
-                                    // 1001.
                                     bonus.AddToClass(expiredItemConfig.ItemId, num * expiredItemConfig.ItemNum);
                                 }
                                 else
                                 {
-                                    bonus.AddToClass(1001, num);
+                                    // An item without an exchange config is repaid 1:1 as item
+                                    // 1001.
+                                    bonus.AddToClass(Player.Gold, num);
                                 }
 
                                 self.Domain.DropItem(itemId, "活动过期");
@@ -260,7 +259,7 @@ namespace ETHotfix
                     break;
                 }
                 case ThemeHeroPlay _:
-                    self.Domain.Teams.Drop(33);
+                    self.Domain.Teams.Drop((int) TeamType.ThemeHero);
                     break;
                 case ThemeRedPacket _:
                 {
@@ -401,7 +400,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// Compiled only with UNITY_CLIENT defined; otherwise calls to it are removed.
+        /// Calls to it are compiled only with UNITY_CLIENT defined.
         /// </summary>
         [System.Diagnostics.Conditional("UNITY_CLIENT")]
         private static void OnDailyClient(this Theme self)
@@ -810,8 +809,7 @@ namespace ETHotfix
                 }
 
                 self.AddReward(classId, amount, magicType);
-                var itemNum = self.GetItemNum(classId);
-                LogUtil.LogItem(self, classId, itemNum, amount, logFrom, true);
+                LogUtil.LogItem(self, classId, self.GetItemNum(classId), amount, logFrom, true);
             }
         }
 
@@ -871,7 +869,8 @@ namespace ETHotfix
         /// Ends a card round. Unless force is set, an unfinished round is settled only after its
         /// deadline. Level 3 is scored and ranked; lower levels pay their one-time bonus only when
         /// every card is finished in time. State is cleared in both cases, and the method returns
-        /// false only when no round is active.
+        /// false when no round is active, or when the round is unfinished, not past its deadline
+        /// and not forced.
         /// </summary>
         public static bool TryBalance(this CarnivalCard self, bool force = false)
         {
@@ -1245,10 +1244,10 @@ namespace ETHotfix
             int now = DateMgr.Game.GetDayStartTime();
             foreach (var config in ThemeWeekCardConfigCategory.Instance.Values)
             {
-                var lt = role.Charge.GetWeekCardDeadLine(config.DeadLine);
-                if (lt > 0)
+                var deadline = role.Charge.GetWeekCardDeadLine(config.DeadLine);
+                if (deadline > 0)
                 {
-                    var end = lt;
+                    var end = deadline;
                     // Rewards are never paid ahead of today's start, even when the card runs
                     // longer.
                     if (now < end)
@@ -1262,7 +1261,7 @@ namespace ETHotfix
                         // The day number shown in the mail counts from the start of a 7-day card.
                         // For example, with the deadline 5 days after the balance mark, day = 7 -
                         // 5 = 2, so the first mail shows day 3.
-                        int day = 7 - (int) ((lt - start) / TimeUtils.OneDaySecond);
+                        int day = 7 - (int) ((deadline - start) / TimeUtils.OneDaySecond);
                         role.Charge.SetWeekCardBalance(config.Balance, end);
                         // For example, if the balance mark is 3 days behind the end, three mails
                         // are posted and dated start + 1, + 2 and + 3 days.
@@ -1323,7 +1322,7 @@ namespace ETHotfix
 
         #endregion
 
-        #region KuroshioJoy
+        #region Kuroshio
 
         public static void SetKuroshioDailyValue(this ThemeKuroshio self, int index)
         {
@@ -1761,10 +1760,10 @@ namespace ETHotfix
                 return false;
             }
 
-            var indickes = RandomX.I.SelectNFromM(4, 4);
-            for (int i = 0; i < indickes.Length; i++)
+            var indices = RandomX.I.SelectNFromM(4, 4);
+            for (int i = 0; i < indices.Length; i++)
             {
-                self.SetRandomList(i + 1, indickes[i] + 1);
+                self.SetRandomList(i + 1, indices[i] + 1);
             }
 
             return true;
@@ -1797,10 +1796,10 @@ namespace ETHotfix
                 self.SetQuestionValue(i + 1, ids[i]);
             }
 
-            var indickes = RandomX.I.SelectNFromM(4, 4);
-            for (int i = 0; i < indickes.Length; i++)
+            var indices = RandomX.I.SelectNFromM(4, 4);
+            for (int i = 0; i < indices.Length; i++)
             {
-                self.SetRandomList(i + 1, indickes[i] + 1);
+                self.SetRandomList(i + 1, indices[i] + 1);
             }
         }
 
@@ -2176,8 +2175,7 @@ namespace ETHotfix
                 now = DateMgr.Game.Now;
             }
 
-            var passDay = DateMgr.Game.GetDaySpan(self.StartTime, now) + 1;
-            return passDay;
+            return DateMgr.Game.GetDaySpan(self.StartTime, now) + 1;
         }
 
         public static void ResetStage(this ThemeBoss self)
@@ -2437,19 +2435,19 @@ namespace ETHotfix
             }
 
             // 创建上中下的队伍
-            if (voidClashBattle.Domain.ExistTeam(53) == false)
+            if (voidClashBattle.Domain.ExistTeam((int) TeamType.VoidClashUp) == false)
             {
-                voidClashBattle.Domain.Teams.Create(53);
+                voidClashBattle.Domain.Teams.Create((int) TeamType.VoidClashUp);
             }
 
-            if (voidClashBattle.Domain.ExistTeam(54) == false)
+            if (voidClashBattle.Domain.ExistTeam((int) TeamType.VoidClashMiddle) == false)
             {
-                voidClashBattle.Domain.Teams.Create(54);
+                voidClashBattle.Domain.Teams.Create((int) TeamType.VoidClashMiddle);
             }
 
-            if (voidClashBattle.Domain.ExistTeam(55) == false)
+            if (voidClashBattle.Domain.ExistTeam((int) TeamType.VoidClashDown) == false)
             {
-                voidClashBattle.Domain.Teams.Create(55);
+                voidClashBattle.Domain.Teams.Create((int) TeamType.VoidClashDown);
             }
 
             // New levels are encoded as storey * 100 + wave, so 100 means storey 1, wave 0. The
@@ -2665,9 +2663,9 @@ namespace ETHotfix
         /// Boss ids are laid out three per stage in the order up, middle, down. For example, stage
         /// 2, index 3 reads entry (2 - 1) * 3 + 3 - 1 = 5.
         /// </summary>
-        public static int GetVoidClashBossId(this VoidClashBattle battle, int state, int index)
+        public static int GetVoidClashBossId(this VoidClashBattle battle, int stage, int index)
         {
-            if (index == 0 || state == 0)
+            if (index == 0 || stage == 0)
             {
                 return 0;
             }
@@ -2675,7 +2673,7 @@ namespace ETHotfix
             var config = VoidClashBattleConfigCategory.Instance.Get(battle.ID);
             if (config != null)
             {
-                return config.BossId[(state - 1) * 3 + index - 1];
+                return config.BossId[(stage - 1) * 3 + index - 1];
             }
 
             return 0;
@@ -2716,10 +2714,10 @@ namespace ETHotfix
         /// A team that has not yet progressed (storey 1, wave 0, no score) starts at the
         /// recommended storey for its boss when that storey is higher.
         /// </summary>
-        public static (int, int) GetVoidClashNewBattleLevel(this VoidClashBattle battle, int state, int index)
+        public static (int, int) GetVoidClashNewBattleLevel(this VoidClashBattle battle, int stage, int index)
         {
             var currentLevel = battle.GetVoidClashNewLevel(index);
-            var targetIndex = (state - 1) * 3 + index - 1;
+            var targetIndex = (stage - 1) * 3 + index - 1;
 
             if (currentLevel.Item1 == 1 && currentLevel.Item2 == 0 && battle.GetVoidClashNewScore(index) == 0
                                         && battle.Recommend[targetIndex] > currentLevel.Item1)
@@ -2963,8 +2961,8 @@ namespace ETHotfix
         /// </summary>
         public static (int, int) GetScoreTaskProg(this VoidClashBattle self)
         {
-            var brief = self.GetTaskProgValue(109);
-            return (brief / 100 - 3, brief % 100);
+            var levelSum = self.GetTaskProgValue(109);
+            return (levelSum / 100 - 3, levelSum % 100);
         }
 
 
@@ -2977,21 +2975,21 @@ namespace ETHotfix
         /// <param name="isUp">谁上阵？true：玩家；false：巡查者</param>
         public static string CheckVoidClashRule(this TeamEns teamEns, bool isUp)
         {
-            int a = 0;
+            int teamIndex = 0;
             if (teamEns.Index == TeamConfig.GetTeam(TeamType.VoidClashUp).ToString())
             {
-                a = 1;
+                teamIndex = 1;
             }
             else if (teamEns.Index == TeamConfig.GetTeam(TeamType.VoidClashMiddle).ToString())
             {
-                a = 2;
+                teamIndex = 2;
             }
             else if (teamEns.Index == TeamConfig.GetTeam(TeamType.VoidClashDown).ToString())
             {
-                a = 3;
+                teamIndex = 3;
             }
 
-            if (a == 0)
+            if (teamIndex == 0)
             {
                 return null;
             }
@@ -3002,7 +3000,7 @@ namespace ETHotfix
                 return null;
             }
 
-            if (voidClash.GetVoidClashNewScore(a) > 0)
+            if (voidClash.GetVoidClashNewScore(teamIndex) > 0)
             {
                 if (!isUp)
                 {
@@ -3067,9 +3065,9 @@ namespace ETHotfix
             }
         }
 
-        public static bool IsChapterUnlock(this ThemeHeroPlay self, int chpater)
+        public static bool IsChapterUnlock(this ThemeHeroPlay self, int chapter)
         {
-            var delay = self.GetConfig().GetCategory2<ThemeChapterConfigCategory>().GetUnlockDelay(chpater);
+            var delay = self.GetConfig().GetCategory2<ThemeChapterConfigCategory>().GetUnlockDelay(chapter);
             if (delay > 0 && DateMgr.Game.Now < self.StartTime + delay)
             {
                 return false;
@@ -3143,7 +3141,7 @@ namespace ETHotfix
 
             self.DailyDrawTimes = 0;
             self.FreeDraw = false;
-            ((Theme) self).ResetDaily();
+            self.ResetDaily();
         }
 
         public static int GetLeftDrawTimes(this ThemeHeroDraw self)
@@ -3275,7 +3273,7 @@ namespace ETHotfix
 
         #region IceSnowHouse
 
-        public static void ClearDiamondTasskProg(this IceSnowHouse self, int id)
+        public static void ClearDiamondTaskProg(this IceSnowHouse self, int id)
         {
             Theme.TaskProgValue.Set(self, id, 0);
         }
@@ -3332,7 +3330,7 @@ namespace ETHotfix
 
         #endregion
 
-        #region SpringOutingDraw
+        #region IceSnowSurprise
 
         public static BonusInfos GetSurpriseBonus(this IceSnowSurprise self, int unlockKind, int count)
         {
@@ -3355,13 +3353,13 @@ namespace ETHotfix
 
             if (value > 0)
             {
-                var prizeConfig = self.GetConfig().GetCategory2<IceSnowSurprisePropConfigCategory>();
-                var configs = prizeConfig.GetConfigs(config.No);
-                var list = prizeConfig.GetWeights(config.No);
+                var propCategory = self.GetConfig().GetCategory2<IceSnowSurprisePropConfigCategory>();
+                var configs = propCategory.GetConfigs(config.No);
+                var list = propCategory.GetWeights(config.No);
                 foreach (var pair in RandomX.I.SelectMulti(list, value))
                 {
-                    var temp = configs[pair.Key];
-                    bonus.AddToClass(temp.ItemId, pair.Value * temp.Num);
+                    var propConfig = configs[pair.Key];
+                    bonus.AddToClass(propConfig.ItemId, pair.Value * propConfig.Num);
                 }
             }
 
@@ -3370,7 +3368,7 @@ namespace ETHotfix
 
         #endregion
 
-        #region SpringOutingDraw
+        #region SpringOutingSurprise
 
         public static BonusInfos GetSurpriseBonus(this SpringOutingSurprise self, int unlockKind, int count)
         {
@@ -3392,13 +3390,13 @@ namespace ETHotfix
 
             if (value > 0)
             {
-                var prizeConfig = self.GetConfig().GetCategory2<SpringOutingSurprisePropConfigCategory>();
-                var configs = prizeConfig.GetConfigs(config.No);
-                var list = prizeConfig.GetWeights(config.No);
+                var propCategory = self.GetConfig().GetCategory2<SpringOutingSurprisePropConfigCategory>();
+                var configs = propCategory.GetConfigs(config.No);
+                var list = propCategory.GetWeights(config.No);
                 foreach (var pair in RandomX.I.SelectMulti(list, value))
                 {
-                    var temp = configs[pair.Key];
-                    bonus.AddToClass(temp.ItemId, pair.Value * temp.Num);
+                    var propConfig = configs[pair.Key];
+                    bonus.AddToClass(propConfig.ItemId, pair.Value * propConfig.Num);
                 }
             }
 
@@ -3498,7 +3496,7 @@ namespace ETHotfix
 
         #region ValentineQuestion
 
-        #region Json
+        #region ValentineQuestion
 
         private static void ResetDaily(this ValentineQuestion self)
         {
@@ -3718,11 +3716,11 @@ namespace ETHotfix
                 case ThemeLevelVip levelVip:
                 {
                     var group = levelVip.GetVipGroup(no);
-                    var temp = levelVip.GetVipNo(no);
+                    var entryNo = levelVip.GetVipNo(no);
                     // No packs a level and an entry number as level * 1000 + entry. A missing
-                    // entry leaves test null.
-                    levelVip.GetConfig().GetCategory2<ThemeVipPassGroupConfigCategory>().GetConfigs(group).TryGetValue(temp, out var test);
-                    return test != null && self.GetProgress(no) >= test.Cond;
+                    // entry leaves passConfig null.
+                    levelVip.GetConfig().GetCategory2<ThemeVipPassGroupConfigCategory>().GetConfigs(group).TryGetValue(entryNo, out var passConfig);
+                    return passConfig != null && self.GetProgress(no) >= passConfig.Cond;
                 }
 
                 default:
@@ -3749,17 +3747,17 @@ namespace ETHotfix
         {
             switch (self)
             {
-                case ThemeShopLevel level:
-                    var level2 = level.GetCondition2(no);
+                case ThemeShopLevel shopLevel:
+                    var needLevel = shopLevel.GetCondition2(no);
                     // Shop items unlock by level. When every task is claimed, the level counts as
                     // one past the highest task id.
-                    var progFive = level.FirstUnBonusTask();
-                    if (progFive == -1)
+                    var currentLevel = shopLevel.FirstUnBonusTask();
+                    if (currentLevel == -1)
                     {
-                        progFive = level.GetTaskCategory().MaxId + 1;
+                        currentLevel = shopLevel.GetTaskCategory().MaxId + 1;
                     }
 
-                    if (level2 > progFive)
+                    if (needLevel > currentLevel)
                     {
                         return "Activity_ShopLevel";
                     }
@@ -3871,14 +3869,12 @@ namespace ETHotfix
 
         public static long GetStepTime(this Theme self)
         {
-            var config = self.GetConfig();
-            return config.GetStepTime(self);
+            return self.GetConfig().GetStepTime(self);
         }
 
         public static long GetNextStepTime(this Theme self)
         {
-            var config = self.GetConfig();
-            return config.GetNextStepTime(self);
+            return self.GetConfig().GetNextStepTime(self);
         }
 
         public static string GetUnfinishError(this Theme self, int no)
@@ -4069,7 +4065,7 @@ namespace ETHotfix
         /// </summary>
         public static List<BonusInfo> GetUpgradeBonus(this Theme self)
         {
-            var bonus = BonusInfos.Create() as BonusInfos;
+            var bonus = BonusInfos.Create();
             foreach (var pair in self.GetConfigs())
             {
                 if (!pair.Value.IsFree())
@@ -4755,7 +4751,7 @@ namespace ETHotfix
 
             // A return starts when the player was offline for at least 10 days, is level 60 or
             // above, and has not already started a return for the same logout.
-            if (DateMgr.Game.GetDayStartTime(theme.Domain.Figure.LastOfflineTime) + 864000 <= DateMgr.Game.GetDayStartTime()
+            if (DateMgr.Game.GetDayStartTime(theme.Domain.Figure.LastOfflineTime) + 10 * TimeUtils.OneDaySecond <= DateMgr.Game.GetDayStartTime()
                 && theme.Domain.Figure.LastOfflineTime > theme.DownTime)
             {
                 theme.StartupTime = DateMgr.Game.GetDayStartTime();
@@ -4806,7 +4802,7 @@ namespace ETHotfix
         /// </summary>
         public static bool IsInStartupState(this ThemeWelcomeBackBase theme)
         {
-            return theme.StartupTime + 864000 > DateMgr.Game.GetDayStartTime();
+            return theme.StartupTime + 10 * TimeUtils.OneDaySecond > DateMgr.Game.GetDayStartTime();
         }
 
         public static string CheckSignReward(this ThemeWelcomeBackSign theme, int day)
@@ -4870,7 +4866,7 @@ namespace ETHotfix
                 switch (config.Type)
                 {
                     case 1:
-                        list.Add(BonusInfo.Build(1001, amount, 0));
+                        list.Add(BonusInfo.Build(Player.Gold, amount, 0));
                         break;
                     case 3:
                         list.Add(BonusInfo.Build(1012, amount, 0));

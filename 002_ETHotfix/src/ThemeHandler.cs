@@ -150,7 +150,7 @@ namespace ETHotfix
 		/// <summary>Whole days from the day the run started to today; 0 for a theme with no start.</summary>
 		private static int GetStep(Theme theme)
 		{
-			return theme.StartTime <= 0 ? 0 : Math.Max(0, (DateMgr.Game.GetDayStartTime() - DateMgr.Game.GetDayStartTime((int)theme.StartTime)) / TimeUtils.OneDaySecond);
+			return theme.StartTime <= 0 ? 0 : Math.Max(0, (DateMgr.Game.GetDayStartTime() - DateMgr.Game.GetDayStartTime(theme.StartTime)) / TimeUtils.OneDaySecond);
 		}
 
 		/// <summary>Brings the role's run up to the theme's shared state: a rush run gets the shared progress.</summary>
@@ -350,10 +350,10 @@ namespace ETHotfix
 
 		public virtual void DoRankBonus(IEnumerable<RankRecord> datas, long time, long rankDate = 0)
 		{
-			RankBonusConfigCategory config = Config.GetCategory2<RankBonusConfigCategory>();
+			RankBonusConfigCategory category = Config.GetCategory2<RankBonusConfigCategory>();
 			foreach (RankRecord record in datas)
 			{
-				RankBonusConfig bonus = config?.GetRankBonus(Stage, record.Rank);
+				RankBonusConfig bonus = category?.GetRankBonus(Stage, record.Rank);
 				if (bonus != null)
 				{
 					MailComponentSystem.Post(Mail.Personal.Create(Name, Mail.Localize("Activity_Rank", record.Rank)).SetAttach(bonus.GetBonusList(), Name).SetSendTime(time), record.Guid);

@@ -13,9 +13,7 @@ namespace ETHotfix
         {
             foreach (ThemeRushData value in self.SyncDirties)
             {
-                // Copied into a local so each lambda captures its own record.
-                ThemeRushData tmp = value;
-                SingleComponent<PlayerComponent>.Instance.BroadcastAction(r => self.OnUpdate(r, tmp), "ThemeRushModule");
+                SingleComponent<PlayerComponent>.Instance.BroadcastAction(r => self.OnUpdate(r, value), "ThemeRushModule");
             }
             self.SyncDirties.Clear();
         }

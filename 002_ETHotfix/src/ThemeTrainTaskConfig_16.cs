@@ -3,8 +3,8 @@ using System;
 namespace ETHotfix
 {
     /// <summary>
-    /// Registers this category with the configuration loader; every theme category shown uses the
-    /// same attribute value.
+    /// Registers this category with the configuration loader, for the roles that play the game
+    /// (AppType.Server).
     /// </summary>
     [ETModel.Config(AppType.Server)]
     public class ThemeTrainTaskConfig_16Category : ThemeTaskConfigCategory

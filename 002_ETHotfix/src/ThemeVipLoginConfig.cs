@@ -4,8 +4,8 @@ using System;
 namespace ETHotfix
 {
     /// <summary>
-    /// Registers this category with the configuration loader, using the same attribute value as the
-    /// other theme categories.
+    /// Registers this category with the configuration loader, for the roles that play the game
+    /// (AppType.Server).
     /// </summary>
     [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfigCategory : ThemeConfigCategory

@@ -3,8 +3,8 @@ using System;
 namespace ETHotfix
 {
     /// <summary>
-    /// Registers this category with the configuration loader; the attribute value is shared with
-    /// every theme category shown.
+    /// Registers this category with the configuration loader, for the roles that play the game
+    /// (AppType.Server).
     /// </summary>
     [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfig_4020Category : ThemeConfigCategory

@@ -3,8 +3,8 @@ using System;
 namespace ETHotfix
 {
     /// <summary>
-    /// Registers this category with the loader, using the attribute value shared by every theme
-    /// category here.
+    /// Registers this category with the configuration loader, for the roles that play the game
+    /// (AppType.Server).
     /// </summary>
     [ETModel.Config(AppType.Server)]
     public class ThemeVipLoginConfig_6000Category : ThemeConfigCategory

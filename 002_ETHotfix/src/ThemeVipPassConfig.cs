@@ -264,8 +264,8 @@ namespace ETHotfix
 	        Product = QueryString("Product");
 	        Price = QueryInt("Price");
 	        Icon = QueryString("Icon");
-	        // This row has five pairs against three in the other theme records; a sixth would need
-	        // a field, a property and a query line.
+	        // Five typed pairs; IConfig.Initialize reads every BonusId/BonusNum column into the
+	        // rewards as well.
 	        BonusId1 = QueryInt("BonusId1");
 	        BonusNum1 = QueryInt("BonusNum1");
 	        BonusId2 = QueryInt("BonusId2");

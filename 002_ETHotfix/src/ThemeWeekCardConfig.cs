@@ -68,7 +68,7 @@ namespace ETHotfix
 	
 		public ThemeWeekCardConfig()
 		{
-			// Unlike the other config rows here, this one sets m_HasBonus to true.
+			// The row's BonusId/BonusNum columns are its rewards.
 			m_HasBonus = true;
 		}
 	

@@ -53,13 +53,13 @@ namespace ETHotfix
 			// same Index.
 			foreach (var item in m_GroupPools)
 			{
-				foreach (var groupPools in item.Value)
+				foreach (var pool in item.Value)
 				{
 					// 排序
-					groupPools.Value.Sort((a, b) => a.Index.CompareTo(b.Index));
+					pool.Value.Sort((a, b) => a.Index.CompareTo(b.Index));
 					// 权重
 					var weights = new List<int>();
-					foreach (var config in groupPools.Value)
+					foreach (var config in pool.Value)
 					{
 						weights.Add(config.Weight);
 					}
@@ -68,7 +68,7 @@ namespace ETHotfix
 						groupWeights = new Dictionary<int, List<int>>();
 						m_GroupPoolWeights.Add(item.Key, groupWeights);
 					}
-					groupWeights.Add(groupPools.Key, weights);
+					groupWeights.Add(pool.Key, weights);
 				}
 				// 大奖
 				foreach (var config in GetPool(item.Key))
@@ -166,8 +166,7 @@ namespace ETHotfix
 				}
 			}
 
-			// Reachable only when every pool key is above times and 0 is not among them, so this
-			// never changes the result.
+			// Only reached for a negative times when pool 0 exists: it falls back to pool 0.
 			if (pool < 0 && groupPools.ContainsKey(0))
 			{
 				pool = 0;

@@ -22,8 +22,8 @@ namespace ETHotfix
             BonusInfos infos = BonusInfos.Create();
             
             //入口任务
-            Dictionary<int, ThemeConfig> dirs = theme.GetConfigs();
-            foreach (var kv in dirs)
+            Dictionary<int, ThemeConfig> configs = theme.GetConfigs();
+            foreach (var kv in configs)
             {
                 if (theme.IsBonused(kv.Key) == false && theme.IsFinish(kv.Key))
                 {

@@ -117,11 +117,11 @@ namespace ETHotfix
         private void DoExpiredBonus(Role role, Theme theme, int stage)
         {
             DoExpireTaskBonus(role, theme);
-            var theme1 = theme as ThemeBoss;
+            var bossTheme = theme as ThemeBoss;
             // Unclaimed stages start at 1 when ReceiveStep is set, otherwise just after the stage
             // balanced at the last task step.
-            int from = theme1.ReceiveStep > 0 ? 1 : GetBalancedStage(theme.TaskStep) + 1;
-            DoShareBonus(role, theme1, from, stage, true, true);
+            int from = bossTheme.ReceiveStep > 0 ? 1 : GetBalancedStage(theme.TaskStep) + 1;
+            DoShareBonus(role, bossTheme, from, stage, true, true);
         }
 
         private void OnTimer(ChainTimer timer)
@@ -186,7 +186,7 @@ namespace ETHotfix
             }
             // Damage goes to the zone service; the player's copy is refreshed only after it
             // succeeds.
-            DData result = await Api.Zone.SendZone(StartTime, 12011, new DData("id", ID, "stage", data.Stage, "damage", damage));
+            DData result = await Api.Zone.SendZone(StartTime, ZoneThemeCommands.Z_BOSS_DAMAGE, new DData("id", ID, "stage", data.Stage, "damage", damage));
             if (ErrType.IsSuccess(result))
             {
                 SyncRole(role);
@@ -199,7 +199,7 @@ namespace ETHotfix
             if (IsOpening())
             {
                 DData args = new DData("dist", App.DistId, "id", ID);
-                Api.Zone.PostZone(StartTime, 12010, args);
+                Api.Zone.PostZone(StartTime, ZoneThemeCommands.Z_BOSS_SYNC, args);
             }
         }
 
@@ -217,37 +217,37 @@ namespace ETHotfix
             List<BonusInfo> list = new List<BonusInfo>();
             for (int i = from; i <= to; i++)
             {
-                int base1 = 0;
+                int tierCount = 0;
                 if (expired)
                 {
-                    base1 = fill;
+                    tierCount = fill;
                 }
                 else
                 {
                     int day = ThemeBossTimerConfig.GetServerDay(Timer, i, serverTime);
                     ThemeBossTargetConfig config = ThemeBossTargetConfigCategory.Instance.GetConfig(ID, day);
                     if (config == null) continue;
-                    base1 = config.GetBonusIndex(data.Damage);
-                    if (base1 < 0) continue;
+                    tierCount = config.GetBonusIndex(data.Damage);
+                    if (tierCount < 0) continue;
                     // GetBonusIndex is zero-based, so one is added to turn it into a tier count;
                     // below zero means no tier was reached.
-                    base1 += 1;
+                    tierCount += 1;
                 }
                 int target = i - 1;
-                ThemeBossTargetRewardConfig target1 = ThemeBossTargetRewardConfigCategory.Instance.GetConfig(ID, target);
-                if (target1 != null)
+                ThemeBossTargetRewardConfig rewardConfig = ThemeBossTargetRewardConfigCategory.Instance.GetConfig(ID, target);
+                if (rewardConfig != null)
                 {
-                    for (int a = 0; a < base1; a++)
+                    for (int a = 0; a < tierCount; a++)
                     {
                         int index = target * fill + a + 1;
                         if (theme.IsBonused(index) == false)
                         {
                             theme.SetBonused(index, true);
                             LogToDB(role, index, true, false);
-                            List<BonusInfo> list1 = target1.GetBonus(a);
-                            if (list1 != null)
+                            List<BonusInfo> tierBonus = rewardConfig.GetBonus(a);
+                            if (tierBonus != null)
                             {
-                                list.AddRange(list1);
+                                list.AddRange(tierBonus);
                                 count++;
                             }
                         }

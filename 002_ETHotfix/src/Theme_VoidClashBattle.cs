@@ -169,13 +169,13 @@ namespace ETHotfix
         private async void DoRankBonusEx(int state, IEnumerable<RankRecord> datas, long time)
         {
             int stage = VoidClashBattleState.GetStage(state);
-            RankBonusConfigCategory config = Config.GetCategory2<RankBonusConfigCategory>();
+            RankBonusConfigCategory rankBonusCategory = Config.GetCategory2<RankBonusConfigCategory>();
             Log.Event($"主题活动({Name}/{ID})本服结算轮奖励{DateMgr.Game.NowStdFormat}---{time}---{stage}+++{state}---长度{datas?.Count() ?? 0}");
             foreach (RankRecord model in datas)
             {
                 // Rank rewards depend on stage and rank; a rank with no config gets no rank mail
                 // but can still get a tier mail.
-                RankBonusConfig cfg = config.GetRankBonus(stage, model.Rank);
+                RankBonusConfig cfg = rankBonusCategory.GetRankBonus(stage, model.Rank);
                 if (cfg != null)
                 {
 
@@ -186,13 +186,13 @@ namespace ETHotfix
 
                 // Only the first tier whose NeedScore is reached is mailed, so the order of the
                 // config values decides which tier is given.
-                foreach (VoidClashBattleDanConfig config1 in VoidClashBattleDanConfigCategory.Instance.Values)
+                foreach (VoidClashBattleDanConfig danConfig in VoidClashBattleDanConfigCategory.Instance.Values)
                 {
-                    if (model.Score >= config1.NeedScore)
+                    if (model.Score >= danConfig.NeedScore)
                     {
                         //发段位奖励
                         MailComponentSystem.Post(
-                            Mail.Personal.Create(Mail_VoidClashTitle2, Mail.Localize(Mail_VoidClashRankContent2, stage, $"VC_RankId{config1.Id}")).SetAttach(config1.GetBonusInfos(), Name).SetSendTime(time), model.Guid);
+                            Mail.Personal.Create(Mail_VoidClashTitle2, Mail.Localize(Mail_VoidClashRankContent2, stage, $"VC_RankId{danConfig.Id}")).SetAttach(danConfig.GetBonusInfos(), Name).SetSendTime(time), model.Guid);
                         break;
                     }
                 }

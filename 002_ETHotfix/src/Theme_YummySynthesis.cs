@@ -16,8 +16,7 @@ namespace ETHotfix
             // Level groups 1 to 3 are scanned for claimable rewards when the event closes.
             for (int i = 1; i <= 3; ++i)
             {
-                int temp = i;
-                List<YummySynthesisLevelConfig> configs = YummySynthesisLevelConfigCategory.Instance.GetConfigs(temp);
+                List<YummySynthesisLevelConfig> configs = YummySynthesisLevelConfigCategory.Instance.GetConfigs(i);
                 for (int j = 0, length = configs.Count; j < length; ++j)
                 {
                     YummySynthesisLevelConfig config = configs[j];

@@ -60,24 +60,24 @@ namespace ETHotfix
 			return 0;
 		}
 
-		public int GetFetterLevel(Player player, int data)
+		public int GetFetterLevel(Player player, int fetterId)
 		{
-			return GetFetterLevel(player.Thrones.Get, data);
+			return GetFetterLevel(player.Thrones.Get, fetterId);
 		}
 
-		public int GetFetterLevel(Func<int, ThroneEns> throneEnsFunc, int data)
+		public int GetFetterLevel(Func<int, ThroneEns> throneEnsFunc, int fetterId)
 		{
 			// Takes the lowest star across all thrones in the set; a missing throne counts as -1,
 			// so it reaches no tier needing star 0 or more.
 			var minStar = int.MaxValue;
-			var config  = ThroneFetterConfigCategory.Instance.Get(data);
+			var config  = ThroneFetterConfigCategory.Instance.Get(fetterId);
 			for (int i = 0, iLen = config.Group.Length; i < iLen; i++)
 			{
 				minStar = Math.Min(throneEnsFunc(config.Group[i])?.Star ?? -1, minStar);
 			}
 			var level = 0;
-			var attrs = GetGroupAttrs(data);
-			// Throws if no attribute rows exist for data; the last row whose Star the minimum
+			var attrs = GetGroupAttrs(fetterId);
+			// Throws if no attribute rows exist for fetterId; the last row whose Star the minimum
 			// meets wins, so rows should rise in Star.
 			foreach (var attr in attrs)
 			{

@@ -48,8 +48,8 @@ namespace ETHotfix
         {
             base.Reset();
             // Reset drops the main list keyed by StartTime and the 1999 lists keyed by the start
-            // times of rank states 17, 18 and 19; the Timer must exist here because those keys are
-            // read from it.
+            // times of the battle states 11, 12 and 13 (the rank start states of 17, 18 and 19);
+            // the Timer must exist here because those keys are read from it.
             Api.Rank.Drop(1997, ID, StartTime);
             Api.Rank.Drop(1999, ID, Timer.GetStateTime(VoidClashBattleState.GetRankStartState(17)));
             Api.Rank.Drop(1999, ID, Timer.GetStateTime(VoidClashBattleState.GetRankStartState(18)));
@@ -58,11 +58,11 @@ namespace ETHotfix
 
         private void OnTimer(ChainTimer timer)
         {
-            // The over state is checked before balance, so final settlement runs even if a state
-            // could satisfy both checks.
+            // Each stage's over state settles the zone's rank; its balance state keeps the old
+            // scores.
             if (VoidClashBattleState.IsOver(timer.State))
             {
-                //最后时间
+                //阶段结束
                 DoMainRankBonus();
             }
             else if (VoidClashBattleState.IsBalance(timer.State))
@@ -98,9 +98,9 @@ namespace ETHotfix
         #region 本地玩家逻辑
 
         /// <summary>
-        /// 旧分(历史分)
+        /// 本阶段分数(v)，old 与 stage 保留
         /// </summary>
-        public string ChangerScore(string me, int score)
+        public string ChangeScore(string me, int score)
         {
             // Scores are taken only while the module is working and the timer is in a battle
             // state; otherwise the caller gets the Activity_NoOpen key.
@@ -240,7 +240,7 @@ namespace ETHotfix
                         // Players who already scored in this phase are ranked at the current
                         // stage, while those with v == 0 keep the stage frozen when their score
                         // was last rolled into old.
-                        var sortStage = score == 0 ? stage : currentStage;//按照每个人的终止阶段排序,tableau用当前阶段排序
+                        var sortStage = score == 0 ? stage : currentStage;//按照每个人的终止阶段排序,本阶段有分的用当前阶段排序
                         // The sort key packs show in the top 12 bits, then stage, then score in 28
                         // bits, then age in the low 20 bits; show above 4095 or an age beyond 20
                         // bits will not fit its field.
@@ -292,7 +292,7 @@ namespace ETHotfix
                             var score = v.QueryInt("v", 0);
                             var time = v.QueryInt("time", 0);
                             var stage = v.QueryInt("stage", 0);
-                            var sortStage = score == 0 ? stage : currentStage;//按照每个人的终止阶段排序,tableau用当前阶段排序
+                            var sortStage = score == 0 ? stage : currentStage;//按照每个人的终止阶段排序,本阶段有分的用当前阶段排序
                             SortHelper.SetSortValueBits(ref value, 52, 12, show);//排名积分   
                             SortHelper.SetSortValueBits(ref value, 48, 4, 15 - sortStage);//阶段
                             SortHelper.SetSortValueBits(ref value, 20, 28, score);

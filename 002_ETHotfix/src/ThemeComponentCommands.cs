@@ -167,28 +167,28 @@ namespace ETHotfix
             {
                 int serverTime = DateMgr.Game.Now;
                 // 计算倒计时
-                int leavTime = 10 - ((int)theme.OverTime - serverTime);
-                // Answering with more than 10 seconds left would make leavTime negative; clamping
+                int usedTime = 10 - ((int)theme.OverTime - serverTime);
+                // Answering with more than 10 seconds left would make usedTime negative; clamping
                 // to 0 caps the score at 15.
-                leavTime = Math.Max(0, leavTime);
-                // The ternary binds as "index > 10 ? 5 : (15 - leavTime)", so from question 11 on
+                usedTime = Math.Max(0, usedTime);
+                // The ternary binds as "index > 10 ? 5 : (15 - usedTime)", so from question 11 on
                 // a right answer scores a flat 5 and the countdown only matters for the first ten.
-                // For example, with 7 seconds left on OverTime, leavTime is 10 - 7 = 3 and the
-                // answer scores 12; with 10 or more seconds left, leavTime clamps to 0 and it
+                // For example, with 7 seconds left on OverTime, usedTime is 10 - 7 = 3 and the
+                // answer scores 12; with 10 or more seconds left, usedTime clamps to 0 and it
                 // scores 15.
-                int addTime = theme.QuestionIndex > 10 ? 5 : 15 - leavTime;
+                int addScore = theme.QuestionIndex > 10 ? 5 : 15 - usedTime;
 
-                theme.Score += addTime;
-                theme.DailyScore += addTime;
-                theme.TotalScore += addTime;
+                theme.Score += addScore;
+                theme.DailyScore += addScore;
+                theme.TotalScore += addScore;
             }
             else if (!isRight && theme.QuestionIndex <= 10)
             {
                 // 答错题目（5-50分）
-                int minTime = 5;
-                theme.Score += minTime;
-                theme.DailyScore += minTime;
-                theme.TotalScore += minTime;
+                int wrongScore = 5;
+                theme.Score += wrongScore;
+                theme.DailyScore += wrongScore;
+                theme.TotalScore += wrongScore;
             }
             DData result = new();
             // Within the first ten questions even a wrong answer moves on to the next one. From
@@ -363,7 +363,7 @@ namespace ETHotfix
                 return ResponseUtil.CommonError("Data_Error");
 
             // 关卡等级
-            (int, int) nleveNum = theme.GetVoidClashNewBattleLevel(theme_VoidClash.Stage, index);
+            (int, int) battleLevel = theme.GetVoidClashNewBattleLevel(theme_VoidClash.Stage, index);
             // Bosses are numbered 1 to 9, three per stage. For example, stage 2 with index 3 gives
             // (2 - 1) * 3 + 3 = 6, which maps to chapter 385000. Any stage outside 1 to 3 falls to
             // the default and is rejected.
@@ -406,7 +406,7 @@ namespace ETHotfix
             if (db == null)
             {
                 args.Add("chapter", chapter);
-                args.Add("lv", nleveNum.Item1);
+                args.Add("lv", battleLevel.Item1);
                 args.Add("bossIndex", bossIndex);
                 args.Add("Theme", id);
                 args.Add("baseIndex", index);
@@ -454,14 +454,14 @@ namespace ETHotfix
             ThemeConfig config = theme.GetCategory().Get(no);
             if (config == null)
                 return ResponseUtil.CommonError("Data_Error");
-            int num1 = 0;
+            int rank = 0;
             // Only items with a buy limit of 1 need the player's rank, and only after the battle
-            // stage is over; otherwise num1 stays 0.
+            // stage is over; otherwise rank stays 0.
             switch (config.QueryInt("BuyLimet"))
             {
                 case 1:
                     if (VoidClashBattleState.IsOver(themeHandler.Stage))
-                        num1 = await Api.Rank.QueryIndexAsync(1997, theme.ID, role.Guid, theme.StartTime);
+                        rank = await Api.Rank.QueryIndexAsync(1997, theme.ID, role.Guid, theme.StartTime);
                     break;
             }
             // 重新刷出来才是安全的
@@ -471,7 +471,7 @@ namespace ETHotfix
             themeHandler = self.GetRankHandler(id);
             if (themeHandler == null)
                 return ResponseUtil.CommonError("Data_Error");
-            string msg = theme.VoidClashCheckShop(role, no, num, num1);
+            string msg = theme.VoidClashCheckShop(role, no, num, rank);
             if (msg != null)
                 return ResponseUtil.CommonError(msg);
             // 进度查询
@@ -499,19 +499,19 @@ namespace ETHotfix
         public static async ETTask<DData> CMD_VOIDCLASH_REWORE(this ThemeComponent self, Role role, DData args)
         {
             int id = args.QueryInt("id");
-            int num1 = args.QueryInt("no");
+            int taskId = args.QueryInt("no");
             VoidClashBattle theme = role.GetTheme<VoidClashBattle>(id);
             if (theme == null || !theme.IsOpening())
                 return ResponseUtil.CommonError("Activity_Over");
 
-            ThemeTaskConfig config = theme.GetTaskCategory().Get(num1);
+            ThemeTaskConfig config = theme.GetTaskCategory().Get(taskId);
             if (config == null)
                 return ResponseUtil.CommonError("Data_Error");
             // Group 0 tasks are always claimable; any other group must match the current shared
             // progress.
             if (config.Group != 0 && config.Group != theme.ShareProgValue)
                 return ResponseUtil.CommonError("Data_Error");
-            if (theme.IsTaskBonused(num1))
+            if (theme.IsTaskBonused(taskId))
                 return ResponseUtil.CommonError("Activity_Bonused");
 
             // Requesting one task claims every finished and unclaimed task in its group. The
@@ -556,7 +556,7 @@ namespace ETHotfix
             VoidClashBattle theme = role.GetTheme<VoidClashBattle>(id);
             if (theme == null || !theme.IsOpening())
                 return ResponseUtil.CommonError("Activity_Over");
-            return await Api.Zone.SendZone(theme.StartTime, 12022,
+            return await Api.Zone.SendZone(theme.StartTime, ZoneThemeCommands.Z_VOIDCLASH_SHOW,
                 new DData("guid", role.Guid, "id", id));
         }
         public static async ETTask<DData> CMD_VOIDCLASH_LOOK_RESET(this ThemeComponent self, Role role, DData args)
@@ -577,11 +577,11 @@ namespace ETHotfix
             if (index != 1 && index != 2 && index != 3)
                 return ResponseUtil.CommonError("Data_Error");
 
-            // 结算历史最高时间
+            // 结算历史最高分
             int max = theme.NewScore1 + theme.NewScore2 + theme.NewScore3;
             if (theme.MaxScore < max)
                 theme.MaxScore = max;
-            // 结算历史最高时间
+            // 结算历史最高等级
             max = theme.NewLevel1 + theme.NewLevel2 + theme.NewLevel3;
             if (theme.MaxLevel < max)
                 theme.MaxLevel = max;
@@ -689,33 +689,33 @@ namespace ETHotfix
                     return ResponseUtil.CommonError("Data_Error");
             }
             // 关卡等级
-            (int, int) nleveNum = theme.GetVoidClashNewBattleLevel(theme_VoidClash.Stage, index);
-            int noLimitLeve = 0;
+            (int, int) battleLevel = theme.GetVoidClashNewBattleLevel(theme_VoidClash.Stage, index);
+            int noLimitLevel = 0;
             // 自动扫荡:判定最高阶段解锁
             if (isNoLimit)
             {
-                (int, int) nFailure = theme.GetVoidClashNewLevel(index);
+                (int, int) newLevel = theme.GetVoidClashNewLevel(index);
                 int recommend = 0;
-                // A recommended level is used only while the boss is untouched: no failures
-                // recorded and no score yet. In that case no auto-level bonus is applied.
-                if (nFailure.Item1 == 1 && nFailure.Item2 == 0 && theme.GetVoidClashNewScore(index) == 0 &&
-                    theme.Recommend[bossIndex - 1] > nleveNum.Item1)
+                // A recommended level is used only while the boss is untouched: still at level 1,
+                // wave 0, with no score yet. In that case no auto-level bonus is applied.
+                if (newLevel.Item1 == 1 && newLevel.Item2 == 0 && theme.GetVoidClashNewScore(index) == 0 &&
+                    theme.Recommend[bossIndex - 1] > battleLevel.Item1)
                     recommend = theme.Recommend[bossIndex - 1];
                 if (recommend <= 0)
                 {
-                    int autoLeveTwo = theme.GetVoidClashAutoLevel(bossIndex);
-                    if (autoLeveTwo >= 1)
+                    int autoLevel = theme.GetVoidClashAutoLevel(bossIndex);
+                    if (autoLevel >= 1)
                     {
-                        // Otherwise the saved auto level raises the battle level, and noLimitLeve
+                        // Otherwise the saved auto level raises the battle level, and noLimitLevel
                         // carries that raised level into settlement. It stays 0 when nothing is
                         // added.
-                        nleveNum.Item1 = nleveNum.Item1 + autoLeveTwo;
-                        noLimitLeve = nleveNum.Item1;
+                        battleLevel.Item1 = battleLevel.Item1 + autoLevel;
+                        noLimitLevel = battleLevel.Item1;
                     }
                 }
             }
             args.Add("chapter", chapter);
-            args.Add("lv", nleveNum.Item1);
+            args.Add("lv", battleLevel.Item1);
             args.Add("bossIndex", bossIndex);
             args.Add("Theme", id);
             args.Add("baseIndex", index);
@@ -737,7 +737,7 @@ namespace ETHotfix
             theme.ProgValue += 1;
             role.Player.RemoveBattle(BattleType.VoidClash);
             bool isWin = db.QueryBoolean("iswin");
-            var winInfo = await VoidClashBattleOver(self, isWin, role, theme, index, theme_VoidClash.RankDate, id, db, bossIndex, noLimitLeve);
+            var winInfo = await VoidClashBattleOver(self, isWin, role, theme, index, theme_VoidClash.RankDate, id, db, bossIndex, noLimitLevel);
             response.Set("iswin", isWin);
             response.Set("ns", winInfo.Item1);
             response.Set("s", winInfo.Item2);
@@ -802,7 +802,7 @@ namespace ETHotfix
             if (theme == null)
                 return ResponseUtil.CommonError("Data_Error");
             //当天日常领取的过滤
-            int leftDay = (int)((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / 86400L) + 1;
+            int leftDay = (int)((DateMgr.Game.GetDayStartTime() - theme.StartupTime) / TimeUtils.OneDaySecond) + 1;
             int addNum = 0;
             // Every past day the player logged in and has not yet claimed is marked, and one day's
             // bonus is paid for each, so missed days are paid in a single call.
