@@ -20,14 +20,14 @@ namespace ETHotfix
         public const int UnitEmblem2 = 30;//修复纹章2
         public const int UnitEmblem3 = 31;//修复纹章3
         public const int UnitEmblem4 = 32;//修复纹章4
-        public const int RefreshThemeBoss = 33;//刷新boss主题排名
+        public const int RefreshThemeBoss = 33;//修正boss主题伤害
         public const int RefreshHero14004 = 34;//刷新符文猎手
         public const int RefreshTeam260326 = 35; //刷新上传编队
         public const int RefreshThemeDamage = 36; //补偿黎明主题排名
         /// <summary>
         /// Repairs run in this order on every call. The repairs with keys already marked fixed
-        /// return at once. RepairRenmeDor methods are called here with this class's keys, so they
-        /// run again under a separate fixed-key space.
+        /// return at once. RepairRenmeDor methods are called here with this class's keys (29-32 of
+        /// the one fixed-key space), so they run again.
         /// </summary>
         public static void Execute(Role self)
         {
@@ -134,9 +134,9 @@ namespace ETHotfix
                 var planItems = self.HeroSpiritInfo.GetPlanItems(i);
                 foreach (var kv in achieves)
                 {
-                    int achiveId = kv.Key;
+                    int achieveId = kv.Key;
                     int itemCount = kv.Value;
-                    int curCount = planItems?.QueryInt(achiveId.ToString(), 0) ?? 0;
+                    int curCount = planItems?.QueryInt(achieveId.ToString(), 0) ?? 0;
                     if (curCount != itemCount)
                     {
                         ++failedCount;
@@ -227,20 +227,20 @@ namespace ETHotfix
             int unitId = 14004;
             var unit = self.UnitContainer.GetUnitByClassId(unitId, 1);
             if (unit == null) return;
-            // Only units above quality 5 get compensation. Quality 53 gets 20, 52 gets 15, and the
-            // rest get 10 of item 1500.
+            // Only units above quality 5 get compensation: 1500 diamonds and item 1243, 20 of it at
+            // quality 53, 15 at 52 and 10 otherwise.
             if (unit.Quality.IsQualitySmallerOrEqual(5)) return;
-            int itemId1 = 1500;
-            int count1 = 10;
+            int diamonds = 1500;
+            int count = 10;
             if (unit.Quality.Equals(53))
             {
-                count1 = 20;
+                count = 20;
             }else if (unit.Quality.Equals(52))
             {
-                count1 = 15;
+                count = 15;
             }
             Mail mail = Mail.Personal.Create("英雄平衡性调整补偿", "您好！非常感谢您长期以来对英雄「符文猎手」的培养与支持。针对本次停服维护后「符文猎手」的技能平衡性调整，为弥补调整给高星培养带来的影响，我们特为您准备了专项补偿，以此回馈您的陪伴与理解。\n<color=#00000000>空格</color>补偿已为您发放至邮件附件，请您查收。\n<color=#00000000>空格</color>感谢您的理解与支持，祝您游戏愉快！", null)
-                .SetAttach(BonusInfo.Export(new int[] { 1002, itemId1, 1243, count1 }, null), "GM", false)
+                .SetAttach(BonusInfo.Export(new int[] { Player.Diamond, diamonds, 1243, count }, null), "GM", false)
                 .SetType(1);
             MailComponentSystem.Post(mail, self.Guid);
         }
@@ -250,11 +250,11 @@ namespace ETHotfix
             int themeId = 1124;
             // Resubmits the stored ProgLong2 as the rank score. It skips when either the handler
             // or the player's theme is missing.
-            var themeConfig = SingleComponent<ThemeComponent>.Instance?.GetHandler<Theme_Kuroshio>(themeId);
-            if (themeConfig == null) return;
+            var handler = SingleComponent<ThemeComponent>.Instance?.GetHandler<Theme_Kuroshio>(themeId);
+            if (handler == null) return;
             var theme = self.GetTheme<ThemeKuroshio>(themeId);
             if (theme == null) return;
-            SingleComponent<ThemeComponent>.Instance?.TryInsertRank(self, theme, theme.ProgLong2, themeConfig.RankDate);
+            SingleComponent<ThemeComponent>.Instance?.TryInsertRank(self, theme, theme.ProgLong2, handler.RankDate);
         }
     }
 }

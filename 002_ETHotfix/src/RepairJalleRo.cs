@@ -3,8 +3,8 @@ using ETModel;
 namespace ETHotfix
 {
     /// <summary>
-    /// Run-once repairs for this group. Keys are separate from the other repair classes' and must
-    /// stay unique.
+    /// Run-once repairs for this group. Keys live in one profile key space with those of the other
+    /// repair classes, so they must stay unique across them.
     /// </summary>
     public static class RepairJalleRo
     {

@@ -29,7 +29,7 @@ namespace ETHotfix
 
         public static void Execute(Role self)
         {
-            RepairUploadTeamTeam(self, UploadTeam20260122);
+            RepairUploadTeam(self, UploadTeam20260122);
             RepairRewardBoardMaxPoints(self, RewardBoardMaxPoints);
             RepairUnitEmblem(self, UnitEmblem);
             RepairUnitEmblem2(self, UnitEmblem2);
@@ -81,7 +81,7 @@ namespace ETHotfix
         /// This is async void and the uploads are fired without awaiting, so errors surface only in
         /// UploadTeamData's own log. If there is no PVP team, the second team is never uploaded.
         /// </summary>
-        public static async void RepairUploadTeamTeam(this Role self, int key)
+        public static async void RepairUploadTeam(this Role self, int key)
         {
             if (!self.SerProfile.TrySetFixed(key)) return;
             var teamEns = self.GetTeam(TeamType.PVP);
@@ -317,11 +317,11 @@ namespace ETHotfix
             int themeId = 3049;
             // Resubmits the stored boss damage to the rank. Nothing is done without both the theme
             // handler and the player's theme.
-            var themeConfig = SingleComponent<ThemeComponent>.Instance?.GetHandler<Theme_ThemeBoss>(themeId);
-            if (themeConfig == null) return;
+            var handler = SingleComponent<ThemeComponent>.Instance?.GetHandler<Theme_ThemeBoss>(themeId);
+            if (handler == null) return;
             var theme = self.GetTheme<ThemeBoss>(themeId);
             if (theme == null) return;
-            SingleComponent<ThemeComponent>.Instance?.TryInsertRank(self, theme, theme.BossDamage, themeConfig.RankDate);
+            SingleComponent<ThemeComponent>.Instance?.TryInsertRank(self, theme, theme.BossDamage, handler.RankDate);
         }
 
         /// <summary>
