@@ -191,7 +191,7 @@ namespace Tests
 				ExtTeamAttrHelper.RefreshFishingAttr(g, 1, 1);
 				ExtTeamAttrHelper.RefreshFishRodAttr(g, 1, 0);
 				ExtTeamAttrHelper.RefreshTitleLevelAttr(g, 1);
-				ExtTeamAttrHelper.RefreshPartAddtionAttr(g, new DData("1", 1, "2", 1));
+				ExtTeamAttrHelper.RefreshPartAdditionAttr(g, new DData("1", 1, "2", 1));
 				ExtTeamAttrHelper.RefreshPictureAttr(g, new Dictionary<string, Fix64> { { "HeroHp", Fix64.New(2.5) } });
 				ExtTeamAttrHelper.RefreshEngineAttr(g, 0);
 				return g;

@@ -33,9 +33,9 @@ public class CMD_EMBLEM_BACK : RoleCommand
             {
                 var backConfig = emblem.GetBackConfig();
                 // An entry the player cannot afford is skipped silently and the rest continue.
-                if (player.Role.CheckCost(1002, backConfig.Diamond * amount))
+                if (player.Role.CheckCost(Player.Diamond, backConfig.Diamond * amount))
                 {
-                    player.CostItem(1002, backConfig.Diamond * amount, "圣痕回退");
+                    player.CostItem(Player.Diamond, backConfig.Diamond * amount, "圣痕回退");
                     if (backConfig.Item > 0)
                         player.GiveBonus(backConfig.Item, backConfig.ItemNum * amount, "圣痕回退");
 

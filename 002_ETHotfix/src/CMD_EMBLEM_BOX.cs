@@ -20,7 +20,7 @@ public class CMD_EMBLEM_BOX : RoleCommand
         {
             player.Profile.EmblemValue -= 1000;
             player.GiveBonus(1453, 1, "纹章宝箱");
-            // Post-increment lets the loop run up to 102 times before it stops, for example with
+            // Post-increment lets the loop run up to 101 times before it stops, for example with
             // 200000 luck.
             if (number++ >= 100)
                 break;

@@ -31,7 +31,6 @@ public class CMD_EMBLEM_HOLYTAKEOFF : RoleCommand
             player.TakeOffEmblem(id, uid);
             return await ResponseUtil.SuccessTask();
         }
-        _ = unit.GetEmblemSlot(id);
         player.TakeOffEmblem(id, uid);
         unit.RefreshEmblem();
         _ = emblem.Equipers.Remove(unit.IID);

@@ -37,7 +37,6 @@ public class CMD_EMBLEM_HOLYTAKEON : RoleCommand
             var oldUnit = player.Role.GetUnit(eid);
             if (oldUnit is null)
                 return ResponseUtil.CommonError("Unit_NoFound");
-            _ = oldUnit.GetEmblemSlot(id);
             var embId = oldEmblem?.IID ?? 0;
             oldUnit.ReplaceEmblem(emblem.IID, embId);
             oldUnit.RefreshEmblem();

@@ -26,7 +26,7 @@ public class CMD_EMBLEM_RESET : RoleCommand
         var resetConfig = EmblemResetConfigCategory.Instance.Get(quality);
         // Costs are taken after CheckEmblemReset passes, so that check must cover both gold and
         // the material.
-        player.CostItem(1001, resetConfig.Gold, "纹章重置");
+        player.CostItem(Player.Gold, resetConfig.Gold, "纹章重置");
         player.CostItem(resetConfig.Item, resetConfig.Amount, "纹章重置");
 
         // Each reset adds one rare point, which CMD_EMBLEM_SELECT later spends.

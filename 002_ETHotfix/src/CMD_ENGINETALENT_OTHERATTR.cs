@@ -22,7 +22,7 @@ public class CMD_ENGINETALENT_OTHERATTR : RoleCommand
         // Marked before refresh so the bonus is counted.
         player.EngineTalentInfo.SetEngineTalentBonus(id);
         player.Role.CultivateData.RefreshEngineTalent();
-        player.AddExtraMessage(11, 40L);
+        player.AddExtraMessage(MessageType.CalBasePropMessage, 40L);
         return ResponseUtil.Success;
     }
 

@@ -15,7 +15,6 @@ public class CMD_ENGINETALENT_RESET : RoleCommand
         // Nothing spent means nothing to refund.
         if (level == 0)
             return ResponseUtil.CommonError("Data_Error");
-        _ = player.EngineTalentInfo.Level;
         player.EngineTalentInfo.Level = 0;
         var cost = 0;
         foreach (EngineTalentConfig config in EngineTalentConfigCategory.Instance.Values)
@@ -33,7 +32,7 @@ public class CMD_ENGINETALENT_RESET : RoleCommand
         }
         player.GiveBonus(1052, cost, "堡垒引擎");
         player.Role.CultivateData.RefreshEngineTalent();
-        player.AddExtraMessage(11, 40L);
+        player.AddExtraMessage(MessageType.CalBasePropMessage, 40L);
         return ResponseUtil.Success;
     }
 

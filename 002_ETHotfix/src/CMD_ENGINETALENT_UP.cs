@@ -12,7 +12,7 @@ public class CMD_ENGINETALENT_UP : RoleCommand
     public override async ETTask<DData> ProcessCommand(Player player, DData args)
     {
         var id = args.QueryInt("id");
-        var config = (EngineTalentConfig)EngineTalentConfigCategory.Instance.Get(id);
+        var config = EngineTalentConfigCategory.Instance.Get(id);
         if (config is null)
             return ResponseUtil.CommonError("Data_Error");
         var unlockMessage = config.CheckUp(player);
@@ -36,9 +36,8 @@ public class CMD_ENGINETALENT_UP : RoleCommand
         player.EngineTalentInfo.AddLevel(id);
         // The total level tracks the sum over all nodes; reset refunds from it.
         player.EngineTalentInfo.Level += 1;
-        var talentLevel = player.EngineTalentInfo.Level;
         player.Role.CultivateData.RefreshEngineTalent();
-        player.AddExtraMessage(11, 40L);
+        player.AddExtraMessage(MessageType.CalBasePropMessage, 40L);
         return ResponseUtil.Success;
     }
 

@@ -22,7 +22,7 @@ public class CMD_ENGINE_UPGRAD : RoleCommand
         player.Profile.EngineLevel = currLevel + 1;
         player.Role.CultivateData.RefreshEngineAttr();
         // Both of these are always pushed after a level-up.
-        player.AddExtraMessage(11, 27L);
+        player.AddExtraMessage(MessageType.CalBasePropMessage, 27L);
         player.Role.AddTaskRecord(TASKTYPE.TASK_1100, 1);
         return ResponseUtil.Success;
     }

@@ -71,11 +71,11 @@ namespace ETHotfix
 
 				if (isRed)
 				{
-					if (materialConfig.Quality != 4) return false;
+					if (materialConfig.Quality != (int)Quality.Red) return false;
 					continue;
 				}
 
-				if (materialConfig.Quality != 3 || material.Star < EngramForgeAwakeNeedStar) return false;
+				if (materialConfig.Quality != (int)Quality.Orange || material.Star < EngramForgeAwakeNeedStar) return false;
 			}
 			return true;
 		}
@@ -89,7 +89,7 @@ namespace ETHotfix
 			if (material == null) return;
 
 			LogUtil.LogItem(player.Role, material.ClassId, 0, 1, LogFrom, false);
-			((DContainer)player.Role.EngramForgeItems).Remove(iid.UID());
+			player.Role.EngramForgeItems.Remove(iid.UID());
 		}
 	}
 }

@@ -23,17 +23,17 @@ namespace ETHotfix
 			if (config.Gold > 0 && !player.CheckGold(config.Gold)) return ResponseUtil.CommonError("NotEnough_Gold");
 
 			// Star levels cost item 1466 (Item2), the others cost 1465 (Item1).
-			int costItem = config.isStar ? 1466 : 1465;
+			int costItem = config.isStar ? 1466 : ItemId.EngramForgeCoin;
 			int costNum = config.isStar ? config.Item2 : config.Item1;
 			if (costNum > 0 && !player.CheckCost(costItem, costNum)) return ResponseUtil.CommonError("NotEnough_Item");
 
-			if (config.Gold > 0) player.CostItem(1001, config.Gold, LogFrom, true);
+			if (config.Gold > 0) player.CostItem(Player.Gold, config.Gold, LogFrom, true);
 			if (costNum > 0) player.CostItem(costItem, costNum, LogFrom, true);
 			info.BattleLevel = nextLevel;
 			if (config.isStar) info.BattleStar++;
 
 			// Levelling may grant item 1467, which the skill tree spends.
-			if (config.AddItem > 0) player.GiveBonus(1467, config.AddItem, LogFrom, 1, 0L);
+			if (config.AddItem > 0) player.GiveBonus(ItemId.EngramForgeCustomCoin, config.AddItem, LogFrom, 1, 0L);
 			player.Role.CultivateData.RefreshEngramForgeAttr();
 			player.AddExtraMessage(MessageType.CalBasePropMessage, (long)MessageCalBaseProp.ENGRAM_FORGE_BATTLE);
 			return ResponseUtil.Success;

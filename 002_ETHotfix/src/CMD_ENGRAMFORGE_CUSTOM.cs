@@ -23,9 +23,9 @@ namespace ETHotfix
 			if (maxLevel <= 0 || currentLevel >= maxLevel) return ResponseUtil.CommonError("Data_Error");
 			if (!CheckCustomUnlock(config, info)) return ResponseUtil.CommonError("Data_Error");
 
-			if (config.NeedNum > 0 && !player.CheckCost(1467, config.NeedNum)) return ResponseUtil.CommonError("NotEnough_Item");
+			if (config.NeedNum > 0 && !player.CheckCost(ItemId.EngramForgeCustomCoin, config.NeedNum)) return ResponseUtil.CommonError("NotEnough_Item");
 
-			if (config.NeedNum > 0) player.CostItem(1467, config.NeedNum, LogFrom, true);
+			if (config.NeedNum > 0) player.CostItem(ItemId.EngramForgeCustomCoin, config.NeedNum, LogFrom, true);
 			info.SetCustomLevel(config.Id, currentLevel + 1);
 			player.Role.CultivateData.RefreshEngramForgeCustomAttr();
 			player.AddExtraMessage(MessageType.CalBasePropMessage, (long)MessageCalBaseProp.ENGRAM_FORGE_CUSTOM);

@@ -21,7 +21,7 @@ namespace ETHotfix
 			if (!player.CheckDiamond(ResetDiamondCost)) return ResponseUtil.CommonError("NotEnough_Diamond");
 
 			player.UseDiamond(ResetDiamondCost, LogFrom);
-			if (relicRefund > 0) player.GiveBonus(1467, relicRefund, LogFrom, 0, 0L);
+			if (relicRefund > 0) player.GiveBonus(ItemId.EngramForgeCustomCoin, relicRefund, LogFrom, 0, 0L);
 			// Slots come from the tree, so clearing it also empties every equip slot, and both
 			// attribute sets are recomputed.
 			info.ResetCustomLevels(maxConfigId);
@@ -35,7 +35,7 @@ namespace ETHotfix
 
 		/// <summary>
 		/// The refund matches the spent-core formula used for unlocking. maxConfigId is the largest
-		/// paid node id, and ResetCustomLevels receives it.
+		/// node id that is not free, and ResetCustomLevels receives it.
 		/// </summary>
 		private static int GetCustomResetRefundCore(EngramForgeInfo info, out int maxConfigId)
 		{

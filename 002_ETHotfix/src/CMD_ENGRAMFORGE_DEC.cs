@@ -17,7 +17,7 @@ namespace ETHotfix
 			if (iids == null || iids.Count <= 0 || iids.Count > 50) return ResponseUtil.CommonError("Data_Error");
 
 			HashSet<long> chosen = new HashSet<long>();
-			int goldNum = 0;
+			int coinNum = 0;
 			List<DData> snapshots = new List<DData>();
 			List<long> removeIids = new List<long>(iids.Count);
 			// Every item is validated and its refund worked out before anything is removed, so one
@@ -34,16 +34,16 @@ namespace ETHotfix
 				if (config == null) return ResponseUtil.CommonError("Data_Error");
 				if (item.Awake > 0) return ResponseUtil.CommonError("Data_Error");
 
-				// Star-1 items pay out gold; only qualities below 3 may be broken down at star 1.
+				// Star-1 items pay out forge coins; only qualities below 3 may be broken down at star 1.
 				if (item.Star <= 1)
 				{
 					if (config.Quality >= 3) return ResponseUtil.CommonError("Data_Error");
-					goldNum += config.DecNum;
+					coinNum += config.DecNum;
 				}
 				else
 				{
 					// Starred items refund their base form plus each consumed copy, so a star-3
-					// item built from 1+2 copies gives back 4 items.
+					// item built from 2+3 copies gives back 6 items.
 					snapshots.Add(item.ExportBaseSnapshot());
 					if (item.ConsumeList != null)
 					{
@@ -60,7 +60,7 @@ namespace ETHotfix
 				EngramForgeItemEns item = player.Role.EngramForgeItems.Get(iid);
 				if (item == null) continue;
 				LogUtil.LogItem(player.Role, item.ClassId, 0, 1, "EngramForgeDecompose", false);
-				((DContainer)player.Role.EngramForgeItems).Remove(iid.UID());
+				player.Role.EngramForgeItems.Remove(iid.UID());
 			}
 
 			foreach (DData snapshot in snapshots)
@@ -69,7 +69,7 @@ namespace ETHotfix
 				LogUtil.LogItem(player.Role, snapshot.QueryInt("ClassId", 0), 1, 1, "EngramForgeDecompose", true);
 			}
 
-			if (goldNum > 0) player.GiveBonus(1465, goldNum, "EngramForgeDecompose", 0, 0L);
+			if (coinNum > 0) player.GiveBonus(ItemId.EngramForgeCoin, coinNum, "EngramForgeDecompose", 0, 0L);
 			return new DData("bonus", player.Role.ExportBonus());
 		}
 

@@ -13,18 +13,18 @@ namespace ETHotfix
 			int num = args.QueryInt("n", 0);
 			if (num != 1 && num != 10 && num != 50) return ResponseUtil.CommonError("Data_Error");
 			if (!CanDrawEngramForge(player.Role, num)) return ResponseUtil.CommonError("Data_Error");
-			if (!player.Role.CheckCost(1464, num)) return ResponseUtil.CommonError("NotEnough_Item");
+			if (!player.Role.CheckCost(ItemId.EngramForgeTicket, num)) return ResponseUtil.CommonError("NotEnough_Item");
 
 			// The cost is taken before the draws run, so a draw that returns null afterwards still
 			// keeps the spent tokens.
-			player.CostItem(1464, num, "EngramForgeDraw", true);
+			player.CostItem(ItemId.EngramForgeTicket, num, "EngramForgeDraw", true);
 
 			DData[] draws = new DData[num];
 			for (int i = 0; i < num; i++)
 			{
-				DData draw2 = player.Role.DrawEngramForgeOnce("EngramForgeDraw");
-				if (draw2 == null) return ResponseUtil.CommonError("Data_Error");
-				draws[i] = draw2;
+				DData drawn = player.Role.DrawEngramForgeOnce("EngramForgeDraw");
+				if (drawn == null) return ResponseUtil.CommonError("Data_Error");
+				draws[i] = drawn;
 			}
 
 			// "draw" holds the first result of the batch; num is always at least 1 here, so index

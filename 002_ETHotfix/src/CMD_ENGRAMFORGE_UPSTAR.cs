@@ -55,7 +55,7 @@ namespace ETHotfix
 				EngramForgeItemEns material = player.Role.EngramForgeItems.Get(materialIid);
 				materialSnapshots.Add(material.ExportSnapshot());
 				LogUtil.LogItem(player.Role, material.ClassId, 0, 1, "EngramForgeUpStar", false);
-				((DContainer)player.Role.EngramForgeItems).Remove(materialIid.UID());
+				player.Role.EngramForgeItems.Remove(materialIid.UID());
 			}
 
 			// The base snapshot is captured once, on the first merge, before the star rises.

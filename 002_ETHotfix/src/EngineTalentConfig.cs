@@ -151,8 +151,7 @@ namespace ETHotfix
             List<AttrInfo> attrInfos = new List<AttrInfo>();
             for (int i = 0; i < Attrs.Length; i++)
             {
-                var attr = Attrs[i];
-                attrInfos.Add(AttrInfo.New(attr,(Fix64)0,0));
+                attrInfos.Add(AttrInfo.New(Attrs[i], 0, 0));
             }
             return attrInfos;
         }

@@ -57,7 +57,7 @@ namespace ETHotfix
                 return attrInfos;
             for (int i = 0; i < Attr.Length; i++)
             {
-                attrInfos.Add(AttrInfo.New(Attr[i], (Fix64)0, 0));
+                attrInfos.Add(AttrInfo.New(Attr[i], 0, 0));
             }
             return attrInfos;
         }
@@ -112,7 +112,7 @@ namespace ETHotfix
         {
             if (player == null)
                 return "Data_Error";
-            if (NeedNum > 0 && !player.CheckCost(1467, NeedNum))
+            if (NeedNum > 0 && !player.CheckCost(ItemId.EngramForgeCustomCoin, NeedNum))
                 return "NotEnough_Item";
             return null;
         }

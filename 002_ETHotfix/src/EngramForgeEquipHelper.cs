@@ -10,7 +10,7 @@ internal static class EngramForgeEquipHelper
     public static bool IsValidSlot(int slot)
     {
         // Slots are numbered 1 to 4.
-        return slot is >= 1 and <= 4;
+        return slot is >= 1 and <= EngramForgeInfo.MaxEquipSlot;
     }
 
     public static bool IsSlotUnlocked(EngramForgeInfo info, int slot)
@@ -58,7 +58,7 @@ internal static class EngramForgeEquipHelper
     {
         if (role?.EngramForgeInfo is null || classId <= 0)
             return false;
-        for (var slot = 1; slot <= 4; slot++)
+        for (var slot = 1; slot <= EngramForgeInfo.MaxEquipSlot; slot++)
         {
             if (slot == ignoreSlot)
                 continue;
@@ -79,7 +79,7 @@ internal static class EngramForgeEquipHelper
         if (role?.EngramForgeInfo is null || classId <= 0)
             return false;
         var info = role.EngramForgeInfo;
-        for (var slot = 1; slot <= 4; slot++)
+        for (var slot = 1; slot <= EngramForgeInfo.MaxEquipSlot; slot++)
         {
             if (slot == ignoreSlot)
                 continue;

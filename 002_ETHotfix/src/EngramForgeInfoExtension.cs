@@ -4,7 +4,7 @@ namespace ETHotfix
 {
     public static class EngramForgeInfoExtension
     {
-        private const int EngramForgeRedQuality = 6;
+        private const int EngramForgeRedDrawIndex = 6;
         private const int EngramForgeRedBalancePickCount = 3;
         private const int EngramForgeRedBalanceMainWeight = 100;
         private const int EngramForgeRedBalanceOffWeight = 8;
@@ -95,7 +95,7 @@ namespace ETHotfix
             bool useRedGuarantee;
             // The returned index is one past the item quality plus one. For example, index 6, the
             // red slot, maps to items of quality 4 (see SelectEngramForgeItem).
-            int index = SelectEngramForgeDrowIndex(role, levelConfig, out isRed, out useRedGuarantee);
+            int index = SelectEngramForgeDrawIndex(role, levelConfig, out isRed, out useRedGuarantee);
             int classId = SelectEngramForgeItem(role, index);
             int amount = 1;
             long uid = 0;
@@ -104,7 +104,7 @@ namespace ETHotfix
             // uid is generated for it, so "iid" is 0.
             if (classId <= 0)
             {
-                classId = 1465;
+                classId = ItemId.EngramForgeCoin;
                 amount = 20;
             }
             else
@@ -136,7 +136,7 @@ namespace ETHotfix
             return new ETModel.DData("id", classId, "num", amount, "iid", uid, "red", isRed);
         }
 
-        private static int SelectEngramForgeDrowIndex(ETModel.Role role, EngramForgeLevelConfig levelConfig, out bool isRed, out bool useGuarantee)
+        private static int SelectEngramForgeDrawIndex(ETModel.Role role, EngramForgeLevelConfig levelConfig, out bool isRed, out bool useGuarantee)
         {
             isRed = false;
             useGuarantee = false;
@@ -162,7 +162,7 @@ namespace ETHotfix
             if (HitEngramForgeRed(role, levelConfig))
             {
                 isRed = true;
-                return EngramForgeRedQuality;
+                return EngramForgeRedDrawIndex;
             }
 
             // On a red miss, the red slot must be excluded from the weighted pick. Otherwise a
@@ -170,7 +170,7 @@ namespace ETHotfix
             int[] nonRedWeights = new int[probability.Length];
             for (int i = 0; i < probability.Length; i++)
             {
-                nonRedWeights[i] = i == EngramForgeRedQuality ? 0 : probability[i];
+                nonRedWeights[i] = i == EngramForgeRedDrawIndex ? 0 : probability[i];
             }
             return SelectEngramForgeWeight(nonRedWeights);
         }
@@ -244,7 +244,7 @@ namespace ETHotfix
             int[] nonRedWeights = new int[probability.Length];
             for (int i = 0; i < probability.Length; i++)
             {
-                nonRedWeights[i] = i == EngramForgeRedQuality ? 0 : probability[i];
+                nonRedWeights[i] = i == EngramForgeRedDrawIndex ? 0 : probability[i];
             }
             return SelectEngramForgeWeight(nonRedWeights);
         }
@@ -309,7 +309,7 @@ namespace ETHotfix
             }
             // Quality 4 is the red tier reached from index 6. Only that tier is balanced across
             // items, and other tiers pick uniformly.
-            if (quality == 4)
+            if (quality == (int)Quality.Red)
             {
                 return SelectBalancedRedEngramForgeItem(role, candidates);
             }
@@ -576,7 +576,7 @@ namespace ETHotfix
 
             // Equip slots are numbered 1 to 4. A slot with no uid, or with a uid no longer in the
             // container, is skipped.
-            for (int slot = 1; slot <= 4; slot++)
+            for (int slot = 1; slot <= EngramForgeInfo.MaxEquipSlot; slot++)
             {
                 long uid = info.GetEquipIid(teamType, slot);
                 if (uid <= 0)
@@ -615,7 +615,7 @@ namespace ETHotfix
             int activeSlotNum = 0;
             // The "num" value counts active slots whether or not they hold an item. It is set even
             // when the container is missing.
-            for (int slot = 1; slot <= 4; slot++)
+            for (int slot = 1; slot <= EngramForgeInfo.MaxEquipSlot; slot++)
             {
                 if (EngramForgeCustomConfigCategory.Instance.IsSlotActive(info, slot))
                 {
@@ -629,7 +629,7 @@ namespace ETHotfix
                 return data;
             }
 
-            for (int slot = 1; slot <= 4; slot++)
+            for (int slot = 1; slot <= EngramForgeInfo.MaxEquipSlot; slot++)
             {
                 long uid = info.GetEquipIid(teamType, slot);
                 if (uid <= 0)

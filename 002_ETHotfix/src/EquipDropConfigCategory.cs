@@ -45,15 +45,15 @@ namespace ETHotfix
             if (chapterConfig == null)
                 throw new Exception($"不存在关卡{chapter}掉落装备配置表");
 
-            var indexList = new List<int>();
+            var rates = new List<int>();
             foreach (var config in chapterConfig)
             {
-                indexList.Add(config.Rate);
+                rates.Add(config.Rate);
             }
 
-            // The returned index maps back to chapterConfig because indexList is built in the same
+            // The returned index maps back to chapterConfig because rates is built in the same
             // order.
-            int i = RandomX.I.Select(indexList);
+            int i = RandomX.I.Select(rates);
             return (Quality)chapterConfig[i].Quality;
         }
 

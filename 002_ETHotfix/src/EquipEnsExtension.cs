@@ -32,7 +32,7 @@ namespace ETHotfix
 
 		private static int GetQuality(this EquipEns self)
 		{
-			return (int)self.GetConfig().Quality;
+			return self.GetConfig().Quality;
 		}
 
 		/// <summary>

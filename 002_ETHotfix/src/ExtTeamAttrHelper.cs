@@ -108,8 +108,7 @@ namespace ETHotfix
             {
                 multiply = ETModel.SingleComponent<GlobalAttrHelper>.Instance.GetMultiply(cond, attrCfg.Require, attrCfg.GetLimit(star), attrCallback);
             }
-            value = value * multiply;
-            return value;
+            return value * multiply;
         }
 
         /// <summary>
@@ -220,11 +219,11 @@ namespace ETHotfix
             if (picture == null) return;
             attrs.Refresh(22L, (attr) =>
             {
-                foreach (var key in picture)
+                foreach (var pair in picture)
                 {
                     // Only the integer part of each value is added, so fractional picture bonuses
                     // are dropped.
-                    attr.AddAttr(key.Key, key.Value.int_value);
+                    attr.AddAttr(pair.Key, pair.Value.int_value);
                 }
             });
         }
@@ -290,7 +289,7 @@ namespace ETHotfix
         /// <summary>
         /// 刷新配件加成属性
         /// </summary>
-        public static void RefreshPartAddtionAttr(AttrGroups groups, DData partData)
+        public static void RefreshPartAdditionAttr(AttrGroups groups, DData partData)
         {
             if (partData == null)
             {
@@ -371,9 +370,9 @@ namespace ETHotfix
             if (dic == null) return;
             attrs.Refresh(31L, (attr) =>
             {
-                foreach (var key in dic)
+                foreach (var pair in dic)
                 {
-                    attr.AddAttr(key.Key, key.Value);
+                    attr.AddAttr(pair.Key, pair.Value);
                 }
             });
         }
@@ -386,9 +385,9 @@ namespace ETHotfix
             if (dic == null) return;
             attrs.Refresh(16L, (attr) =>
             {
-                foreach (var key in dic)
+                foreach (var pair in dic)
                 {
-                    attr.AddAttr(key.Key, key.Value);
+                    attr.AddAttr(pair.Key, pair.Value);
                 }
             });
         }
@@ -401,9 +400,9 @@ namespace ETHotfix
             if (dic == null) return;
             attrs.Refresh(24L, (attr) =>
             {
-                foreach (var key in dic)
+                foreach (var pair in dic)
                 {
-                    attr.AddAttr(key.Key, key.Value);
+                    attr.AddAttr(pair.Key, pair.Value);
                 }
             });
         }
@@ -660,8 +659,8 @@ namespace ETHotfix
                 {
                     foreach (var item in list)
                     {
-                        int cgf = item.QueryInt("classId", 0);
-                        EngramForgeItemConfig itemCfg = EngramForgeItemConfigCategory.Instance.Get(cgf);
+                        int classId = item.QueryInt("classId", 0);
+                        EngramForgeItemConfig itemCfg = EngramForgeItemConfigCategory.Instance.Get(classId);
                         // The item level is the sum of its "st" and "ak" fields and selects the
                         // quality-based base stats.
                         int lv = item.QueryInt("st", 0)+item.QueryInt("ak",0);
@@ -720,7 +719,7 @@ namespace ETHotfix
                 // positive level falls back to Value1. Slot configs are skipped.
                 foreach (EngramForgeCustomConfig config in EngramForgeCustomConfigCategory.Instance.Values)
                 {
-                    int v = (int)EngramForgeInfo.CustomLevelValue.Get(data, config.Id);
+                    int v = EngramForgeInfo.CustomLevelValue.Get(data, config.Id);
                     if(v > 0 && !config.isSlot)
                     {
                         Fix64[] value = config.Value1;

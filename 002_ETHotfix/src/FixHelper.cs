@@ -21,9 +21,9 @@ namespace ETHotfix
             return Fix3.New(vector3.x, vector3.y, vector3.z);
         }
 
-        public static Fix3 ToFix3(this Vector2 vector3)
+        public static Fix3 ToFix3(this Vector2 vector2)
         {
-            return Fix3.New(vector3.x, vector3.y, 0);
+            return Fix3.New(vector2.x, vector2.y, 0);
         }
 
         /// <summary>

@@ -323,12 +323,12 @@ namespace ETHotfix
             }
 
             EngramForgeInfo info = player.Role.EngramForgeInfo;
-            EngramForgeCustomConfigCategory nodeConfigList = EngramForgeCustomConfigCategory.Instance;
+            EngramForgeCustomConfigCategory customConfigs = EngramForgeCustomConfigCategory.Instance;
             int upgraded = 0;
             int totalLevel = 0;
-            for (int arrange = 1; arrange <= nodeConfigList.GetArrange(); arrange++)
+            for (int arrange = 1; arrange <= customConfigs.GetArrange(); arrange++)
             {
-                List<EngramForgeCustomConfig> row = nodeConfigList.GetNodes(arrange);
+                List<EngramForgeCustomConfig> row = customConfigs.GetNodes(arrange);
                 if (row == null || row.Count <= 0)
                 {
                     break;

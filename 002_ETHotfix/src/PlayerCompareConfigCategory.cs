@@ -138,20 +138,20 @@ namespace ETHotfix
                 // Index 0 of each score array is the base part that every hero gets.
                 score += qualityConfig?.UpScore[0] ?? 0;
                 // For example, LevelScore[0] = 10 at level 50 adds 500.
-                score += ((int?)qualityConfig?.LevelScore[0] ?? 0) * level;
-                score += ((int?)qualityConfig?.StarScore[0] ?? 0) *     SingleComponent<CollectionUtil>.Instance.GetHeroQualityStar(quality);
-                score += ((int?)qualityConfig?.AwakonScore[0] ?? 0)*awake;
+                score += (qualityConfig?.LevelScore[0] ?? 0) * level;
+                score += (qualityConfig?.StarScore[0] ?? 0) *     SingleComponent<CollectionUtil>.Instance.GetHeroQualityStar(quality);
+                score += (qualityConfig?.AwakonScore[0] ?? 0)*awake;
 
                 if (config.UnitRace == UnitRace.Demigod || config.UnitRace == UnitRace.Darkin)
                 {
                     // Demigod and Darkin heroes also add the second entry of each array, so those
                     // rows need at least two values.
                     score += qualityConfig?.UpScore[1] ?? 0;
-                    score += ((int?)qualityConfig?.LevelScore[1] ?? 0) * level;
-                    score += ((int?)qualityConfig?.StarScore[1] ?? 0) * SingleComponent<CollectionUtil>.Instance.GetHeroQualityStar(quality);
+                    score += (qualityConfig?.LevelScore[1] ?? 0) * level;
+                    score += (qualityConfig?.StarScore[1] ?? 0) * SingleComponent<CollectionUtil>.Instance.GetHeroQualityStar(quality);
                     // Here the awaken count goes through the star conversion, whereas the base
                     // part multiplies awake directly.
-                    score += ((int?)qualityConfig?.AwakonScore[1] ?? 0) * SingleComponent<CollectionUtil>.Instance.GetHeroQualityStar(awake);
+                    score += (qualityConfig?.AwakonScore[1] ?? 0) * SingleComponent<CollectionUtil>.Instance.GetHeroQualityStar(awake);
                 }
             }
 
@@ -176,7 +176,7 @@ namespace ETHotfix
                         score += pconfig?.UpScore[0] ?? 0;
                         // Each owned shape adds a flat UpScore plus StarScore times its "st" star
                         // count. Keys must parse as ints, and int.Parse throws otherwise.
-                        score += ((int?)pconfig?.StarScore[0] ?? 0) * ((kv.Value as DData).QueryInt("st"));
+                        score += (pconfig?.StarScore[0] ?? 0) * ((kv.Value as DData).QueryInt("st"));
                     }
                 }
             }
@@ -198,7 +198,7 @@ namespace ETHotfix
                             if (sconfig != null)
                             {
                                 var pconfig = GetConfigByType(1, sconfig.Quality);
-                                score += ((int?)pconfig?.AtlasScore ?? 0) * level;
+                                score += (pconfig?.AtlasScore ?? 0) * level;
                             }
                         }
                     }
@@ -240,8 +240,8 @@ namespace ETHotfix
                         int st = (kv.Value as DData).QueryInt("st", 0);
                         var pconfig = GetConfigByType(2, config.Quality);
                         score += pconfig?.UpScore[0] ?? 0;
-                        score += ((int?)pconfig?.StarScore[0] ?? 0) * st;
-                        score += ((int?)pconfig?.LevelScore[0] ?? 0) * lv;
+                        score += (pconfig?.StarScore[0] ?? 0) * st;
+                        score += (pconfig?.LevelScore[0] ?? 0) * lv;
                     }
                 }
             }
@@ -316,11 +316,10 @@ namespace ETHotfix
                     uniqueData.Set("lv", equip.Level);
                     uniqueData.Set("st", equip.Star);
                     uniqueData.Set("ak", equip.Awake);
-                    uniqueData.Set("ak", equip.Awake);
                     uniqueData.Set("slv", equip.SLevel);
                     uniqueData.Set("ClassId", equipId);
-                    var hero = EquipEnsExtension.GenerateResonanceEquip(0, uniqueData) as HeroEquipEns;
-                    resonanceEquips.Add(type, hero);
+                    var resonanceEquip = EquipEnsExtension.GenerateResonanceEquip(0, uniqueData) as HeroEquipEns;
+                    resonanceEquips.Add(type, resonanceEquip);
                     continue;
                 }
             }
@@ -379,9 +378,9 @@ namespace ETHotfix
             {
                 foreach (var equip in heroEquips)
                 {
-                    var tempConfig = ItemConfigCategory.Instance.Get(equip.ClassId);
+                    var itemConfig = ItemConfigCategory.Instance.Get(equip.ClassId);
                     // ChildType is a bit index compared against the EquipType flag.
-                    if (1 << tempConfig.ChildType == (int)type)
+                    if (1 << itemConfig.ChildType == (int)type)
                     {
                         return equip;
                     }
@@ -390,19 +389,19 @@ namespace ETHotfix
 
             if (this.InResonanceUnit(slotData,iid)&& !resonanceEquips.TryGetValue(type,out resonanceEquip) && resonanceEquipData.TryGetValue(type, out int equipValue))
             {
-                var resonanceEquip2 = equipValue.GetEquipInfo();
-                if (resonanceEquip2.Quality.IsQualityGreaterOrEqual(Quality.Gold))
+                var resonanceEquipInfo = equipValue.GetEquipInfo();
+                if (resonanceEquipInfo.Quality.IsQualityGreaterOrEqual(Quality.Gold))
                 {
-                    int equipGroupClassId = resonanceEquipGroup?.QueryInt($"{type}{RadixHelper.UID(iid)}") ?? 0;
-                    var groupConfig = EquipGroupSkillConfigCategory.Instance.Get(equipGroupClassId);
+                    int equipGroupId = resonanceEquipGroup?.QueryInt($"{type}{RadixHelper.UID(iid)}") ?? 0;
+                    var groupConfig = EquipGroupSkillConfigCategory.Instance.Get(equipGroupId);
                     if (groupConfig == null)
                     {
-                        equipGroupClassId = EquipResonanceConfigCategory.Instance.GetEquipResonanceGroup(unitId);
-                        groupConfig = EquipGroupSkillConfigCategory.Instance.Get(equipGroupClassId);
+                        equipGroupId = EquipResonanceConfigCategory.Instance.GetEquipResonanceGroup(unitId);
+                        groupConfig = EquipGroupSkillConfigCategory.Instance.Get(equipGroupId);
                     }
 
                     // With no group id, no resonance item is made, so the slot scores nothing.
-                    if (equipGroupClassId <= 0)
+                    if (equipGroupId <= 0)
                     {
                         return null;
                     }
@@ -410,10 +409,10 @@ namespace ETHotfix
                     int equipClassId = groupConfig.GetEquip(type);
                     var cUID = RadixHelper.UID(IdGenerater.GenerateId());
                     DData uniqueData = new DData();
-                    uniqueData.Set("lv", resonanceEquip2.Level);
-                    uniqueData.Set("st", resonanceEquip2.Star);
-                    uniqueData.Set("ak", resonanceEquip2.Awake);
-                    uniqueData.Set("slv", resonanceEquip2.SLevel);
+                    uniqueData.Set("lv", resonanceEquipInfo.Level);
+                    uniqueData.Set("st", resonanceEquipInfo.Star);
+                    uniqueData.Set("ak", resonanceEquipInfo.Awake);
+                    uniqueData.Set("slv", resonanceEquipInfo.SLevel);
                     uniqueData.Set("ClassId", equipClassId);
 
                     return EquipEnsExtension.GenerateResonanceEquip(iid, uniqueData) as HeroEquipEns;
@@ -456,13 +455,13 @@ namespace ETHotfix
 
         private int GetSuitScore(List<HeroEquipEns> equips, int score)
         {
-            var collection = EquipGroupAttrConfigCategory.Instance.GetEquipGroupAttrs(equips);
+            var groupAttrs = EquipGroupAttrConfigCategory.Instance.GetEquipGroupAttrs(equips);
 
             // Each active set attribute adds the SuitScore of the set's quality, which comes from
             // Item2.
             foreach (string type in EquipGroupAttrConfigCategory.s_AttrTypes)
             {
-                if (collection.TryGetValue(type, out var value))
+                if (groupAttrs.TryGetValue(type, out var value))
                 {
                     var config = GetConfigByType(3, value.Item2);
                     score += config?.SuitScore ?? 0;
@@ -520,8 +519,8 @@ namespace ETHotfix
                         {
                             var pconfig = GetConfigByType(4, config.Quality);
                             score += pconfig?.UpScore[0] ?? 0;
-                            score += ((int?)pconfig?.LevelScore[0] ?? 0) * ((kv.Value as DData).QueryInt("lv", 0));
-                            score += ((int?)pconfig?.StarScore[0] ?? 0) * ((kv.Value as DData).QueryInt("st", 0));
+                            score += (pconfig?.LevelScore[0] ?? 0) * ((kv.Value as DData).QueryInt("lv", 0));
+                            score += (pconfig?.StarScore[0] ?? 0) * ((kv.Value as DData).QueryInt("st", 0));
 
                             int itemId = (kv.Value as DData).QueryInt("it", 0);
                             if (itemId > 0)
@@ -538,8 +537,8 @@ namespace ETHotfix
                                         var pc = GetConfigByType(4, itemConfig.Quality);
                                         int itemScore=0;
                                         itemScore+= pc?.UpScore[0] ?? 0;
-                                        itemScore += ((int?)pc?.LevelScore[0] ?? 0) * (itemData.QueryInt("lv", 0));
-                                        itemScore += ((int?)pc?.StarScore[0] ?? 0) * (itemData.QueryInt("st", 0));
+                                        itemScore += (pc?.LevelScore[0] ?? 0) * (itemData.QueryInt("lv", 0));
+                                        itemScore += (pc?.StarScore[0] ?? 0) * (itemData.QueryInt("st", 0));
                                         itemScore = (int)(itemScore * 0.25f);
                                         score += itemScore;
                                     }
@@ -558,7 +557,7 @@ namespace ETHotfix
                     if (config != null)
                     {
                         var pconfig = GetConfigByType(4, config.Quality);
-                        score += ((int?)pconfig?.AtlasScore) * ((kv.Value as DData).QueryInt("st", 0)) ?? 0;
+                        score += pconfig?.AtlasScore * ((kv.Value as DData).QueryInt("st", 0)) ?? 0;
                     }
                 }
             }
@@ -661,7 +660,7 @@ namespace ETHotfix
                             if (baseLevel >= 0)
                             {
                                 score += pconfig?.UpScore[0] ?? 0;
-                                score += ((int?) pconfig?.LevelScore[0] ?? 0) * baseLevel;
+                                score += (pconfig?.LevelScore[0] ?? 0) * baseLevel;
                             }
                         }
                         else
@@ -672,7 +671,7 @@ namespace ETHotfix
                                 score += pconfig?.UpScore[0] ?? 0;
                                 // Stored levels start at 0, so a level is scored as lv + 1.
                                 int baseLevel = (holySlotUnit?.QueryInt("lv", 0) ?? 0) + 1;
-                                score += ((int?) pconfig?.LevelScore[0] ?? 0) * baseLevel;
+                                score += (pconfig?.LevelScore[0] ?? 0) * baseLevel;
                             }
                         }
                     }
