@@ -64,7 +64,7 @@ namespace ETHotfix
             if (amount > 0)
             {
                 if (bonus == null) bonus = BonusInfos.Create();
-                bonus.Add(ItemType.Material, amount, 1002);
+                bonus.Add(ItemType.Material, amount, Player.Diamond);
             }
             return bonus;
         }
@@ -73,7 +73,7 @@ namespace ETHotfix
         [Conditional("DEBUG")]
         void AssertDiamond(BonusInfo info)
         {
-            if (info.Type != ItemType.Material || info.ClassId != 1002)
+            if (info.Type != ItemType.Material || info.ClassId != Player.Diamond)
             {
                 Log.Error($"ActivityVipCard奖励配置异常，第一个奖励必须配置为钻石！！！");
             }

@@ -20,7 +20,7 @@ namespace ETHotfix
         {
             // Unfinished-but-reached task rewards are mailed before the day's totals are
             // evaluated.
-            DoExpiredTaskBonus(((IRoleEntity)activity).Domain, activity);
+            DoExpiredTaskBonus(activity.Domain, activity);
             if (activity != null && !activity.IsExpired())
             {
                 var current = activity.ProgValue;
@@ -37,7 +37,7 @@ namespace ETHotfix
                     target = config;
                 }
                 if (target != null)
-                    MailComponentSystem.Post(Mail.Personal.Create("单日累冲返利", "这是您本次的累冲返利").SetAttach(target.GetBonusInfos(), activity.GetConfig().Name), ((IRoleEntity)activity).Domain.Guid);
+                    MailComponentSystem.Post(Mail.Personal.Create("单日累冲返利", "这是您本次的累冲返利").SetAttach(target.GetBonusInfos(), activity.GetConfig().Name), activity.Domain.Guid);
             }
         }
 

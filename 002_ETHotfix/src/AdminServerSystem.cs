@@ -96,7 +96,7 @@ namespace ETHotfix
 
         static async ETTask<string> SendOper(System.Net.IPEndPoint iPEndPoint, DData args)
         {
-            DData result = await InnerCommand.Send(iPEndPoint, 1005, args);
+            DData result = await InnerCommand.Send(iPEndPoint, AdminApiComponent.M2A_ADMIN_OPER, args);
             if (!ErrType.IsSuccess(result))
             {
                 return ErrType.GetErrorDesc(result);
@@ -123,7 +123,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 重新加载所有的服务器配置
+        /// 重新加载服务器配置（appId 为 0 时重新加载所有服务器）
         /// </summary>
         public static ETTask<string> Reload(this AdminServerComponent self, int appId)
         {
@@ -138,7 +138,7 @@ namespace ETHotfix
         }
 
         /// <summary>
-        /// 重新加载所有的服务器配置
+        /// 重新加载同类型服务器配置
         /// </summary>
         public static ETTask<string> Reload(this AdminServerComponent self, AppType appType)
         {

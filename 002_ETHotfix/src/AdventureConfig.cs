@@ -23,7 +23,7 @@ namespace ETHotfix
 			return base.Initialize();
 		}
 
-		/// <summary>Every attribute of the level, the battle ones and the perks.</summary>
+		/// <summary>Every attribute of the level: its battle attributes.</summary>
 		public List<AttrInfo> GetAttrs() => GetBattleAttrs();
 
 		public List<AttrInfo> GetBattleAttrs()

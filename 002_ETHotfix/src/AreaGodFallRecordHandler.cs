@@ -29,10 +29,10 @@ namespace ETHotfix
 			foreach (var kvp in datas)
 			{
 				var data = DData.FromRedis(kvp.Value);
-				var head = data.QueryString(ParamKey.GetParam(4), null);
+				var guid = data.QueryString(ParamKey.GetParam(4), null);
 				// Name is looked up from field 4 on every restore, so renamed players show their
 				// current name.
-				var nickname = await Api.Figure.GetNameAsync(head);
+				var nickname = await Api.Figure.GetNameAsync(guid);
 				// An empty or missing name leaves the stored name in field 0 untouched.
 				if (!string.IsNullOrEmpty(nickname))
 				{

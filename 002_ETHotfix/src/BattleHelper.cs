@@ -128,7 +128,7 @@ namespace ETHotfix
 		/// Keeps a checked battle: its log a day (BattleLogData), a won level battle in the
 		/// records of its kind (by the team's power: what its units add), and an entry in the
 		/// role's "p4" combat-log mailbox (p0 the time, p1 the kind, p2 the level group, p3 the
-		/// result, the log index and the record as link fragments).
+		/// result, the log index and the team's power as link fragments).
 		/// </summary>
 		private static async ETTask Keep(Player player, BattleType type, DData args, DData log)
 		{
@@ -153,7 +153,7 @@ namespace ETHotfix
 						break;
 					case BattleType.TrialTowerSingle:
 					case BattleType.TrialTowerAll:
-						records.RecordTrialTowerTower(player, lv, log, power, type);
+						records.RecordTrialTower(player, lv, log, power, type);
 						break;
 				}
 			}

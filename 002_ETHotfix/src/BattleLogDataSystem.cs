@@ -53,7 +53,7 @@ namespace ETHotfix
             int now = ETModel.DateMgr.Game.Now;
             // Anything at or before now minus RetentionDays*86400 seconds counts as expired; with
             // one day and now=200000 the cutoff is 113600.
-            int todayStart = now - retentionDays * TimeUtils.OneDaySecond;
+            int cutoff = now - retentionDays * TimeUtils.OneDaySecond;
             // Keys are gathered first and removed afterwards, because removing from the container
             // while walking its Values would break the enumeration.
             List<string> removeList = new List<string>();
@@ -61,7 +61,7 @@ namespace ETHotfix
             {
                 // Entities with Time of zero or below are never removed here, so records that
                 // never got a timestamp stay until ClearAll.
-                if (entity.Time > 0 && entity.Time <= todayStart)
+                if (entity.Time > 0 && entity.Time <= cutoff)
                 {
                     removeList.Add(entity.Index);
                 }

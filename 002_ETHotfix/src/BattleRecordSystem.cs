@@ -170,7 +170,7 @@ namespace ETHotfix
         /// <summary>
         /// 记录试炼之塔战斗
         /// </summary>
-        public static void RecordTrialTowerTower(this BattleRecordComponent self, Player player, int level, DData data, long power, BattleType type)
+        public static void RecordTrialTower(this BattleRecordComponent self, Player player, int level, DData data, long power, BattleType type)
         {
             self.Record(type, player, level, data, power);
         }
@@ -252,10 +252,10 @@ namespace ETHotfix
 
         public static string Record(this BattleRecordComponent self, BattleType type, string guid, int group, DData data, long power = 0L)
         {
-            IBattleRecordHandler records = self.Get(type);
+            IBattleRecordHandler handler = self.Get(type);
             // Unlike the overload above, the id produced by the handler is returned so the caller
             // can refer to this record later.
-            return records.Insert(guid, group, data, power);
+            return handler.Insert(guid, group, data, power);
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace ETHotfix
             // message 7034 and is not answered here.
             if (App.AppId != RadixHelper.AppId(id))
             {
-                return await Api.Zone.SendDist(id, 7034, args);
+                return await Api.Zone.SendDist(id, BattleHelper.G2G_QUERY_BATTLE_LOG, args);
             }
 
             byte[] data = await handler.QueryAsync(group, args.QueryString("id"), args.QueryBoolean("power"));

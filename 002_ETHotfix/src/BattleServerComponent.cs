@@ -318,9 +318,9 @@ namespace ETHotfix
 					break;
 			}
 
-			var queue2 = m_BattleQueue[selectedPriority];
-			BattleServerTask task2 = queue2.Dequeue();
-			if (queue2.Count <= 0)
+			var selectedQueue = m_BattleQueue[selectedPriority];
+			BattleServerTask selectedTask = selectedQueue.Dequeue();
+			if (selectedQueue.Count <= 0)
 			{
 				// Empty queues are removed so the sorted list and the dictionary keys stay in
 				// step.
@@ -328,7 +328,7 @@ namespace ETHotfix
 				RemoveBattleQueuePriority(selectedPriority);
 			}
 			m_BattleQueueCount--;
-			return task2.Data;
+			return selectedTask.Data;
 		}
 
 		private long GetBattleEffectivePriority(BattleServerTask task, long now)
@@ -497,7 +497,7 @@ namespace ETHotfix
 					if (checkKind == BattleCheckKind.Lazy)
 					{
 						args.SetData("response", logDb);
-						InnerCommand.Post(args.QueryInt("dist", 0), 7009, args);
+						InnerCommand.Post(args.QueryInt("dist", 0), BattleHelper.B2G_BATTLE_RESULT, args);
 					}
 				}
 				// Completes the waiter even on error, so EnqueueTask callers never hang. logDb is

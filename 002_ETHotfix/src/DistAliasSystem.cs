@@ -188,7 +188,7 @@ namespace ETHotfix
             DData back;
             while (true)
             {
-                back = await InnerCommand.Send(AppType.Monitor, 1010, DData.Empty);
+                back = await InnerCommand.Send(AppType.Monitor, DistAliasComponentAwakeSystem.A2M_LOAD_DIST_ALIAS, DData.Empty);
                 if (!ErrType.IsSuccess(back))
                 {
                     Log.EventRed("同步CMD_A2M_LOAD_DIST_ALIAS指令失败，重试中。。。");

@@ -27,8 +27,7 @@ namespace ETHotfix
 			var res = new DData(datas.Count);
 			foreach (var kvp in datas)
 			{
-				var data = DData.FromRedis(kvp.Value);
-				res.Set(kvp.Key, data);
+				res.Set(kvp.Key, DData.FromRedis(kvp.Value));
 			}
 			await ETTask.CompletedTask;
 			return res;

@@ -41,8 +41,7 @@ namespace ETHotfix
         public async ETTask<DData> Dispatch(string api, HttpListenerRequest request, HttpListenerResponse response, CpuProfiler profiler)
         {
             AdminUser user = SingleComponent<WebAdminComponent>.Instance.Agent;
-            DData result = await SingleComponent<WebAdminComponent>.Instance.Execute(user, api, GetRequestData(request));
-            return result;
+            return await SingleComponent<WebAdminComponent>.Instance.Execute(user, api, GetRequestData(request));
         }
 
         protected string GetToken(HttpListenerRequest request)

@@ -25,9 +25,9 @@ namespace ETHotfix
 			foreach (var kvp in datas)
 			{
 				var data = DData.FromRedis(kvp.Value);
-				var head = data.QueryString(ParamKey.GetParam(4),null);
+				var guid = data.QueryString(ParamKey.GetParam(4),null);
 				// Refreshes the name from the id in field 4; an empty result keeps field 0.
-				var nickname = await Api.Figure.GetNameAsync(head);
+				var nickname = await Api.Figure.GetNameAsync(guid);
 				if (!string.IsNullOrEmpty(nickname))
 				{
 					data.Set(ParamKey.GetParam(0), nickname);
